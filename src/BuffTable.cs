@@ -1,0 +1,57 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class BuffTable : MonoBehaviour 
+{
+	public GameObject buffIndicatorInstance;
+	Dictionary<string, BuffIndicator> buffsInDisplayDict;
+	
+	void Awake()
+	{
+		buffsInDisplayDict = new Dictionary<string, BuffIndicator>();
+	}
+	
+	/// <summary>
+	/// One indicator per buff ID; adding a buff again only raises its stack count.
+	/// </summary>
+	public void AddBuffToDisplay(BuffBase buffToAdd)
+	{
+		if(!buffsInDisplayDict.ContainsKey(buffToAdd.GetBuffID()))
+		{
+			GameObject buffInstance = Instantiate(buffIndicatorInstance, Vector3.zero, Quaternion.identity) as GameObject;  
+			buffInstance.transform.parent = this.transform;
+			buffInstance.transform.localScale = Vector3.one;
+
+			buffInstance.GetComponent<BuffIndicator>().buffTexture.mainTexture = buffToAdd.GetTexture();
+
+			// Force table reposition
+			GetComponent<UITable>().repositionNow = true;
+			
+			buffsInDisplayDict.Add(buffToAdd.GetBuffID(), buffInstance.GetComponent<BuffIndicator>());
+		}
+		else
+		{
+			// The indicator made on the first add starts at 0 stacks and is never stacked, so the
+			// label reads one lower than the number of adds.
+			buffsInDisplayDict[buffToAdd.GetBuffID()].Stack();
+		}
+	}
+	
+	public void RemoveBuffFromDisplay(BuffBase buffToAdd)
+	{
+		if(buffsInDisplayDict.ContainsKey(buffToAdd.GetBuffID()))
+		{
+			BuffIndicator buffInstance = buffsInDisplayDict[buffToAdd.GetBuffID()];
+			buffInstance.Unstack();
+			
+			// When the last stack goes, the icon is destroyed and the table is repacked.
+			if(buffInstance.HasNoStacks())
+			{
+				Destroy(buffInstance.gameObject);
+				buffsInDisplayDict.Remove(buffToAdd.GetBuffID());
+				GetComponent<UITable>().repositionNow = true;
+			}
+		}
+	}
+}

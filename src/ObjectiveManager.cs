@@ -1,0 +1,5 @@
+using UnityEngine;
+
+//---------------------------------attackingpal/(objectiveManager)
+public class ObjectiveManager : MonoBehaviour {
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class Vector3SDInterpolator : SDInterpolatorBase
+{
+	public Vector3SDInterpolator(float smoothTime )
+	{
+		this.smoothTime = smoothTime;
+	}
+	private Vector3 _value;
+	
+	public Vector3 value
+	{
+		get { return _value; }
+		set { _value = value; }
+	}
+
+	//targetValue
+	public Vector3 targetValue;
+
+	public Vector3 immediateValue{
+		// Current and target are set to the same point; the damping velocity from earlier moves is
+		// kept.
+		set { _value = targetValue = value; Update(); }		
+	}
+
+	// dampening
+	Vector3 velocity;
+	public void SetTargetVale( Vector3 targetValue, float smoothTime )
+	{
+        this.targetValue = targetValue;
+		this.smoothTime = smoothTime;
+	}
+	
+	public override void Update()
+	{
+		// Call once per frame. SmoothDamp steps by Time.deltaTime, so it freezes when timeScale is
+		// 0.
+		_value = Vector3.SmoothDamp(_value, targetValue, ref velocity, smoothTime);
+	}
+}
