@@ -207,7 +207,7 @@ public class AudioManager : MonoSingleton<AudioManager> {
 	/// <param name='point'>
 	/// Point: the position in world space
 	/// </param>
-	public static void PlaySFXAtPoint(string sfxName, Vector3 point, float volume, float pitch, float delay)
+	public static void PlaySFXAtPoint(string sfxName, Vector3 point, float volume = 1f, float pitch = 1f, float delay = 0f)
     {
         // Always goes through a coroutine, so even a zero delay plays no earlier than the next
         // frame.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SolneVan;
 
 public class CandySpriteGenerator : MonoBehaviour
 {

@@ -73,7 +73,7 @@ public class CharacterItemView : GUIPanelBase
 			}
 			else
 			{
-				string animationName = heroReference.weapon.type == Weapon.Type.MELEE ? "IdleMelee" : "IdleRanged";
+				string animationName = heroReference.weapon.type == EWeaponType.Melee ? "IdleMelee" : "IdleRanged";
 				heroReference.cachedAnimation[animationName].enabled = true;
 				heroReference.cachedAnimation[animationName].time = Time.realtimeSinceStartup-startTime;
 				heroReference.cachedAnimation[animationName].weight = 1f;

@@ -719,6 +719,7 @@ public class HeroStateBase : StateBase
 
 public class HeroStateDie : HeroStateBase
 {
+    public new const string name = "Die";
     string animationName;
     float duration;
     public HeroStateDie(Hero hero) { this.hero = hero; }

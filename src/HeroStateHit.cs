@@ -7,6 +7,7 @@ using System.Collections;
 /// </summary>
 public class HeroStateHit : HeroStateBase
 {
+    public new const string name = "Hit";
     private Vector3 startPosition;
     private Vector3 endPosition;
     private Quaternion endRotation;

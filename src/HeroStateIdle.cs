@@ -6,6 +6,7 @@ using System;
 /// </summary>
 public class HeroStateIdle : HeroStateBase
 {
+    public new const string name = "Idle";
     public HeroStateIdle(Hero hero)
     {
         this.hero = hero;

@@ -6,6 +6,7 @@ using UnityEngine;
 /// </summary>
 public class HeroStateMeleeAttack : HeroStateBase
 {
+    public new const string name = "MeleeAttack";
     private float hitAngle;
     private Constrain weaponConstrain;
 
@@ -30,7 +31,7 @@ public class HeroStateMeleeAttack : HeroStateBase
         }
 
         hero.cachedAnimation.CrossFade("MeleeAttack", 0.1f);
-        string animation = hero.weapon.type == WeaponType.MELEE ? "Run" : "RunWithGun";
+        string animation = hero.weapon.type == EWeaponType.Melee ? "Run" : "RunWithGun";
         hero.cachedAnimation.CrossFadeQueued(animation);
         weaponConstrain.InterpolateRotationOffset(new Vector3(45.0f, 0, 0), new Vector3(90.0f, 0, 0), 0.25f);
         AudioManager.PlaySFXAtPoint("G-5_MeleeAttack", hero.cachedTransform.position);

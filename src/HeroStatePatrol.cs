@@ -6,6 +6,7 @@ using System;
 /// </summary>
 public class HeroStatePatrol : HeroStateBase
 {
+    public new const string name = "Patrol";
     /// <summary>
     /// Speed factor: 0.1 at the ends of a leg, full speed for the middle 95 percent.
     /// </summary>

@@ -5,6 +5,7 @@ using UnityEngine;
 /// </summary>
 public class HeroStateRangedAttack : HeroStateBase
 {
+    public new const string name = "RangedAttack";
     private const float SHOT_TIME = 0.25f;
 
     private bool shoot;

@@ -7,6 +7,7 @@ using System;
 /// </summary>
 public class HeroStateSnakeHead : HeroStateBase
 {
+    public new const string name = "SnakeHead";
     public HeroStateSnakeHead(Hero hero)
     {
         this.hero = hero;
@@ -14,7 +15,7 @@ public class HeroStateSnakeHead : HeroStateBase
 
     public override void OnEnter()
     {
-        string animation = hero.weapon.type == WeaponType.MELEE ? "Run" : "RunWithGun";
+        string animation = hero.weapon.type == EWeaponType.Melee ? "Run" : "RunWithGun";
 
         if (!hero.cachedAnimation.IsPlaying(animation))
         {

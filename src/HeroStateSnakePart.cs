@@ -6,6 +6,7 @@ using System;
 /// </summary>
 public class HeroStateSnakePart : HeroStateBase
 {
+    public new const string name = "SnakePart";
     private const float TARGET_LOOKUP_UPDATE_FREQUENCY = 0.125f;
     private float taregtLookupElapsedTime;
 
@@ -15,7 +16,7 @@ public class HeroStateSnakePart : HeroStateBase
     }
     public override void OnEnter()
     {
-        string animation = hero.weapon.type == WeaponType.MELEE ? "Run" : "RunWithGun";
+        string animation = hero.weapon.type == EWeaponType.Melee ? "Run" : "RunWithGun";
 
         if (!hero.cachedAnimation.IsPlaying(animation))
         {

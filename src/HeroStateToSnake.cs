@@ -7,6 +7,7 @@ using System;
 /// </summary>
 public class HeroStateToSnake : HeroStateBase
 {
+    public new const string name = "ToSnake";
     private HeroTrail heroTrail;
 
     public HeroStateToSnake(Hero hero)
@@ -26,7 +27,7 @@ public class HeroStateToSnake : HeroStateBase
         // Starts at 0.01, not zero, so the scale never collapses fully.
         hero.cachedTransform.localScale = Vector3.one * 0.01f;
 
-        string animation = hero.weapon.type == WeaponType.MELEE ? "Run" : "RunWithGun";
+        string animation = hero.weapon.type == EWeaponType.Melee ? "Run" : "RunWithGun";
         hero.cachedAnimation[animation].normalizedTime = UnityEngine.Random.value;
         hero.cachedAnimation[animation].speed = hero.statesAnimInfo.movementAnimationSpeed;
         hero.cachedAnimation.Play(animation, PlayMode.StopAll);

@@ -6,6 +6,7 @@ using System;
 /// </summary>
 public class HeroStateVictory : HeroStateBase
 {
+    public new const string name = "Victory";
     public HeroStateVictory(Hero hero)
     {
         this.hero = hero;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DorveRo.Services.Facebook.ResultTypes;
-using DorveRo.Services.Facebook;
 
 /// <summary>
 /// Settings screen: reads and writes the PlayerPrefs keys "MusicVolume", "SfxVolume",

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Diagnostics;
 using SnakeStore;
 using Unibill;
-using SimpleJSON;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

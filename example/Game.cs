@@ -1,0 +1,233 @@
+// The host's reusable part, for the command loop and the tests: start the game at its boot scene, tap handlers as
+// NGUI buttons would, press keys, let time pass, and read the screen.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+public static class Game
+{
+	/// <summary>
+	/// A fresh start, as a new run of the app: engine reset, game statics as at process start, the scene table,
+	/// assets and servers registered, then the boot scene. keepServerData keeps the save server's saves and codes.
+	/// </summary>
+	public static void Start(bool keepServerData = false)
+	{
+		EngineHost.Reset();
+		ResetStatics();
+		if (!keepServerData)
+		{
+			ContentApiServer.Clear();
+		}
+		EngineHost.RegisterServer(ContentApiServer.Host, ContentApiServer.Handle);
+		EngineHost.RegisterServer(VersioningServer.Host, VersioningServer.Handle);
+		Assets.Register();
+		Scenes.Register();
+		EngineHost.LoadScene(Scenes.Boot);
+	}
+
+	/// <summary>
+	/// Steps frames until the condition holds or maxSeconds of real time passed; true if it held.
+	/// </summary>
+	public static bool RunUntil(Func<bool> condition, float maxSeconds)
+	{
+		for (float t = 0f; t <= maxSeconds; t += EngineHost.FrameTime)
+		{
+			if (condition())
+			{
+				return true;
+			}
+			EngineHost.Step();
+		}
+		return condition();
+	}
+
+	public static void Wait(float seconds)
+	{
+		EngineHost.Run(seconds);
+	}
+
+	/// <summary>
+	/// The main menu is on screen (its panel shown, done animating) with the store ready.
+	/// </summary>
+	public static bool MainMenuUp()
+	{
+		MainMenuPanel panel = UnityEngine.Object.FindObjectOfType(typeof(MainMenuPanel)) as MainMenuPanel;
+		return Application.loadedLevelName == Scenes.MainMenu && panel != null && panel.gameObject.activeInHierarchy && panel.animationFinished
+			&& StoreService.Instance.storeInitialized;
+	}
+
+	/// <summary>
+	/// An active object by name or path, as GameObject.Find.
+	/// </summary>
+	public static GameObject Find(string name)
+	{
+		return GameObject.Find(name);
+	}
+
+	/// <summary>
+	/// As an NGUI button: SendMessage of the handler to the named active object (with the argument converted to the
+	/// handler's parameter type), then one frame. False if no such active object.
+	/// </summary>
+	public static bool Tap(string objectName, string handler, string arg = null)
+	{
+		GameObject target = Find(objectName);
+		if (target == null)
+		{
+			return false;
+		}
+		if (arg == null)
+		{
+			target.SendMessage(handler);
+		}
+		else
+		{
+			target.SendMessage(handler, Argument(target, handler, arg));
+		}
+		EngineHost.Step();
+		return true;
+	}
+
+	static object Argument(GameObject target, string handler, string arg)
+	{
+		foreach (MonoBehaviour behaviour in target.GetComponents<MonoBehaviour>())
+		{
+			for (Type type = behaviour.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+			{
+				MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+					.FirstOrDefault(m => m.Name == handler && m.GetParameters().Length == 1);
+				if (method != null)
+				{
+					Type parameter = method.GetParameters()[0].ParameterType;
+					return parameter.IsEnum ? Enum.Parse(parameter, arg, true) : Convert.ChangeType(arg, parameter, CultureInfo.InvariantCulture);
+				}
+			}
+		}
+		bool b;
+		int i;
+		float f;
+		if (bool.TryParse(arg, out b))
+		{
+			return b;
+		}
+		if (int.TryParse(arg, NumberStyles.Integer, CultureInfo.InvariantCulture, out i))
+		{
+			return i;
+		}
+		if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out f))
+		{
+			return f;
+		}
+		return arg;
+	}
+
+	/// <summary>
+	/// The key is down in the next frame only; one frame runs.
+	/// </summary>
+	public static void Press(KeyCode key)
+	{
+		EngineHost.PressKey(key);
+		EngineHost.Step();
+	}
+
+	public static void Axis(string axis, float value)
+	{
+		EngineHost.SetAxis(axis, value);
+	}
+
+	/// <summary>
+	/// The loaded scene, then every active NGUI panel (by path) with the texts of its own active labels.
+	/// </summary>
+	public static string Screen()
+	{
+		StringBuilder text = new StringBuilder();
+		text.AppendLine("scene " + Application.loadedLevelName);
+		List<UIPanel> panels = UnityEngine.Object.FindObjectsOfType(typeof(UIPanel)).Cast<UIPanel>().ToList();
+		List<UILabel> labels = UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().ToList();
+		foreach (UIPanel panel in panels.OrderBy(p => Path(p.transform), StringComparer.Ordinal))
+		{
+			text.AppendLine("[" + panel.name + "]");
+			foreach (UILabel label in labels.Where(l => OwnPanel(l.transform) == panel && !string.IsNullOrEmpty(l.text)).OrderBy(l => Path(l.transform), StringComparer.Ordinal))
+			{
+				text.AppendLine("  " + label.name + ": " + label.text);
+			}
+		}
+		return text.ToString();
+	}
+
+	static UIPanel OwnPanel(Transform t)
+	{
+		for (; t != null; t = t.parent)
+		{
+			UIPanel panel = t.GetComponent<UIPanel>();
+			if (panel != null)
+			{
+				return panel;
+			}
+		}
+		return null;
+	}
+
+	static string Path(Transform t)
+	{
+		return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+	}
+
+	/// <summary>
+	/// What the boot start-up left: configuration, user data, store, energy, versioning.
+	/// </summary>
+	public static string Status()
+	{
+		return string.Format(CultureInfo.InvariantCulture,
+			"config: costToPlay {0}, maxPlayerEnergy {1}; user data: last unlocked level {2}, leader {3}; store initialised: {4}, candy {5}; energy {6}; versioning ready: {7}",
+			ConfigurationManager.Instance.GetInt("costToPlay"), ConfigurationManager.Instance.GetInt("maxPlayerEnergy"),
+			UserDataManager.Instance.GetLastUnlockedLevel(), UserDataManager.Instance.GetLeaderID(), StoreService.Instance.storeInitialized,
+			StoreService.Instance.GetTotalCurrency(), EnergyManager.Instance.GetString(), VersioningService.Instance.IsReady());
+	}
+
+	/// <summary>
+	/// Starts a level scene directly, with its level file as a level button would pass it (for tests).
+	/// </summary>
+	public static void LoadLevel(int level)
+	{
+		WaveManager.globalGameplayData = Levels.Data(level);
+		WaveManager.nextGlobalGameplayData = level < Levels.Count ? Levels.Data(level + 1) : null;
+		EngineHost.LoadScene(Levels.SceneName(level));
+	}
+
+	/// <summary>
+	/// The game's statics as a new process has them (tests run many starts in one process): each type's
+	/// static fields cleared and its static initializer run again; singletons forgotten.
+	/// </summary>
+	static void ResetStatics()
+	{
+		foreach (Type type in typeof(GameManager).Assembly.GetTypes())
+		{
+			if (type.ContainsGenericParameters)
+			{
+				continue;
+			}
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!field.IsLiteral && !field.IsInitOnly)
+				{
+					field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+				}
+			}
+			if (type.TypeInitializer != null)
+			{
+				type.TypeInitializer.Invoke(null, null);
+			}
+			for (Type b = type.BaseType; b != null; b = b.BaseType)
+			{
+				if (b.IsGenericType && b.GetGenericTypeDefinition() == typeof(MonoSingleton<>))
+				{
+					b.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,106 @@
+// The two small levels the host ships, made with the game's own GameplayData classes and saved with GameplayData.Save,
+// as the level editor would write them.
+using UnityEngine;
+
+public static class Levels
+{
+	public const int Count = 2;
+
+	public static string SceneName(int level)
+	{
+		return string.Format("Game{0:00}", level);
+	}
+
+	/// <summary>
+	/// The key a level button registers its data under (its gameplayDataFileName).
+	/// </summary>
+	public static string FileName(int level)
+	{
+		return string.Format("Level{0:00}", level);
+	}
+
+	/// <summary>
+	/// The level file, as a TextAsset a level button holds.
+	/// </summary>
+	public static TextAsset File(int level)
+	{
+		return EngineHost.CreateTextAsset(FileName(level), Data(level).Save());
+	}
+
+	public static GameplayData Data(int level)
+	{
+		GameplayData data = new GameplayData();
+		data.levelData = new GameplayData.LevelData
+		{
+			levelNameKey = "LEVEL_" + level + "_NAME",
+			levelSceneName = SceneName(level),
+			nextLevelSceneName = level < Count ? SceneName(level + 1) : string.Empty,
+			levelNumber = level,
+			levelArea = "School",
+			scoreMultiplier = level,
+			totalDroppedCandy = 20 * level,
+			totalDroppedZzz = 2,
+			maxTreasureCandy = 100,
+			maxTreasureZzz = 5,
+			oneStarScore = 200 * level,
+			twoStarScore = 400 * level,
+			threeStarScore = 600 * level,
+			autoFillScores = false,
+			maxBetPalCount = 20
+		};
+
+		// Wave 1: two pals to collect, candy, one enemy standing guard.
+		GameplayData.Wave first = Wave("Wave 1");
+		Spawner(first, "Pals", new Vector3(0f, 0f, 5f), 1.5f);
+		Spawner(first, "Candy", new Vector3(-5f, 0f, 0f), 2f);
+		Spawner(first, "Enemies", new Vector3(6f, 0f, 6f), 1f, new Vector3(6f, 0f, -6f), new Vector3(-6f, 0f, -6f));
+		Element(first, Assets.PalSpawnerPath, 0, 2, 0, ESpawnMessage.Idle);
+		Element(first, "Prefabs/Collectables/Candy", 1, 3, 0);
+		Element(first, "Prefabs/Collectables/Candy10", 1, 1, 0);
+		Element(first, Assets.EnemyPath, 2, 1, 0, ESpawnMessage.Idle);
+		data.waves.Add(first);
+
+		// Wave 2: one more pal and enemies (more on level 2), energy.
+		GameplayData.Wave second = Wave("Wave 2");
+		Spawner(second, "Pals", new Vector3(-4f, 0f, -4f), 1.5f);
+		Spawner(second, "Enemies", new Vector3(5f, 0f, -5f), 2f);
+		Element(second, Assets.PalSpawnerPath, 0, 1, 0, ESpawnMessage.Idle);
+		Element(second, "Prefabs/Collectables/Energy", 0, 1, 0);
+		Element(second, Assets.EnemyPath, 1, level, level - 1, ESpawnMessage.Idle);
+		data.waves.Add(second);
+		return data;
+	}
+
+	static GameplayData.Wave Wave(string name)
+	{
+		return new GameplayData.Wave { name = name };
+	}
+
+	static void Spawner(GameplayData.Wave wave, string name, Vector3 position, float radius, params Vector3[] waypoints)
+	{
+		GameplayData.Spawner spawner = new GameplayData.Spawner { name = name, position = position, radius = radius };
+		foreach (Vector3 waypoint in waypoints)
+		{
+			spawner.waypoints.Add(new GameplayData.Waypoint { position = waypoint, radius = 0.5f });
+		}
+		wave.spawners.Add(spawner);
+	}
+
+	static void Element(GameplayData.Wave wave, string prefabPath, int spawnerIndex, int count, int level, params ESpawnMessage[] messages)
+	{
+		GameplayData.WaveElement element = new GameplayData.WaveElement
+		{
+			prefabPath = prefabPath,
+			spawnerIndex = spawnerIndex,
+			spawner = wave.spawners[spawnerIndex],
+			count = count,
+			level = level,
+			spawnOrientation = ESpawnOrientation.Random
+		};
+		foreach (ESpawnMessage message in messages)
+		{
+			element.spawnMessages.Add(new GameplayData.SpawnMessage { message = message, delay = 0.5f });
+		}
+		wave.waveElements.Add(element);
+	}
+}

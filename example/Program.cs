@@ -1,0 +1,86 @@
+// The host program: starts the game at its boot scene (splash, then the main menu) and reads commands from standard
+// input, one a line:
+//   tap <objectName> <handler> [arg]   SendMessage of the handler to the named active object (arg: bool/int/float/string)
+//   press <KeyCode>                    key down for one frame (e.g. press Escape)
+//   axis <name> <value>                hold an input axis (Horizontal, Vertical)
+//   wait <seconds>                     let time pass
+//   screen                             print the active panels and their label texts
+//   scene                              print the loaded scene
+//   quit
+using System;
+using System.Globalization;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main()
+	{
+		Game.Start();
+		Game.RunUntil(() => GameObject.Find("PublisherLogo") != null, 1f);
+		Console.Write(Game.Screen());
+		if (!Game.RunUntil(Game.MainMenuUp, 60f))
+		{
+			Console.WriteLine("The main menu did not come up.");
+			Console.Write(Game.Screen());
+			return 1;
+		}
+		Console.WriteLine(Game.Status());
+		Console.Write(Game.Screen());
+
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0)
+			{
+				continue;
+			}
+			try
+			{
+				if (!Run(words))
+				{
+					break;
+				}
+			}
+			catch (Exception e) when (e is FormatException || e is ArgumentException || e is OverflowException || e is IndexOutOfRangeException)
+			{
+				Console.WriteLine("? " + e.Message);
+			}
+		}
+		return 0;
+	}
+
+	static bool Run(string[] words)
+	{
+		switch (words[0])
+		{
+			case "tap":
+				if (words.Length < 3 || !Game.Tap(words[1], words[2], words.Length > 3 ? string.Join(" ", words, 3, words.Length - 3) : null))
+				{
+					Console.WriteLine("? no active object " + (words.Length > 1 ? words[1] : "(name missing)"));
+				}
+				break;
+			case "press":
+				Game.Press((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+				break;
+			case "axis":
+				Game.Axis(words[1], float.Parse(words[2], CultureInfo.InvariantCulture));
+				break;
+			case "wait":
+				Game.Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
+				break;
+			case "screen":
+				Console.Write(Game.Screen());
+				break;
+			case "scene":
+				Console.WriteLine(Application.loadedLevelName);
+				break;
+			case "quit":
+				return false;
+			default:
+				Console.WriteLine("? commands: tap <object> <handler> [arg], press <KeyCode>, axis <name> <value>, wait <seconds>, screen, scene, quit");
+				break;
+		}
+		return true;
+	}
+}

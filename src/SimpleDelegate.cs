@@ -1,0 +1,4 @@
+/// <summary>
+/// Parameterless callback: pool spawn/despawn hooks, button and dialog handlers.
+/// </summary>
+public delegate void SimpleDelegate();
