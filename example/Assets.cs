@@ -14,13 +14,25 @@ public static class Assets
 	static readonly string[] effects = { "Hero Grab Effect", "Character Spawn", "Hero Despawn", "Enemy Despawn", "Hazard Spawn", "Hit",
 		"Candy Grab Effect", "Candy10 Grab Effect", "Candy25 Grab Effect", "Candy50 Grab Effect", "Energy Grab Effect", "Butterfly Grab Effect",
 		"Treasure Grab Effect" };
-	static readonly string[] clips = { "Idle", "Walk", "Run", "RunWithGun", "RunWithGunFire", "Move", "Attack", "MeleeAttack", "Hit", "Die",
-		"Fall", "StandUp", "Victory" };
+
+	static readonly string[] music = { "Main Theme", "Menu Theme", "Skool", "Spooked", "Twisted", "Weirdo Drums", "You Win", "You Died" };
+	static readonly string[] sounds = { "Attack-from-the-Back_TTX027901", "Basketball_Bounce2", "CasinoSlotMachine 6045_64_2", "G-11_HazardHitC",
+		"G-12_BouncedFromWallB", "G-14_NewWave", "G-1_HeroDamagedAb", "G-2_HeroDie", "G-3_HeroCollectedAb", "G-4_Celebrate", "G-5_MeleeAttack",
+		"G-6_RangeAttackB", "G-7_SnakeMovement", "G-8_CandyCollectedB", "G-9_EnemyHitB", "U-2_BuyButtonB", "U-5_StarAchievedC", "U-8_PopupOpenb", "Antique Cash Register" };
 
 	public static GameObject BuffIndicator;
 
 	public static void Register()
 	{
+		// Silent one-second clips under the names the game plays.
+		foreach (string clip in music)
+		{
+			EngineHost.RegisterAsset("Audio/Music/" + clip, AudioClip.Create(clip, 44100, 1, 44100, false, false));
+		}
+		foreach (string clip in sounds)
+		{
+			EngineHost.RegisterAsset("Audio/SFX/" + clip, AudioClip.Create(clip, 44100, 1, 44100, false, false));
+		}
 		Make.Build(() =>
 		{
 			foreach (string effect in effects)
@@ -40,9 +52,12 @@ public static class Assets
 			Make.Add<UILabel>(points);
 			Make.Add<PointsLabel>(points);
 			GameObject healthBar = Asset("Prefabs/GUI/HealthBar");
-			Make.Add<UIProgressBar>(healthBar);
+			UIProgressBar bar = Make.Add<UIProgressBar>(healthBar);
+			bar.foregroundWidget = Make.New<UISprite>("Foreground", healthBar.transform);
+			bar.backgroundWidget = Make.New<UISprite>("Background", healthBar.transform);
 			Make.Add<HealthBar>(healthBar);
 			Make.Add<DisabledButtonDetector>(Asset("Prefabs/GUI/disabledButtonAnimator"));
+			Make.Add<GetCandyToBuyGun>(Asset("Prefabs/FTUE/GetCandyToBuyGun"));
 			BuffIndicator = Make.Prefab("BuffIndicator");
 			Make.Add<BuffIndicator>(BuffIndicator);
 
@@ -108,14 +123,16 @@ public static class Assets
 		{
 			go.tag = tag;
 		}
-		Make.Add<PoolManaged>(go).instanceCount = 3;
+		Make.Add<PoolManaged>(go).instanceCount = 5;
 		return go;
 	}
 
 	static void Effect(string path)
 	{
 		GameObject go = Pooled(path, null);
-		Make.Add<ParticleSystem>(go);
+		ParticleSystem particles = Make.Add<ParticleSystem>(go);
+		particles.loop = false;
+		particles.startLifetime = 0.5f;
 		Make.Add<AutoDespawnShuriken>(go);
 	}
 
@@ -125,6 +142,7 @@ public static class Assets
 		Make.Add<BoxCollider>(go).isTrigger = true;
 		Make.Add<BlobShadow>(go);
 		Make.Add<Attractable>(go);
+		Make.Add<Bounce>(go);
 		Make.New<Billboard>("Billboard", go.transform);
 		return go;
 	}
@@ -142,9 +160,10 @@ public static class Assets
 	static void Weapon(string path, bool melee)
 	{
 		GameObject go = Asset(path);
-		Make.Add<BoxCollider>(go).isTrigger = melee;
 		if (melee)
 		{
+			// The swing's reach: the hero spins its weapon round once when an enemy is within range.
+			Make.Add<BoxCollider>(go).size = new Vector3(5f, 2f, 5f);
 			go.tag = "MeleeWeapon";
 			Make.Add<Constrain>(go);
 			Make.Add<MeleeWeapon>(go);
@@ -182,11 +201,7 @@ public static class Assets
 		Make.Add<FiniteStateMachine>(go);
 		Make.Add<BlobShadow>(go);
 		GameObject model = Make.New(modelName, go.transform);
-		Animation animation = Make.Add<Animation>(model);
-		foreach (string clip in clips)
-		{
-			animation.AddClip(new AnimationClip(), clip);
-		}
+		Make.Add<Animation>(model);
 		Make.New<MeshRenderer>("Mesh", model.transform);
 		T character = Make.Add<T>(go);
 		character.modelTransform = model.transform;

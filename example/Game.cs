@@ -11,16 +11,20 @@ using UnityEngine;
 public static class Game
 {
 	/// <summary>
-	/// A fresh start, as a new run of the app: engine reset, game statics as at process start, the scene table,
-	/// assets and servers registered, then the boot scene. keepServerData keeps the save server's saves and codes.
+	/// Starts the game as a new run of the app: the scene table, assets and servers registered, then the boot scene.
+	/// With resetEngine (for tests, many runs in one process) first a fresh install: engine reset (PlayerPrefs
+	/// cleared), game statics as at process start, and, unless keepServerData, the save server emptied.
 	/// </summary>
-	public static void Start(bool keepServerData = false)
+	public static void Start(bool resetEngine = true, bool keepServerData = false)
 	{
-		EngineHost.Reset();
-		ResetStatics();
-		if (!keepServerData)
+		if (resetEngine)
 		{
-			ContentApiServer.Clear();
+			EngineHost.Reset();
+			ResetStatics();
+			if (!keepServerData)
+			{
+				ContentApiServer.Clear();
+			}
 		}
 		EngineHost.RegisterServer(ContentApiServer.Host, ContentApiServer.Handle);
 		EngineHost.RegisterServer(VersioningServer.Host, VersioningServer.Handle);
@@ -61,11 +65,17 @@ public static class Game
 	}
 
 	/// <summary>
-	/// An active object by name or path, as GameObject.Find.
+	/// An active object by name, or by the end of its path ("CharacterItemView/ScrollView/Grid/0").
 	/// </summary>
 	public static GameObject Find(string name)
 	{
-		return GameObject.Find(name);
+		if (!name.Contains("/"))
+		{
+			return GameObject.Find(name);
+		}
+		Transform found = UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>()
+			.FirstOrDefault(t => t.gameObject.activeInHierarchy && ("/" + Path(t)).EndsWith("/" + name, StringComparison.Ordinal));
+		return found == null ? null : found.gameObject;
 	}
 
 	/// <summary>
@@ -139,7 +149,8 @@ public static class Game
 	}
 
 	/// <summary>
-	/// The loaded scene, then every active NGUI panel (by path) with the texts of its own active labels.
+	/// The loaded scene, then every active NGUI panel (by path) with the texts of its own active labels, then the
+	/// visible labels outside panels.
 	/// </summary>
 	public static string Screen()
 	{
@@ -150,12 +161,19 @@ public static class Game
 		foreach (UIPanel panel in panels.OrderBy(p => Path(p.transform), StringComparer.Ordinal))
 		{
 			text.AppendLine("[" + panel.name + "]");
-			foreach (UILabel label in labels.Where(l => OwnPanel(l.transform) == panel && !string.IsNullOrEmpty(l.text)).OrderBy(l => Path(l.transform), StringComparer.Ordinal))
-			{
-				text.AppendLine("  " + label.name + ": " + label.text);
-			}
+			Labels(text, labels.Where(l => OwnPanel(l.transform) == panel));
 		}
+		// Messages shown outside any panel (wave and level names), while visible.
+		Labels(text, labels.Where(l => OwnPanel(l.transform) == null && l.alpha > 0f));
 		return text.ToString();
+	}
+
+	static void Labels(StringBuilder text, IEnumerable<UILabel> labels)
+	{
+		foreach (UILabel label in labels.Where(l => !string.IsNullOrEmpty(l.text)).OrderBy(l => Path(l.transform), StringComparer.Ordinal))
+		{
+			text.AppendLine("  " + label.name + ": " + label.text);
+		}
 	}
 
 	static UIPanel OwnPanel(Transform t)
@@ -193,33 +211,48 @@ public static class Game
 	/// </summary>
 	public static void LoadLevel(int level)
 	{
-		WaveManager.globalGameplayData = Levels.Data(level);
-		WaveManager.nextGlobalGameplayData = level < Levels.Count ? Levels.Data(level + 1) : null;
+		WaveManager.globalGameplayData = Levels.Load(level);
+		WaveManager.nextGlobalGameplayData = level < Levels.Count ? Levels.Load(level + 1) : null;
 		EngineHost.LoadScene(Levels.SceneName(level));
 	}
 
+	static Dictionary<FieldInfo, object> initialStatics;
+
 	/// <summary>
-	/// The game's statics as a new process has them (tests run many starts in one process): each type's
-	/// static fields cleared and its static initializer run again; singletons forgotten.
+	/// The game's statics as a new process has them (tests run many starts in one process): the values the static
+	/// initializers gave, noted at the first start, are put back; singletons are forgotten.
 	/// </summary>
 	static void ResetStatics()
 	{
+		bool first = initialStatics == null;
+		if (first)
+		{
+			initialStatics = new Dictionary<FieldInfo, object>();
+		}
 		foreach (Type type in typeof(GameManager).Assembly.GetTypes())
 		{
 			if (type.ContainsGenericParameters)
 			{
 				continue;
 			}
+			if (first)
+			{
+				System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+			}
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
-				if (!field.IsLiteral && !field.IsInitOnly)
+				if (field.IsLiteral || field.IsInitOnly)
 				{
-					field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+					continue;
 				}
-			}
-			if (type.TypeInitializer != null)
-			{
-				type.TypeInitializer.Invoke(null, null);
+				if (first)
+				{
+					initialStatics[field] = field.GetValue(null);
+				}
+				else
+				{
+					field.SetValue(null, initialStatics[field]);
+				}
 			}
 			for (Type b = type.BaseType; b != null; b = b.BaseType)
 			{

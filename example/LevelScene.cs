@@ -14,8 +14,8 @@ public static class LevelScene
 		Make.New<WaveManager>("WaveManager").gameplayDataFileName = Levels.FileName(level);
 		Make.New<PrefabManager>("PrefabManager");
 		Make.New<BulletManager>("BulletManager");
-		Make.New<HeroManager>("HeroManager");
 		Make.New<Snake>("Snake");
+		Make.New<HeroManager>("HeroManager");
 		Make.New<UserInput>("UserInput");
 		Make.New<LightingManager>("LightingManager");
 		Make.New<BlobShadowRenderer>("BlobShadowRenderer");
@@ -37,7 +37,8 @@ public static class LevelScene
 	}
 
 	/// <summary>
-	/// Ground (tagged Ground, just below y = 0) and four walls (tagged Wall) around it.
+	/// Ground (tagged Ground, just below y = 0, with the floor reflection), four walls (tagged Wall) around it, and
+	/// the high-quality-only decorations the quality setting switches.
 	/// </summary>
 	static void Arena()
 	{
@@ -45,6 +46,7 @@ public static class LevelScene
 		ground.transform.position = new Vector3(0f, -0.51f, 0f);
 		Make.Add<BoxCollider>(ground).size = new Vector3(ArenaHalfSize * 2f + 4f, 1f, ArenaHalfSize * 2f + 4f);
 		Make.Add<FloorReflection>(ground);
+		Make.New("Decorations", null, "HighQuality");
 
 		for (int i = 0; i < 4; i++)
 		{
@@ -77,7 +79,7 @@ public static class LevelScene
 		pause.zzzCountLabel = Make.Label("EnergyCount", pause.transform);
 		pause.restartButton = Scenes.CurrencyButton("RestartButton", pause.transform, true, false);
 		pause.buffPurchaseButton = Scenes.CurrencyButton("BuffPurchaseButton", pause.transform, false, true);
-		pause.purchaseConfirmationPanel = Scenes.Panel<PurchaseConfirmationDialoguePanel>("PurchaseConfirmationPanel", pause.transform);
+		pause.purchaseConfirmationPanel = Scenes.Panel<PurchaseConfirmationDialoguePanel>("BuffPurchaseConfirmationPanel", h);
 		hud.pausePanel = pause;
 
 		GameOverPanel gameOver = Scenes.Panel<GameOverPanel>("GameOverPanel", h);
@@ -103,6 +105,16 @@ public static class LevelScene
 		LevelStatsSection stats = Make.New<LevelStatsSection>("LevelStatsSection", complete.transform);
 		stats.levelCompletePanel = complete;
 		stats.betComponent = Make.New<BetStatComponent>("BetComponent", stats.transform).gameObject;
+		stats.ghostGrid = Make.New<StatGhostGrid>("GhostGrid", stats.transform);
+		Make.Add<UIGrid>(stats.ghostGrid.gameObject);
+		stats.ghostGrid.ghostSprite = Make.New<UISprite>("Ghost", stats.ghostGrid.transform).gameObject;
+		UnlockComponent unlock = Make.New<UnlockComponent>("UnlockComponent", stats.transform);
+		unlock.lockObject = Make.New<UIWidget>("Lock", unlock.transform).gameObject;
+		unlock.coverSprite = Make.New<UISprite>("Cover", unlock.transform).gameObject;
+		unlock.baseSprite = Make.New<UITexture>("Portrait", unlock.transform).gameObject;
+		unlock.lightRays = Make.New<UITexture>("LightRays", unlock.transform).gameObject;
+		stats.unlockComponent = unlock;
+		stats.unlockComponentGO = unlock.gameObject;
 		complete.levelStatsSection = stats;
 		hud.levelCompletePanel = complete;
 

@@ -27,6 +27,14 @@ public static class Levels
 		return EngineHost.CreateTextAsset(FileName(level), Data(level).Save());
 	}
 
+	/// <summary>
+	/// The level as the game reads it from its file (prefabs resolved from Resources).
+	/// </summary>
+	public static GameplayData Load(int level)
+	{
+		return GameplayData.Load(Data(level).Save());
+	}
+
 	public static GameplayData Data(int level)
 	{
 		GameplayData data = new GameplayData();

@@ -6,7 +6,7 @@
 //   wait <seconds>                     let time pass
 //   screen                             print the active panels and their label texts
 //   scene                              print the loaded scene
-//   quit
+//   quit                               (the app closes, as when the game quits itself)
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -15,8 +15,9 @@ public static class Program
 {
 	public static int Main()
 	{
-		Game.Start();
-		Game.RunUntil(() => GameObject.Find("PublisherLogo") != null, 1f);
+		// A new process: the engine is fresh and PlayerPrefs keep the last run's save.
+		Game.Start(false);
+		Game.RunUntil(() => GameObject.Find("PublisherLogo") != null && GameObject.Find("StudioLogo") == null, 2f);
 		Console.Write(Game.Screen());
 		if (!Game.RunUntil(Game.MainMenuUp, 60f))
 		{
@@ -28,7 +29,7 @@ public static class Program
 		Console.Write(Game.Screen());
 
 		string line;
-		while ((line = Console.ReadLine()) != null)
+		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 		{
 			string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0)
@@ -47,6 +48,12 @@ public static class Program
 				Console.WriteLine("? " + e.Message);
 			}
 		}
+		// The app closes (unless the game closed it): OnApplicationQuit, saved prefs.
+		if (!EngineHost.QuitRequested)
+		{
+			Application.Quit();
+		}
+		PlayerPrefs.Save();
 		return 0;
 	}
 

@@ -22,7 +22,7 @@ public static class Scenes
 			languageButton = Make.Prefab("LanguageButton");
 			LanguageButton button = Make.Add<LanguageButton>(languageButton);
 			Make.New<UISprite>("Background", languageButton.transform);
-			Toggle(languageButton, button.ChangeValue);
+			Toggle(languageButton, button, "ChangeValue");
 		});
 		EngineHost.RegisterScene(Boot, () => Make.Build(BuildBoot));
 		EngineHost.RegisterScene(MainMenu, () => Make.Build(BuildMainMenu));
@@ -51,6 +51,12 @@ public static class Scenes
 		{
 			Make.Add(bundle, service);
 		}
+		FPSManager fps = bundle.GetComponent<FPSManager>();
+		fps.FPSRegularColor = Color.green;
+		fps.FPSCautionTreshold = 30f;
+		fps.FPSCautionColor = Color.yellow;
+		fps.FPSWarningTreshold = 20f;
+		fps.FPSWarningColor = Color.red;
 		return bundle;
 	}
 
@@ -76,8 +82,6 @@ public static class Scenes
 	{
 		UIRoot root = Make.New<UIRoot>("UI Root");
 		root.gameObject.layer = LayerMask.NameToLayer("UI");
-		root.manualWidth = Screen.width;
-		root.manualHeight = Screen.height;
 		GameObject camera = Make.New("UICamera", root.transform);
 		Make.Add<Camera>(camera);
 		Make.Add<UICamera>(camera);
@@ -94,6 +98,10 @@ public static class Scenes
 		return Make.Add<T>(camera);
 	}
 
+	/// <summary>
+	/// A GUI panel (with its UIPanel). Panels and dialogs are siblings under their manager, not nested in other
+	/// panels: each hides itself in Start, which a panel inside an already hidden one would never get to.
+	/// </summary>
 	public static T Panel<T>(string name, Transform parent) where T : GUIPanelBase
 	{
 		return Make.New<T>(name, parent);
@@ -120,13 +128,13 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// A toggle whose change goes to handler, as the inspector wires UIToggle.onChange.
+	/// A toggle (tap it with OnClick) whose change calls target's method, as the inspector binds UIToggle.onChange.
 	/// </summary>
-	public static UIToggle Toggle(GameObject go, Action<bool> handler)
+	public static UIToggle Toggle(GameObject go, MonoBehaviour target, string method)
 	{
 		UIToggle toggle = Make.Add<UIToggle>(go);
 		Make.Add<BoxCollider>(go);
-		EventDelegate.Add(toggle.onChange, () => handler(UIToggle.current.value));
+		toggle.onChange.Add(new EventDelegate(target, method));
 		return toggle;
 	}
 
@@ -143,31 +151,31 @@ public static class Scenes
 			tab.storePanel = store;
 			tab.storeSection = section;
 			tab.storeTabButton = Make.New<StoreTabButton>("TabButton", tab.transform);
-			UIToggle toggle = Toggle(tab.gameObject, tab.OnValueChange);
+			UIToggle toggle = Toggle(tab.gameObject, tab, "OnValueChange");
 			toggle.group = 7;
 		}
 
 		LargeItemView large = Panel<LargeItemView>("LargeItemView", store.transform);
-		large.storeItemDisplayGrid = Make.New<UIGrid>("Grid", large.transform);
 		large.scrollView = Make.New<UIScrollView>("ScrollView", large.transform);
+		large.storeItemDisplayGrid = Make.New<UIGrid>("Grid", large.scrollView.transform);
 		large.storeItemDisplay = largeTile;
 		store.largeItemStatsView = large;
 
 		CharacterItemView character = Panel<CharacterItemView>("CharacterItemView", store.transform);
 		character.storePanel = store;
-		character.storeItemDisplayGrid = Make.New<UIGrid>("Grid", character.transform);
+		character.storeItemDisplayGrid = Make.New<UIGrid>("Grid", Make.New<UIScrollView>("ScrollView", character.transform).transform);
 		character.storeItemDisplay = smallTile;
 		character.cantMakeLeaderButton = Make.New<ButtonBase>("CantMakeLeaderButton", character.transform).gameObject;
 		Make.Add<BoxCollider>(character.cantMakeLeaderButton);
 		store.characterItemView = character;
 
 		store.purchaseButton = CurrencyButton("PurchaseButton", store.transform, false, true).gameObject;
-		store.purchaseConfirmationDialogue = Panel<PurchaseConfirmationDialoguePanel>("PurchaseConfirmationPanel", store.transform);
+		store.purchaseConfirmationDialogue = Panel<PurchaseConfirmationDialoguePanel>("StorePurchaseConfirmationPanel", parent);
 		return store;
 	}
 
 	/// <summary>
-	/// A store tile template (a prefab, as the views instantiate it): tap it with OnToggleSelect.
+	/// A store tile template (a prefab the views instantiate; a tile is tapped with OnClick, its toggle).
 	/// </summary>
 	static GameObject ItemDisplay<T>(string name) where T : LargeItemDisplay
 	{
@@ -175,7 +183,7 @@ public static class Scenes
 		Make.Add<T>(tile);
 		Make.Add<UIDragScrollView>(tile);
 		T display = tile.GetComponent<T>();
-		Toggle(tile, display.OnToggleSelect);
+		Toggle(tile, display, "OnToggleSelect");
 		return tile;
 	}
 
@@ -262,8 +270,8 @@ public static class Scenes
 		gui.mainMenuPanel = mainMenu;
 
 		LevelSelectPanel levelSelect = Panel<LevelSelectPanel>("LevelSelectPanel", g);
-		levelSelect.levelInfoPanel = LevelInfo(levelSelect.transform);
-		levelSelect.notEnoghEnergyPanel = Panel<NotEnoughEnergyPanel>("NotEnoughEnergyPanel", levelSelect.transform);
+		levelSelect.levelInfoPanel = LevelInfo(g);
+		levelSelect.notEnoghEnergyPanel = Panel<NotEnoughEnergyPanel>("NotEnoughEnergyPanel", g);
 		levelSelect.notEnoghEnergyPanel.dontShowAgainToggle = Make.New<UIToggle>("DontShowAgainToggle", levelSelect.notEnoghEnergyPanel.transform);
 		gui.levelSelectPanel = levelSelect;
 		Jukebox(ui.GetComponentInChildren<UICamera>());
@@ -303,7 +311,7 @@ public static class Scenes
 		info.starSection = Stars(info.transform);
 		info.playButton = CurrencyButton("PlayButton", info.transform, true, false);
 		info.buffPurchaseButton = CurrencyButton("BuffPurchaseButton", info.transform, false, true);
-		info.purchaseConfirmationPanel = Panel<PurchaseConfirmationDialoguePanel>("PurchaseConfirmationPanel", info.transform);
+		info.purchaseConfirmationPanel = Panel<PurchaseConfirmationDialoguePanel>("BuffPurchaseConfirmationPanel", parent);
 		return info;
 	}
 
@@ -317,7 +325,7 @@ public static class Scenes
 		jukebox.islandsRoot = Make.New("Islands", jukebox.transform).transform;
 		jukebox.levelNamesRoot = Make.New<UIGrid>("LevelNames", uiCamera.transform).transform;
 		Island island = Make.New<Island>("Island01", jukebox.islandsRoot);
-		island.nameKey = "ISLAND_SCHOOL_NAME";
+		island.nameKey = "ISLAND_1_NAME";
 		for (int level = 1; level <= Levels.Count; level++)
 		{
 			LevelButton button = Make.New<LevelButton>(string.Format("LevelButton{0:00}", level), island.transform);
@@ -344,32 +352,32 @@ public static class Scenes
 	{
 		SettingsPanel settings = Panel<SettingsPanel>("SettingsPanel", parent);
 		Transform s = settings.transform;
-		settings.musicToggle = Toggle(Make.New("MusicToggle", s), settings.SetMusicVolume);
-		settings.sfxToggle = Toggle(Make.New("SFXToggle", s), settings.SetSFXVolume);
-		settings.fbLoginToggle = Toggle(Make.New("FacebookToggle", s), settings.SetFacebookLogin);
-		settings.gameServiceToggle = Toggle(Make.New("GameServiceToggle", s), settings.SetGameServiceLogin);
+		settings.musicToggle = Toggle(Make.New("MusicToggle", s), settings, "SetMusicVolume");
+		settings.sfxToggle = Toggle(Make.New("SFXToggle", s), settings, "SetSFXVolume");
+		settings.fbLoginToggle = Toggle(Make.New("FacebookToggle", s), settings, "SetFacebookLogin");
+		settings.gameServiceToggle = Toggle(Make.New("GameServiceToggle", s), settings, "SetGameServiceLogin");
 		for (int i = 0; i < 3; i++)
 		{
 			Make.New<UISprite>("Sprite" + i, settings.gameServiceToggle.transform);
 		}
-		settings.hiDefeffects = Toggle(Make.New("EffectsToggle", s), on => settings.OnEffectsChanged());
+		settings.hiDefeffects = Toggle(Make.New("EffectsToggle", s), settings, "OnEffectsChanged");
 		settings.languageLabel = Make.Label("LanguageLabel", s);
 		settings.currentLanguageLabel = Make.Label("CurrentLanguageLabel", s);
 
-		ResetConfirmationPanel reset = Panel<ResetConfirmationPanel>("ResetConfirmationPanel", s);
+		ResetConfirmationPanel reset = Panel<ResetConfirmationPanel>("ResetConfirmationPanel", parent);
 		reset.settingsPanel = settings;
 		settings.resetConfirmationPanel = reset.GetComponent<UIPanel>();
 		settings.creditsPanel = Panel<CreditsPanel>("CreditsPanel", parent);
 
-		LanguageSelectPanel languages = Panel<LanguageSelectPanel>("LanguageSelectPanel", s);
+		LanguageSelectPanel languages = Panel<LanguageSelectPanel>("LanguageSelectPanel", parent);
 		languages.settingsPanel = settings;
 		languages.buttonGrid = Make.New<UIGrid>("ButtonGrid", languages.transform).gameObject;
 		languages.languageButton = languageButton;
 		settings.languageSelectPanel = languages;
 
-		LinkDevicesPanel link = Panel<LinkDevicesPanel>("LinkDevicesPanel", s);
-		link.getCodePanel = Panel<LinkDevicesGetCodePanel>("LinkDevicesGetCodePanel", link.transform);
-		LnikDevicesSetCodePanel setCode = Panel<LnikDevicesSetCodePanel>("LinkDevicesSetCodePanel", link.transform);
+		LinkDevicesPanel link = Panel<LinkDevicesPanel>("LinkDevicesPanel", parent);
+		link.getCodePanel = Panel<LinkDevicesGetCodePanel>("LinkDevicesGetCodePanel", parent);
+		LnikDevicesSetCodePanel setCode = Panel<LnikDevicesSetCodePanel>("LinkDevicesSetCodePanel", parent);
 		setCode.settingsPanel = settings;
 		setCode.codeInput = Make.New<UIInput>("CodeInput", setCode.transform);
 		setCode.codeInput.label = Make.Label("CodeLabel", setCode.codeInput.transform);

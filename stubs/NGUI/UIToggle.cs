@@ -7,6 +7,7 @@ using UnityEngine;
 /// A handler bound to a control, as a scene binds it: a method of a behaviour, called with the
 /// control's new value if it takes one argument, else with none.
 /// </summary>
+[System.Serializable]
 public class EventDelegate
 {
 	public MonoBehaviour target;

@@ -41,7 +41,6 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public float dopplerLevel { get; set; } = 1f;
 		public AudioRolloffMode rolloffMode { get; set; }
 		public float minDistance { get; set; } = 1f;

@@ -29,20 +29,10 @@ namespace UnityEngine
 			return s_Down.Contains(key);
 		}
 
-		public static bool GetKey(KeyCode key)
-		{
-			return s_Down.Contains(key);
-		}
-
 		public static float GetAxis(string axisName)
 		{
 			float v;
 			return s_Axes.TryGetValue(axisName, out v) ? v : 0f;
-		}
-
-		public static float GetAxisRaw(string axisName)
-		{
-			return GetAxis(axisName);
 		}
 
 		internal static void HostPress(KeyCode key)

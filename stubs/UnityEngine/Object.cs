@@ -377,7 +377,7 @@ namespace UnityEngine
 					{
 						bool kept = IsEngine(t) || !f.IsNotSerialized && !f.IsInitOnly
 							&& (f.IsPublic || f.IsDefined(typeof(SerializeField), false) || f.Name.EndsWith("k__BackingField", StringComparison.Ordinal));
-						if (kept && IsSerializable(f.FieldType))
+						if (kept && (IsSerializable(f.FieldType) || IsEngine(t) && f.FieldType.IsValueType))
 						{
 							list.Add(f);
 						}
@@ -439,7 +439,7 @@ namespace UnityEngine
 				return map.TryGetValue(o, out mapped) ? mapped : o;
 			}
 			Type t = value.GetType();
-			if (t.IsPrimitive || t.IsEnum || value is string || t.IsValueType && IsEngine(t))
+			if (t.IsPrimitive || t.IsEnum || value is string || t.IsValueType && (IsEngine(t) || !IsSerializable(t)))
 			{
 				return value;
 			}

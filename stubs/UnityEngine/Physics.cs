@@ -53,19 +53,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-		{
-			hitInfo = new RaycastHit();
-			Vector3 normal;
-			float d = bounds.Cast(ray, out normal);
-			if (d < 0f || d > distance)
-			{
-				return false;
-			}
-			hitInfo = Physics.Hit(this, ray, d, normal);
-			return true;
-		}
-
 		internal bool Live
 		{
 			get { return this != null && enabled && gameObject.activeInHierarchy; }
@@ -83,15 +70,6 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity { get; set; }
-		public Vector3 angularVelocity { get; set; }
-		public bool isKinematic { get; set; }
-		public bool useGravity { get; set; } = true;
-		public float mass { get; set; } = 1f;
-
-		public void AddForce(Vector3 force)
-		{
-		}
-
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
 		}
@@ -109,13 +87,9 @@ namespace UnityEngine
 	{
 		internal Vector3 m_Point;
 		internal Vector3 m_Normal;
-		internal Collider m_This;
-		internal Collider m_Other;
 
 		public Vector3 point { get { return m_Point; } }
 		public Vector3 normal { get { return m_Normal; } }
-		public Collider thisCollider { get { return m_This; } }
-		public Collider otherCollider { get { return m_Other; } }
 	}
 
 	// What one side of a contact receives: everything describes the other side.
@@ -127,8 +101,6 @@ namespace UnityEngine
 
 		public Collider collider { get { return m_Collider; } }
 		public Rigidbody rigidbody { get { return m_Collider.attachedRigidbody; } }
-		public GameObject gameObject { get { return m_Collider.gameObject; } }
-		public Transform transform { get { return m_Collider.transform; } }
 		public ContactPoint[] contacts { get { return m_Contacts; } }
 		public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
 	}
@@ -237,7 +209,7 @@ namespace UnityEngine
 				arg = new Collision
 				{
 					m_Collider = other,
-					m_Contacts = new[] { new ContactPoint { m_Point = point, m_Normal = normal == Vector3.zero ? Vector3.up : normal, m_This = self, m_Other = other } },
+					m_Contacts = new[] { new ContactPoint { m_Point = point, m_Normal = normal == Vector3.zero ? Vector3.up : normal} },
 					m_RelativeVelocity = (rs != null ? rs.velocity : Vector3.zero) - (ro != null ? ro.velocity : Vector3.zero)
 				};
 			}
@@ -249,7 +221,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static RaycastHit Hit(Collider c, Ray ray, float distance, Vector3 normal)
+		static RaycastHit Hit(Collider c, Ray ray, float distance, Vector3 normal)
 		{
 			return new RaycastHit { m_Collider = c, m_Distance = distance, m_Point = ray.GetPoint(distance), m_Normal = normal };
 		}

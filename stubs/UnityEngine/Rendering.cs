@@ -74,7 +74,6 @@ namespace UnityEngine
 		}
 
 		public Shader shader { get; set; }
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
 		T Get<T>(string name)
@@ -157,10 +156,7 @@ namespace UnityEngine
 		{
 			this.width = width;
 			this.height = height;
-			this.format = format;
 		}
-
-		public TextureFormat format { get; private set; }
 
 		public void ReadPixels(Rect source, int destX, int destY)
 		{
@@ -227,6 +223,5 @@ namespace UnityEngine
 		public LightType type { get; set; } = LightType.Point;
 		public float intensity { get; set; } = 1f;
 		public int cullingMask { get; set; } = -1;
-		public Color color { get; set; } = Color.white;
 	}
 }
