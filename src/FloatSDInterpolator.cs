@@ -20,7 +20,7 @@ public class FloatSDInterpolator : SDInterpolatorBase
 	public float targetValue;
 
 	// dampening
-	float velocity;
+	protected float velocity;
 
 	public override void Update()
 	{
