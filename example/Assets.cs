@@ -46,6 +46,7 @@ public static class Assets
 				Make.Add<Candy>(Pickup("Prefabs/Collectables/Candy" + (value == 1 ? "" : value.ToString()), "Candy")).value = value;
 			}
 			Make.Add<Zzz>(Pickup("Prefabs/Collectables/Energy", "Zzz")).value = 1;
+			Make.Add<Treasure>(Pickup("Prefabs/Collectables/Treasure", "Treasure"));
 			Butterfly();
 
 			GameObject points = Pooled("Prefabs/GUI/Points Label", null);
@@ -162,8 +163,10 @@ public static class Assets
 		GameObject go = Asset(path);
 		if (melee)
 		{
-			// The swing's reach: the hero spins its weapon round once when an enemy is within range.
-			Make.Add<BoxCollider>(go).size = new Vector3(5f, 2f, 5f);
+			// A stick (local up): held tilted forward, level during the swing that spins it round once.
+			BoxCollider stick = Make.Add<BoxCollider>(go);
+			stick.center = new Vector3(0f, 1.25f, 0f);
+			stick.size = new Vector3(0.4f, 2.5f, 0.4f);
 			go.tag = "MeleeWeapon";
 			Make.Add<Constrain>(go);
 			Make.Add<MeleeWeapon>(go);
@@ -206,6 +209,7 @@ public static class Assets
 		T character = Make.Add<T>(go);
 		character.modelTransform = model.transform;
 		character.weaponPivot = Make.New("WeaponPivot", model.transform).transform;
+		character.weaponPivot.localPosition = Vector3.up;
 		character.healthBarPivot = Make.New("HealthBarPivot", go.transform).transform;
 		character.spineBone = Make.New("Spine", model.transform).transform;
 		character.statesAnimInfo = new CharacterBase.StatesAnimInfo { movementSpeed = 3f, turnSpeed = 5f };
@@ -218,6 +222,7 @@ public static class Assets
 		Hero hero = Character<Hero>(go, "Hero");
 		hero.heroID = id;
 		hero.heroName = name;
+		hero.heroLevel = 1;
 		hero.classHeroStats = new Hero.ClassHeroStats { characterClass = heroClass, classLevelValues = new List<float> { 1f, 2f, 3f, 4f } };
 		hero.stats = Enumerable.Range(0, 3).Select(level => new CharacterBase.Stats { baseHealth = 10 + 5 * level, baseAttackPower = 2 + level, baseAttackRange = 3f, baseAttackRate = 1f, baseSpeed = 6f }).ToArray();
 		hero.spawnEffect = Resources.Load<PoolManaged>("Prefabs/Particle Effects/Character Spawn");

@@ -14,8 +14,9 @@ public static class Game
 	/// Starts the game as a new run of the app: the scene table, assets and servers registered, then the boot scene.
 	/// With resetEngine (for tests, many runs in one process) first a fresh install: engine reset (PlayerPrefs
 	/// cleared), game statics as at process start, and, unless keepServerData, the save server emptied.
+	/// Offline: the stand-in servers are not registered (every request fails, as with no network).
 	/// </summary>
-	public static void Start(bool resetEngine = true, bool keepServerData = false)
+	public static void Start(bool resetEngine = true, bool keepServerData = false, bool offline = false)
 	{
 		if (resetEngine)
 		{
@@ -26,8 +27,11 @@ public static class Game
 				ContentApiServer.Clear();
 			}
 		}
-		EngineHost.RegisterServer(ContentApiServer.Host, ContentApiServer.Handle);
-		EngineHost.RegisterServer(VersioningServer.Host, VersioningServer.Handle);
+		if (!offline)
+		{
+			EngineHost.RegisterServer(ContentApiServer.Host, ContentApiServer.Handle);
+			EngineHost.RegisterServer(VersioningServer.Host, VersioningServer.Handle);
+		}
 		Assets.Register();
 		Scenes.Register();
 		EngineHost.LoadScene(Scenes.Boot);
@@ -141,6 +145,27 @@ public static class Game
 	{
 		EngineHost.PressKey(key);
 		EngineHost.Step();
+	}
+
+	/// <summary>
+	/// A finger on the game area (no widget under it, so NGUI hands it to UICamera.fallThrough): down at from,
+	/// dragged to to, lifted; a frame each. A tap when from and to are the same point. False outside a level.
+	/// </summary>
+	public static bool Swipe(Vector2 from, Vector2 to)
+	{
+		if (UICamera.fallThrough == null)
+		{
+			return false;
+		}
+		UICamera.lastTouchPosition = from;
+		UICamera.fallThrough.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		EngineHost.Step();
+		UICamera.lastTouchPosition = to;
+		UICamera.fallThrough.SendMessage("OnDrag", to - from, SendMessageOptions.DontRequireReceiver);
+		EngineHost.Step();
+		UICamera.fallThrough.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		EngineHost.Step();
+		return true;
 	}
 
 	public static void Axis(string axis, float value)

@@ -19,6 +19,7 @@ public static class LevelScene
 		Make.New<UserInput>("UserInput");
 		Make.New<LightingManager>("LightingManager");
 		Make.New<BlobShadowRenderer>("BlobShadowRenderer");
+		Make.New<EditorTempManagers>("EditorTempManagers");
 
 		GameCamera camera = Scenes.MainCamera<GameCamera>("GameCamera");
 		camera.transform.position = new Vector3(0f, 16f, -9f);
@@ -37,8 +38,8 @@ public static class LevelScene
 	}
 
 	/// <summary>
-	/// Ground (tagged Ground, just below y = 0, with the floor reflection), four walls (tagged Wall) around it, and
-	/// the high-quality-only decorations the quality setting switches.
+	/// Ground (tagged Ground, just below y = 0, with the floor reflection), four walls (tagged Wall) around it, a hazard
+	/// (tagged Hazard) off the start line, and the high-quality-only decorations the quality setting switches.
 	/// </summary>
 	static void Arena()
 	{
@@ -47,6 +48,10 @@ public static class LevelScene
 		Make.Add<BoxCollider>(ground).size = new Vector3(ArenaHalfSize * 2f + 4f, 1f, ArenaHalfSize * 2f + 4f);
 		Make.Add<FloorReflection>(ground);
 		Make.New("Decorations", null, "HighQuality");
+		GameObject hazard = Make.New("Hazard", null, "Hazard");
+		hazard.transform.position = new Vector3(-6f, 0f, 8f);
+		Make.Add<BoxCollider>(hazard).center = Vector3.up * 0.5f;
+		Make.Add<StaticHazard>(hazard);
 
 		for (int i = 0; i < 4; i++)
 		{

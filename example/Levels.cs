@@ -1,10 +1,10 @@
-// The two small levels the host ships, made with the game's own GameplayData classes and saved with GameplayData.Save,
-// as the level editor would write them.
+// The three small levels the host ships (the third costs energy and skips betting), made with the game's own
+// GameplayData classes and saved with GameplayData.Save, as the level editor would write them.
 using UnityEngine;
 
 public static class Levels
 {
-	public const int Count = 2;
+	public const int Count = 3;
 
 	public static string SceneName(int level)
 	{
@@ -54,7 +54,8 @@ public static class Levels
 			twoStarScore = 400 * level,
 			threeStarScore = 600 * level,
 			autoFillScores = false,
-			maxBetPalCount = 20
+			maxBetPalCount = 20,
+			skipBetting = level == 3
 		};
 
 		// Wave 1: two pals to collect, candy, one enemy standing guard.
@@ -68,12 +69,14 @@ public static class Levels
 		Element(first, Assets.EnemyPath, 2, 1, 0, ESpawnMessage.Idle);
 		data.waves.Add(first);
 
-		// Wave 2: one more pal and enemies (more on level 2), energy.
+		// Wave 2: one more pal and enemies (more on level 2), energy, a treasure and a magnet.
 		GameplayData.Wave second = Wave("Wave 2");
 		Spawner(second, "Pals", new Vector3(-4f, 0f, -4f), 1.5f);
 		Spawner(second, "Enemies", new Vector3(5f, 0f, -5f), 2f);
 		Element(second, Assets.PalSpawnerPath, 0, 1, 0, ESpawnMessage.Idle);
 		Element(second, "Prefabs/Collectables/Energy", 0, 1, 0);
+		Element(second, "Prefabs/Collectables/Treasure", 0, 1, 0);
+		Element(second, "Store/Buffs/Magnet/MagnetDrop", 0, 1, 0);
 		Element(second, Assets.EnemyPath, 1, level, level - 1, ESpawnMessage.Idle);
 		data.waves.Add(second);
 		return data;

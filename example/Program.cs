@@ -1,14 +1,17 @@
 // The host program: starts the game at its boot scene (splash, then the main menu) and reads commands from standard
 // input, one a line:
 //   tap <objectName> <handler> [arg]   SendMessage of the handler to the named active object (arg: bool/int/float/string)
+//   type <inputName> [text]            the text typed into the named UIInput
 //   press <KeyCode>                    key down for one frame (e.g. press Escape)
 //   axis <name> <value>                hold an input axis (Horizontal, Vertical)
+//   swipe <x0> <y0> <x1> <y1>          a finger on the game area, screen pixels (a tap when both points match)
 //   wait <seconds>                     let time pass
 //   screen                             print the active panels and their label texts
 //   scene                              print the loaded scene
 //   quit                               (the app closes, as when the game quits itself)
 using System;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 public static class Program
@@ -67,11 +70,27 @@ public static class Program
 					Console.WriteLine("? no active object " + (words.Length > 1 ? words[1] : "(name missing)"));
 				}
 				break;
+			case "type":
+				GameObject field = Game.Find(words[1]);
+				if (field == null || field.GetComponent<UIInput>() == null)
+				{
+					Console.WriteLine("? no active input " + words[1]);
+					break;
+				}
+				field.GetComponent<UIInput>().label.text = string.Join(" ", words, 2, words.Length - 2);
+				break;
 			case "press":
 				Game.Press((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
 				break;
 			case "axis":
 				Game.Axis(words[1], float.Parse(words[2], CultureInfo.InvariantCulture));
+				break;
+			case "swipe":
+				float[] p = words.Skip(1).Take(4).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
+				if (!Game.Swipe(new Vector2(p[0], p[1]), new Vector2(p[2], p[3])))
+				{
+					Console.WriteLine("? no game area here");
+				}
 				break;
 			case "wait":
 				Game.Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
@@ -85,7 +104,7 @@ public static class Program
 			case "quit":
 				return false;
 			default:
-				Console.WriteLine("? commands: tap <object> <handler> [arg], press <KeyCode>, axis <name> <value>, wait <seconds>, screen, scene, quit");
+				Console.WriteLine("? commands: tap <object> <handler> [arg], type <input> [text], press <KeyCode>, axis <name> <value>, swipe <x0> <y0> <x1> <y1>, wait <seconds>, screen, scene, quit");
 				break;
 		}
 		return true;

@@ -32,6 +32,14 @@ public static class Scenes
 			int number = level;
 			EngineHost.RegisterScene(Levels.SceneName(level), () => Make.Build(() => LevelScene.Build(number)));
 		}
+		// The developer's test menu and the scenes its buttons load (two of them carry a script).
+		EngineHost.RegisterScene("TestMenu", () => Make.Build(() => Make.New<TestMenu>("TestMenu")));
+		EngineHost.RegisterScene("FacebookTest", () => Make.Build(() => Make.New<FacebookTest>("FacebookTest")));
+		EngineHost.RegisterScene("TwitterSMSTest", () => Make.Build(() => Make.New<TwitterSMSTest>("TwitterSMSTest")));
+		foreach (string plain in new[] { "AdColonyTest", "ChartboostTest", "FlurryTest", "UniWebViewTest" })
+		{
+			EngineHost.RegisterScene(plain, () => { });
+		}
 	}
 
 	#region Shared parts
@@ -166,6 +174,13 @@ public static class Scenes
 		character.storeItemDisplayGrid = Make.New<UIGrid>("Grid", Make.New<UIScrollView>("ScrollView", character.transform).transform);
 		character.storeItemDisplay = smallTile;
 		character.cantMakeLeaderButton = Make.New<ButtonBase>("CantMakeLeaderButton", character.transform).gameObject;
+		// The locked pal's section holds its texts.
+		character.lockedHeroSection = Make.New("LockedHeroSection", character.transform);
+		character.lockedSectionTable = Make.New<UITable>("Table", character.lockedHeroSection.transform);
+		character.lockedLabel = Make.Label("lockedLabel", character.lockedSectionTable.transform);
+		character.completeLevelLabel = Make.Label("completeLevelLabel", character.lockedSectionTable.transform);
+		character.buyWithLabel = Make.Label("buyWithLabel", character.lockedSectionTable.transform);
+		character.unlockPrice = Make.Label("unlockPrice", character.lockedSectionTable.transform);
 		Make.Add<BoxCollider>(character.cantMakeLeaderButton);
 		store.characterItemView = character;
 
@@ -183,6 +198,15 @@ public static class Scenes
 		Make.Add<T>(tile);
 		Make.Add<UIDragScrollView>(tile);
 		T display = tile.GetComponent<T>();
+		// Each status text sits in the section that shows it.
+		display.candyPriceSection = Make.New("CandyPriceSection", tile.transform);
+		display.candyPriceLabel = Make.Label("candyPriceLabel", display.candyPriceSection.transform);
+		display.multiUseSection = Make.New("MultiUseSection", tile.transform);
+		display.multiuseLabel = Make.Label("multiuseLabel", display.multiUseSection.transform);
+		display.damageStatSection = Make.New("DamageStatSection", tile.transform);
+		display.damageStatLabel = Make.Label("damageStatLabel", display.damageStatSection.transform);
+		display.discountBadge = Make.New("DiscountBadge", tile.transform);
+		display.discountLabel = Make.Label("discountLabel", display.discountBadge.transform);
 		Toggle(tile, display, "OnToggleSelect");
 		return tile;
 	}
@@ -273,6 +297,9 @@ public static class Scenes
 		levelSelect.levelInfoPanel = LevelInfo(g);
 		levelSelect.notEnoghEnergyPanel = Panel<NotEnoughEnergyPanel>("NotEnoughEnergyPanel", g);
 		levelSelect.notEnoghEnergyPanel.dontShowAgainToggle = Make.New<UIToggle>("DontShowAgainToggle", levelSelect.notEnoghEnergyPanel.transform);
+		// The warning's own message box, shown with it.
+		levelSelect.notEnoghEnergyPanel.alertPanel = Panel<AlertPanel>("Alert", levelSelect.notEnoghEnergyPanel.transform);
+		levelSelect.notEnoghEnergyPanel.alertPanel.deactivateAtStart = false;
 		gui.levelSelectPanel = levelSelect;
 		Jukebox(ui.GetComponentInChildren<UICamera>());
 
@@ -366,8 +393,16 @@ public static class Scenes
 
 		ResetConfirmationPanel reset = Panel<ResetConfirmationPanel>("ResetConfirmationPanel", parent);
 		reset.settingsPanel = settings;
+		reset.resetDialoguePanel = Panel<ConfirmationDialoguePanel>("ResetDialoguePanel", parent);
+		reset.resetAlertPanel = Panel<AlertPanel>("ResetAlertPanel", parent);
 		settings.resetConfirmationPanel = reset.GetComponent<UIPanel>();
 		settings.creditsPanel = Panel<CreditsPanel>("CreditsPanel", parent);
+		settings.gameServicesAlertPanel = Panel<AlertPanel>("GameServicesAlertPanel", parent);
+		settings.facebookLogoutPanel = Panel<AlertPanel>("FacebookLogoutPanel", parent);
+		settings.gameServiceLogoutPanel = Panel<AlertPanel>("GameServiceLogoutPanel", parent);
+		settings.settingsChangeAlertPanel = Panel<AlertPanel>("SettingsChangeAlertPanel", parent);
+		settings.settingsConfirmationDialogue = Panel<ConfirmationDialoguePanel>("SettingsConfirmationDialogue", parent);
+		settings.cheatsPanel = Panel<CheatsPanel>("CheatsPanel", parent);
 
 		LanguageSelectPanel languages = Panel<LanguageSelectPanel>("LanguageSelectPanel", parent);
 		languages.settingsPanel = settings;

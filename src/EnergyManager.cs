@@ -194,9 +194,8 @@ public class EnergyManager : MonoSingleton<EnergyManager> {
 			Debug.Log("Updated seconds passed to: " + secondsPassed);
 			Debug.Log("Extra AwardedEnergy: " + (secondsPassed / secondsPerEnergy));
 			AwardEnergy( secondsPassed / secondsPerEnergy );
-			// This carry-over is the time already spent on the next unit, not the time still left.
-			// Update subtracts elapsed time from it as a countdown.
-			secondsRemaining = secondsPassed % secondsPerEnergy;
+			// The time already spent on the next unit comes off its countdown.
+			secondsRemaining = secondsPerEnergy - secondsPassed % secondsPerEnergy;
 		} else {
 			// With no saved close time, energy is filled to the cap. AwardEnergy clamps at
 			// maxEnergy, so stored energy is never pushed past it.

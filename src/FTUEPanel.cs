@@ -316,7 +316,7 @@ public class FTUEPanel : GUIPanelBase {
                 pivotTransform.localPosition = new Vector3(0, -halfScreenHeight + halfBackgroundHeight, 0f);
                 break;
             case FTUEMessageAlignment.BottomRight:
-                pivotTransform.localPosition = new Vector3(0f, -halfScreenHeight + halfBackgroundHeight, 0f);
+                pivotTransform.localPosition = new Vector3(+halfScreenWidth - halfBackgroundWidth, -halfScreenHeight + halfBackgroundHeight, 0f);
                 useLeftPortrait = false;
                 break;
         }

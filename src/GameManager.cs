@@ -95,9 +95,6 @@ public class GameManager : MonoSingleton<GameManager> {
 	private float extraZZZDrops = 0f;
 	private int extraZZZDropped = 0;
 
-	// Betting system related.
-	private int extraPals = 0;
-
 	// Music
 	private static UniqueRandomSequence musicRandomIndex = null;
 
@@ -260,8 +257,6 @@ public class GameManager : MonoSingleton<GameManager> {
         int extraBetPals = GetExtraBetPals();
         int betToRecord = 0;
 
-        // The bet prize is also paid again in EndGameCoroutine when the bet is met, so a won bet
-        // pays out from both places.
         if (snake.GetCompanionCount() >= BetManager.Instance.GetCompanionTarget()) {
             StoreService.Instance.AddCurrency(BetManager.Instance.GetCurrentPrize(extraBetPals));
         }
@@ -349,19 +344,14 @@ public class GameManager : MonoSingleton<GameManager> {
 		EnergyManager.Instance.AwardEnergy(energyTreasureReward);
 
 		if (levelWin) {
-			// Give candy bet if completed.
-            if (IsBetCompleted()) {
-                StoreService.Instance.AddCurrency(BetManager.Instance.GetCurrentPrize(extraPals));
-            }
-
             UpdateAchievements();
 
-            StartCoroutine(UpdateLevelAreaAchievements(waveManager.gameplayData.levelData.levelSceneName));
+            StartCoroutine(UpdateLevelAreaAchievements(waveManager.gameplayData.levelData.levelArea));
 		}
 
 		// If the player has the target number of companions, he can keep the candy too.
 		if (snake.GetCompanionCount() >= BetManager.Instance.GetCompanionTarget()) {
-			UserDataManager.Instance.IncrementCandyCollected(BetManager.Instance.GetCurrentPrize(extraPals));
+			UserDataManager.Instance.IncrementCandyCollected(BetManager.Instance.GetCurrentPrize(GetExtraBetPals()));
 		}
 	}
 

@@ -155,6 +155,8 @@ public class HUDManager : MonoSingleton<HUDManager>
         gameOverPanel.Deactivate();
 
         MonoSingleton<GameManager>.Instance.ContinueGame();
+        // Held during the countdown, whose end (CountdownUnpause) releases this pause.
+        PauseManager.Instance.Pause();
     }
 
     /// <summary>

@@ -745,10 +745,10 @@ public class HeroStateDie : HeroStateBase
 
         if (hero == GameManager.snake.head)
         {
-            // For the head, the game ends 1 s after death so the despawn effect can play first.
+            // For the head, the game ends 1 s after death so the despawn effect can play first. The head
+            // stays spawned: Continue brings it back (Snake.OnContinueSelected).
             yield return new WaitForSeconds(1f);
             MonoSingleton<GameManager>.Instance.EndGame(false);
-            hero.cachedPoolManaged.Despawn();
         }
         else
         {

@@ -148,9 +148,10 @@ public class LevelInfoPanel : GUIPanelBase
 
 	public void ShowBetOrContinue()
 	{
-		// Levels that skip betting start at once; the others open the bet screen.
+		// Levels that skip betting start at once with no bet; the others open the bet screen.
 		if(skipBetting)
 		{
+			MonoSingleton<BetManager>.Instance.SetMinimumBet();
 			MonoSingleton<GUIManager>.Instance.levelSelectPanel.StartLevel();
 		}
 		else

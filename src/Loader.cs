@@ -60,7 +60,7 @@ public class Loader : MonoBehaviour
 
         yield return new WaitForSeconds(1f);
 
-        if (PlayerPrefs.GetString("LevelToLoad") != "Main Menu")
+        if (PlayerPrefs.GetString("LevelToLoad") != "MainMenu")
         {
             if (Random.Range(0f, 1f) <= ConfigurationManager.Instance.GetFloat("adcolonyLoaderAdPercentage"))
             {
@@ -150,6 +150,7 @@ public class Loader : MonoBehaviour
         {
             // Report Ad unavailable
             UpsightService.Instance.ReportEvent("ad_unavailable", 1, "ads", "adcolony", string.Empty);
+            StartCoroutine(WaitBeforeProceeding());
         }
     }
 

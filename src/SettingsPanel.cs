@@ -284,6 +284,7 @@ public class SettingsPanel : GUIPanelBase
 
     public void ShowCheatsPanel()
     {
+        cheatsPanel.Activate();
     }
 
     public void ShowLinkDevicesPanel()

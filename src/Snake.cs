@@ -56,7 +56,9 @@ public class Snake : OptimizedGameObject {
 	{
 		SetDirection(Vector3.forward);
 		speedMultiplier = 1;
+		startSpeed = baseSpeed;
 	}
+	private float startSpeed;
 
 	void OnEnable()
 	{
@@ -347,7 +349,8 @@ public class Snake : OptimizedGameObject {
 
 	void OnLeaderChanged(string newLeaderID)
 	{
-		if(StoreService.Instance.storeInitialized)
+		// At level start (HeroManager.Start) the snake has no head yet: nothing to swap.
+		if(StoreService.Instance.storeInitialized && heroes.Count > 0)
 			{
 			// Swaps only the head slot, copying its pose so the line keeps position.
 			Hero oldLeader = heroes[0];
@@ -371,6 +374,10 @@ public class Snake : OptimizedGameObject {
 
 	void OnContinueSelected()
 	{
+		// Undoes the head's death (BreakupAtIndex(0), HeroStateDie): the snake moves and steers again.
+		isDead = false;
+		UserInput.inputEnabled = true;
+		baseSpeed = startSpeed;
 		heroes[0].cachedFSM.SetState("SnakeHead", true);
 	}
 }

@@ -386,17 +386,18 @@ public class StorePanel : GUIPanelBase
 		HeroManager.Instance.GetCurrentLeader().equipmentManager.EquipItem(this.selectedProduct, false);
 		Debug.Log("Equipped " + selectedProduct.id);
 		
-		// Update current character on the field
-		MonoSingleton<WaveManager>.Instance.UpdateSpawnedPalEquipment(currentSpawnedPal.heroID, selectedProduct, true);
+		// Update current character on the field (in a level; the menu has no field)
+		if(!SnakeTools.IsCurrentlyInMainMenu())
+			MonoSingleton<WaveManager>.Instance.UpdateSpawnedPalEquipment(currentSpawnedPal.heroID, selectedProduct, true);
 	}
 	
 	/// <summary>
-	/// Mirrors EquipProduct; the leader preview and the spawned pal have the item removed.
+	/// Mirrors EquipProduct; the current hero, the leader preview and the spawned pal have the item removed.
 	/// </summary>
 	public void UnequipProduct()
 	{
 		Hero currentSpawnedPal = HeroManager.Instance.GetCurrentHero();
-		currentSpawnedPal.equipmentManager.EquipItem(this.selectedProduct, false);
+		currentSpawnedPal.equipmentManager.UnequipItem(this.selectedProduct);
 		UpdateView(currentSection);
 		UpdateCurrentCharacterInfo();
 		UpdateStoreButton(this.selectedProduct);
@@ -404,8 +405,9 @@ public class StorePanel : GUIPanelBase
 		// Remove equipped preview on the leader
 		HeroManager.Instance.GetCurrentLeader().equipmentManager.UnequipItem(this.selectedProduct);
 		
-		// Update current character on the field
-		MonoSingleton<WaveManager>.Instance.UpdateSpawnedPalEquipment(currentSpawnedPal.heroID, selectedProduct, false);
+		// Update current character on the field (in a level)
+		if(!SnakeTools.IsCurrentlyInMainMenu())
+			MonoSingleton<WaveManager>.Instance.UpdateSpawnedPalEquipment(currentSpawnedPal.heroID, selectedProduct, false);
 	}
 
 	public EStoreSection GetCurrentStoreSection()

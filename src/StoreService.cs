@@ -307,6 +307,7 @@ public class StoreService : MonoSingleton<StoreService>
 			foreach(string bundleProductId in bundle.productIdList)
 			{
 				UnityEngine.Debug.Log("Set product : " + bundleProductId + " as bought");
+				MakeVirtualCurrencyPurchase(GetStoreProductById(bundleProductId), false);
 			}
 		}
 		else if(product.category == "Gear")

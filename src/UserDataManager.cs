@@ -508,7 +508,7 @@ public class UserDataManager : MonoSingleton<UserDataManager>
             userData.gameProgress.levelProgressList = oldUserData.gameProgress.levelProgressList;
         }
 
-        userData.gameProgress.lastUnlockedLevel = userData.gameProgress.levelProgressList.Count;
+        userData.gameProgress.lastUnlockedLevel = Mathf.Max(userData.gameProgress.lastUnlockedLevel, oldUserData.gameProgress.lastUnlockedLevel);
 
         if (userData.playerStats.candyCollected < oldUserData.playerStats.candyCollected)
         {

@@ -23,6 +23,8 @@ public class UserInput : MonoBehaviour
         UICamera.fallThrough = gameObject;
         // Some devices report a dpi of 0; 300 is used then so the swipe threshold stays in inches.
         dpi = Screen.dpi != 0 ? Screen.dpi : 300f;
+        // A head death in the last level turned input off (Snake.BreakupAtIndex).
+        inputEnabled = true;
     }
     float dpi;
 

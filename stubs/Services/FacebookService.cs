@@ -41,8 +41,14 @@ public class FacebookService : MonoSingleton<FacebookService>
 		EventManager<EFBServiceResults, FBResult>.Broadcast("DORVERO.SERVICES_FACEBOOK_RESULT", EFBServiceResults.ERROR, new FBResult(null, NotAvailable), MessengerMode.DONT_REQUIRE_LISTENER);
 	}
 
+	/// <summary>
+	/// The description of the last share the game asked for.
+	/// </summary>
+	public string lastShareDescription { get; private set; }
+
 	public void Share(string toId, string link, string linkName, string linkCaption, string linkDescription, Facebook.FacebookDelegate callback)
 	{
+		lastShareDescription = linkDescription;
 		if (callback != null)
 		{
 			callback(new FBResult(null, NotAvailable));

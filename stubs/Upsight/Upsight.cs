@@ -1,4 +1,4 @@
-// Stand-in for the Upsight analytics/push SDK: accepts every call and sends nothing; raises no event by itself.
+// Stand-in for the Upsight analytics/push SDK: sends nothing, only notes the custom events reported; raises no event by itself.
 #pragma warning disable CS0067 // events the real service raises; this stand-in never does
 using System;
 using System.Collections.Generic;
@@ -43,8 +43,14 @@ public static class Upsight
 	{
 	}
 
+	/// <summary>
+	/// TEST ONLY: the custom events reported (as JSON), oldest first.
+	/// </summary>
+	public static readonly List<string> reportedEvents = new List<string>();
+
 	public static void reportCustomEvent(Dictionary<string, object> properties)
 	{
+		reportedEvents.Add(MiniJSON.Json.Serialize(properties));
 	}
 
 	public static void trackInAppPurchase(string sku, int quantity, UpsightAndroidPurchaseResolution resolution, double price, string orderId, string store)

@@ -1,0 +1,299 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Issue 7: start a level, play it, win, lose, pause.
+public class LevelTests
+{
+	/// <summary>
+	/// A fresh game at the main menu of a player who has seen the tutorials, with the level select opened once
+	/// (it hands the level files to GameplayDataManager).
+	/// </summary>
+	static void Menu()
+	{
+		Game.Start();
+		UnityEngine.Random.seed = 7;
+		Assert.True(Game.RunUntil(Game.MainMenuUp, 60f), Game.Screen());
+		foreach (FTUE_EVENTS tutorial in Enum.GetValues(typeof(FTUE_EVENTS)))
+		{
+			UserDataManager.Instance.MarkFTUEDone(tutorial.ToString());
+		}
+		Game.Wait(1f);
+		Game.Tap("MainMenuPanel", "Play");
+		Game.Wait(1f);
+		Assert.True(Shown("LevelSelectPanel"));
+	}
+
+	static void Level(int level)
+	{
+		Menu();
+		Game.LoadLevel(level);
+		Game.Wait(0.1f);
+	}
+
+	static T[] All<T>() where T : Component
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
+	}
+
+	static string State(Hero hero)
+	{
+		return hero.cachedFSM.currentState == null ? null : hero.cachedFSM.currentState.name;
+	}
+
+	/// <summary>
+	/// One frame played as a player would: an arrow key towards the nearest ghost (they fly away), else the nearest
+	/// pal or pickup, else a point beside an enemy (the swing reaches it there; running into it would break the snake).
+	/// </summary>
+	static void Steer()
+	{
+		Snake snake = GameManager.snake;
+		Vector3 head = snake.head.cachedTransform.position;
+		List<Vector3> goals = All<Butterfly>().Where(b => b.lifeTime > 2f).Select(b => b.transform.position).OrderBy(g => (g - head).sqrMagnitude).ToList();
+		goals = goals.Count > 0 ? goals : All<Hero>().Where(h => !snake.Contains(h) && (State(h) == "Idle" || State(h) == "Patrol")).Select(h => h.transform.position)
+			.Concat(All<Collectable>().Select(c => c.transform.position)).Concat(All<Treasure>().Select(c => c.transform.position))
+			.Concat(All<BuffDrop>().Select(c => c.transform.position))
+			.OrderBy(g => (g - head).sqrMagnitude).ToList();
+		Enemy enemy = WaveManager.Instance.GetAliveEnemies().FirstOrDefault();
+		if (goals.Count == 0 && enemy != null)
+		{
+			goals.Add(enemy.cachedTransform.position + new Vector3(head.x < enemy.cachedTransform.position.x ? -2.5f : 2.5f, 0f, 0f));
+		}
+		Vector3 d = goals.Count > 0 ? goals[0] - head : Vector3.zero, direction = snake.GetDirection();
+		if (Mathf.Abs(d.x) > 0.4f && Mathf.Abs(direction.x) < 0.5f)
+		{
+			Game.Press(d.x > 0f ? KeyCode.RightArrow : KeyCode.LeftArrow);
+		}
+		else if (Mathf.Abs(d.x) <= 0.4f && Mathf.Abs(d.z) > 0.4f && Mathf.Abs(direction.z) < 0.5f)
+		{
+			Game.Press(d.z > 0f ? KeyCode.UpArrow : KeyCode.DownArrow);
+		}
+		else
+		{
+			EngineHost.Step();
+		}
+	}
+
+	static bool Play(Func<bool> until, float maxSeconds)
+	{
+		for (float t = 0f; t < maxSeconds && !until(); t += EngineHost.FrameTime)
+		{
+			Steer();
+		}
+		return until();
+	}
+
+	static bool Shown(string panel)
+	{
+		return Game.Find(panel) != null;
+	}
+
+	[Fact]
+	public void PlayPaysTheBetAndTheLoaderActivatesTheLevel()
+	{
+		Menu();
+		StoreService.Instance.AddCurrency(100);
+		Assert.True(Game.Tap("LevelButton01", "Click"));
+		Assert.True(Game.Tap("LevelInfoPanel", "ShowBetOrContinue"));
+		Game.Wait(1f);
+		Assert.True(Game.Tap("RightArrow", "OnPress", "true"));
+		Assert.True(Game.Tap("RightArrow", "OnPress", "false"));
+		Assert.True(Game.Tap("LevelSelectPanel", "StartLevel"));
+
+		Assert.Equal(99, StoreService.Instance.GetTotalCurrency());
+		// Energy as the wave began.
+		Assert.Equal(50, EnergyManager.Instance.currentEnergy);
+		Assert.Equal("Game01", PlayerPrefs.GetString("LevelToLoad"));
+		Assert.Equal("Loader", Application.loadedLevelName);
+		UIProgressBar bar = Game.Find("ProgressBar").GetComponent<UIProgressBar>();
+		Assert.True(Game.RunUntil(() => bar.value >= 1f, 5f));
+		Assert.False(Shown("AdConfirmationDialoguePanel"));
+		Assert.True(Game.RunUntil(() => Application.loadedLevelName == "Game01", 5f));
+		Game.Wait(6f);
+		Assert.Equal(1, WaveManager.Instance.GetCurrentWave());
+		Assert.Equal(1, BetManager.Instance.GetCurrentBet());
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	[Fact]
+	public void KeysAxesAndTouchesSteerAndTheHeadCollectsFightsAndCountsOnTheHud()
+	{
+		Level(1);
+		Snake snake = GameManager.snake;
+		Transform head = snake.head.cachedTransform;
+		Game.Press(KeyCode.RightArrow);
+		Assert.Equal(Vector3.right, snake.GetDirection());
+		Game.Press(KeyCode.LeftArrow);
+		Assert.Equal(Vector3.right, snake.GetDirection());
+		Game.Axis("Vertical", -1f);
+		EngineHost.Step();
+		Game.Axis("Vertical", 0f);
+		Assert.Equal(-Vector3.forward, snake.GetDirection());
+		Game.Swipe(new Vector2(640f, 360f), new Vector2(500f, 360f));
+		Assert.Equal(-Vector3.right, snake.GetDirection());
+		Vector2 headOnScreen = GameManager.gameCamera.cachedCamera.WorldToScreenPoint(head.position);
+		Game.Swipe(headOnScreen + new Vector2(0f, 200f), headOnScreen + new Vector2(0f, 200f));
+		Assert.Equal(Vector3.forward, snake.GetDirection());
+		// Left into the hazard: it bounces the snake back; left alone, so does the wall ahead.
+		Assert.True(Game.RunUntil(() => head.position.z >= 7.8f, 3f));
+		Game.Press(KeyCode.LeftArrow);
+		Assert.True(Game.RunUntil(() => snake.GetDirection() == Vector3.right, 3f));
+		Assert.True(head.position.x > -6f);
+		Assert.True(Game.RunUntil(() => snake.GetDirection() == -Vector3.right, 4f));
+		Assert.True(head.position.x < LevelScene.ArenaHalfSize);
+
+		int longest = 0;
+		Assert.True(Play(() => { longest = Math.Max(longest, snake.GetCompanionCount()); return GameManager.Instance.gameOver; }, 150f), Game.Screen());
+		GameManager game = GameManager.Instance;
+		Assert.Equal(2, WaveManager.Instance.GetCurrentWave());
+		Assert.True(longest >= 3);
+		Assert.True(game.GetCollectedCandyTotal() > 0);
+		Assert.Equal(game.GetCollectedCandyTotal(), StoreService.Instance.GetTotalCurrency());
+		Assert.True(game.collectedEnergy > 0);
+		Assert.Equal(1, game.collectedTreasures);
+		Assert.True(game.collectedButterflies > 0);
+		Assert.True(game.GetLevelScore() > 0);
+		Assert.Single(HUDManager.Instance.overlayPanel.buffTable.GetComponentsInChildren<BuffIndicator>());
+		Assert.True(Game.RunUntil(() => Game.Screen().Contains("ScoreCounter: " + game.GetTotalScore()), 2f));
+		string screen = Game.Screen();
+		Assert.Contains("CandyCounter: " + game.GetCollectedCandyTotal(), screen);
+		Assert.Contains("SnakeCount: " + snake.GetCompanionCount() + "/4", screen);
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	[Fact]
+	public void WinningPaysTheBetOnceUnlocksTheNextLevelAndItsPalAndNextLoadsIt()
+	{
+		Level(1);
+		// A bet of 100 candy on a level whose bet tops out at three companions: target 3, prize 200.
+		StoreService.Instance.AddCurrency(100);
+		BetManager.Instance.GenerateBetValues(1, 3);
+		BetManager.Instance.SetCurrentBet(100);
+		Assert.Equal(3, BetManager.Instance.GetCompanionTarget());
+		Assert.True(Play(() => GameManager.snake.GetCompanionCount() == 3, 60f));
+		GameManager game = GameManager.Instance;
+		int candy = StoreService.Instance.GetTotalCurrency() - game.GetCollectedCandyTotal();
+
+		Game.Press(KeyCode.E);
+		Assert.True(Game.RunUntil(() => Shown("LevelCompletePanel"), 6f));
+		Game.Wait(5f);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal(candy + game.GetCollectedCandyTotal() + 200, StoreService.Instance.GetTotalCurrency());
+		int score = game.GetTotalScore() + 200;
+		int stars = score >= 600 ? 3 : score >= 400 ? 2 : score >= 200 ? 1 : 0;
+		LevelProgress progress = UserDataManager.Instance.GetLevelProgress(1);
+		Assert.Equal(stars, progress.starsCollected);
+		Assert.Equal(score, progress.highScore);
+		Assert.Equal(3, progress.bestBet);
+		Assert.Equal(2, UserDataManager.Instance.GetLastUnlockedLevel());
+		Assert.True(UserDataManager.Instance.HasPurchasedProduct("Pal2"));
+		Assert.Contains("Pal2", SecurePlayerPrefs.GetString("UserData", ConfigurationManager.Instance.GetPassword()));
+		Assert.Contains("TotalCandy: +" + game.GetCollectedCandyTotal(), Game.Screen());
+
+		Game.Tap("HUDManager", "LoadNextLevel");
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(Game.RunUntil(() => Application.loadedLevelName == "Game02", 10f));
+		Game.Wait(0.5f);
+		Assert.Equal(2, WaveManager.Instance.gameplayData.levelData.levelNumber);
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	[Fact]
+	public void HeadDeathShowsGameOverAndContinueForCandyResumesPlay()
+	{
+		Level(3);
+		StoreService.Instance.AddCurrency(100);
+		// In wave 1, mid-field (the dead head is knocked 5 units aside), the last energy cannot take a hit.
+		Transform field = GameManager.snake.head.cachedTransform;
+		Assert.True(Game.RunUntil(() => WaveManager.Instance.GetCurrentWave() == 1 && field.position.magnitude < 3f, 15f));
+		EnergyManager.Instance.SetEnergy(1);
+		GameManager.snake.head.TakeDamage(5);
+		Assert.True(Game.RunUntil(() => Shown("GameOverPanel"), 5f));
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Contains("Energy: 0/50", Game.Screen());
+
+		Game.Tap("HUDManager", "Continue");
+		// Continue costs the level's energy price in candy, times the wave progress: 10 x 5 x 1/2.
+		Assert.Equal(75, StoreService.Instance.GetTotalCurrency());
+		// Energy as the wave began.
+		Assert.Equal(50, EnergyManager.Instance.currentEnergy);
+		Assert.Contains("CountdownLabel: 3", Game.Screen());
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(Game.RunUntil(() => Time.timeScale == 1f, 6f));
+		Hero head = GameManager.snake.head;
+		Assert.True(head.gameObject.activeInHierarchy);
+		Assert.Equal("SnakeHead", State(head));
+		// A swipe across the heading turns the snake.
+		Vector3 turn = new Vector3(GameManager.snake.GetDirection().z, 0f, -GameManager.snake.GetDirection().x);
+		Game.Swipe(new Vector2(640f, 360f), new Vector2(640f + 150f * turn.x, 360f + 150f * turn.z));
+		Assert.Equal(turn, GameManager.snake.GetDirection());
+		Vector3 at = head.cachedTransform.position;
+		Game.Wait(0.5f);
+		Assert.True(Vector3.Distance(at, head.cachedTransform.position) > 2f);
+		Assert.False(GameManager.Instance.IsLevelOver());
+		// A pal knocked off the snake (debug key B) stands up again: the snake is no longer dead.
+		Assert.True(Play(() => GameManager.snake.GetCompanionCount() >= 2, 30f));
+		Hero pal = GameManager.snake.GetHeroes()[1];
+		Game.Press(KeyCode.B);
+		Assert.True(Game.RunUntil(() => State(pal) == "Patrol", 4f));
+	}
+
+	[Fact]
+	public void RetryReloadsForItsCostAndQuitAfterADeathReturnsToTheLevelSelect()
+	{
+		Level(3);
+		Game.Wait(5.5f);
+		Game.Press(KeyCode.F);
+		Assert.True(Game.RunUntil(() => Shown("GameOverPanel"), 5f));
+		int energy = EnergyManager.Instance.currentEnergy;
+		Game.Tap("HUDManager", "Restart");
+		// The retry costs the level's energy price times the wave progress: 10 x 1/2.
+		Assert.Equal(energy - 5, EnergyManager.Instance.currentEnergy);
+		Assert.True(Game.RunUntil(() => Application.loadedLevelName == "Game03", 10f));
+		Game.Wait(1f);
+
+		EnergyManager.Instance.SetEnergy(1);
+		GameManager.snake.head.TakeDamage(5);
+		Assert.True(Game.RunUntil(() => Shown("GameOverPanel"), 5f));
+		Game.Tap("HUDManager", "Quit");
+		Assert.True(Game.RunUntil(() => Application.loadedLevelName == Scenes.MainMenu && Shown("LevelSelectPanel"), 10f));
+		Game.Wait(1f);
+		Assert.False(Shown("MainMenuPanel"));
+		// Touches steer again in the next level.
+		Game.LoadLevel(1);
+		Game.Wait(0.5f);
+		Game.Swipe(new Vector2(640f, 360f), new Vector2(500f, 360f));
+		Assert.Equal(-Vector3.right, GameManager.snake.GetDirection());
+	}
+
+	[Fact]
+	public void PauseFreezesTheLevelAndResumeCountsDownFirst()
+	{
+		Level(1);
+		Game.Wait(6f);
+		Transform head = GameManager.snake.head.cachedTransform;
+		Game.Tap("HUDManager", "Pause");
+		Vector3 at = head.position;
+		Game.Wait(2f);
+		Assert.Equal(at, head.position);
+		string screen = Game.Screen();
+		Assert.Contains("[PausePanel]", screen);
+		Assert.Contains("WaveLabel: Wave: 1/2", screen);
+		Assert.Contains("CompanionCount: -9", screen);
+
+		Game.Tap("HUDManager", "Unpause");
+		Assert.Contains("CountdownLabel: 3", Game.Screen());
+		Game.Wait(2f);
+		Assert.Equal(at, head.position);
+		Assert.True(Game.RunUntil(() => Time.timeScale == 1f, 3f));
+		Game.Wait(0.5f);
+		Assert.NotEqual(at, head.position);
+
+		EngineHost.SendApplicationPause(true);
+		EngineHost.Step();
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(Shown("PausePanel"));
+	}
+}
