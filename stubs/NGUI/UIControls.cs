@@ -1,16 +1,10 @@
 // Stand-in for the NGUI progress bar, slider, input, grid, table and scroll views: only the members the game's scripts use; layout and scrolling are inert.
-using System.Collections.Generic;
 using UnityEngine;
 
 public class UIProgressBar : MonoBehaviour
 {
 	public UIWidget foregroundWidget;
 	public UIWidget backgroundWidget;
-
-	/// <summary>
-	/// Handlers called with the new float on every real change (the host binds them as the scene did).
-	/// </summary>
-	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	float mValue = 1f;
 
@@ -20,15 +14,7 @@ public class UIProgressBar : MonoBehaviour
 	public float value
 	{
 		get { return mValue; }
-		set
-		{
-			float clamped = Mathf.Clamp01(value);
-			if (clamped != mValue)
-			{
-				mValue = clamped;
-				EventDelegate.Execute(onChange, clamped);
-			}
-		}
+		set { mValue = Mathf.Clamp01(value); }
 	}
 }
 

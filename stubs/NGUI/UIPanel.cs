@@ -6,7 +6,7 @@ public class UIPanel : UIRect
 {
 	float mAlpha = 1f;
 
-	public override float alpha
+	public float alpha
 	{
 		get { return mAlpha; }
 		set { mAlpha = Mathf.Clamp01(value); }

@@ -21,8 +21,6 @@ public abstract class UIRect : MonoBehaviour
 		get { return transform; }
 	}
 
-	public abstract float alpha { get; set; }
-
 	/// <summary>
 	/// The nearest UIRect above this one in the hierarchy, or null.
 	/// </summary>
@@ -60,7 +58,7 @@ public class UIWidget : UIRect
 	int mHeight = 100;
 	bool mDimensionsChanged;
 
-	public override float alpha
+	public float alpha
 	{
 		get { return color.a; }
 		set { color.a = value; }
@@ -105,8 +103,6 @@ public class UIBasicSprite : UIWidget
 	{
 		Nothing,
 		Horizontally,
-		Vertically,
-		Both,
 	}
 
 	public Flip flip = Flip.Nothing;

@@ -14,7 +14,7 @@ public static class ContentApiServer
 
 	// key (the userIdentification JSON) -> UserData JSON; link code -> key
 	public static readonly Dictionary<string, string> saves = new Dictionary<string, string>();
-	public static readonly Dictionary<string, string> codes = new Dictionary<string, string>();
+	static readonly Dictionary<string, string> codes = new Dictionary<string, string>();
 	static readonly System.Random random = new System.Random();
 
 	public static void Clear()

@@ -1,6 +1,4 @@
 // Plain stand-in for the game's AdColony wrapper: no ad network here, so no video is ever available.
-using UnityEngine;
-
 public class AdColonyService : MonoSingleton<AdColonyService>
 {
 	public enum EAdColonyResult

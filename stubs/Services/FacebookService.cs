@@ -1,6 +1,5 @@
 // Plain stand-in for the game's Facebook wrapper: Facebook is not available here, so log-in and sharing end in an error.
 using System.Collections;
-using UnityEngine;
 
 public class FacebookService : MonoSingleton<FacebookService>
 {

@@ -1,6 +1,4 @@
 // Plain stand-in for the game's Google Play Games wrapper: the service is not available here, so never signed in and nothing is reported.
-using UnityEngine;
-
 public class GameSocialService : MonoSingleton<GameSocialService>
 {
 	public void Login()

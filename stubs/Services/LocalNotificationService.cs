@@ -1,6 +1,4 @@
 // Plain stand-in for the game's local notification wrapper: no notification centre here, calls do nothing.
-using UnityEngine;
-
 public class LocalNotificationService : MonoSingleton<LocalNotificationService>
 {
 	public void ScheduleLocalNotification(string message, int seconds)

@@ -1,6 +1,4 @@
 // Plain stand-in for the game's SMS share wrapper: no messaging here, the message is only noted.
-using UnityEngine;
-
 public class SMSService : MonoSingleton<SMSService>
 {
 	/// <summary>

@@ -1,6 +1,4 @@
 // Plain stand-in for the game's UniRate wrapper: no app store here, so no rate prompt is shown; calls are only counted.
-using UnityEngine;
-
 public class UniRateService : MonoSingleton<UniRateService>
 {
 	/// <summary>

@@ -25,7 +25,7 @@ namespace UnityEngine
 		}
 
 		public string name { get; private set; }
-		public float length { get; internal set; } = 1f;
+		public float length { get; } = 1f;
 		public float weight { get; set; } = 1f;
 
 		public float speed
@@ -50,13 +50,11 @@ namespace UnityEngine
 
 		public float normalizedTime
 		{
-			get { return length > 0f ? time / length : 0f; }
 			set { time = value * length; }
 		}
 
 		public bool enabled
 		{
-			get { return m_Enabled; }
 			set
 			{
 				Rebase();
@@ -107,11 +105,6 @@ namespace UnityEngine
 				}
 				return s;
 			}
-		}
-
-		public bool isPlaying
-		{
-			get { return m_States.Exists(s => s.Playing); }
 		}
 
 		public bool IsPlaying(string name)
@@ -195,7 +188,7 @@ namespace UnityEngine
 		float m_Stop = float.NegativeInfinity;
 
 		public bool loop { get; set; } = true;
-		public float duration { get; internal set; } = 5f;
+		public float duration { get; } = 5f;
 		public float startLifetime { get; set; } = 5f;
 		public bool enableEmission { get; set; } = true;
 

@@ -52,10 +52,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int length { get { return m_Keys.Count; } }
-
-		public Keyframe this[int index] { get { return m_Keys[index]; } }
-
 		// Inserts in time order (-1 if a key already has that time) and smooths the tangents around it.
 		public int AddKey(float time, float value)
 		{

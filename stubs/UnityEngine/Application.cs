@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Application: scene loading from the host's scene table, quit and URL requests kept for the host.
+// Stand-in for UnityEngine.Application: scene loading from the host's scene table, quit requests kept for the host.
 using System;
 using System.Collections.Generic;
 
@@ -81,7 +81,6 @@ namespace UnityEngine
 
 		public static void OpenURL(string url)
 		{
-			EngineHost.LastOpenedUrl = url;
 		}
 	}
 }

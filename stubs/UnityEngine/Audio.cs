@@ -5,9 +5,6 @@ namespace UnityEngine
 {
 	public enum AudioRolloffMode
 	{
-		Logarithmic = 0,
-		Linear = 1,
-		Custom = 2
 	}
 
 	public class AudioClip : Object
@@ -59,11 +56,6 @@ namespace UnityEngine
 				}
 				float t = m_Time + (Time.realtimeSinceStartup - m_Start) * Math.Abs(pitch);
 				return loop && clip.length > 0f ? t % clip.length : t;
-			}
-			set
-			{
-				m_Time = value;
-				m_Start = Time.realtimeSinceStartup;
 			}
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Camera: a real perspective/orthographic projection over the fixed Screen; draws nothing.
+// Stand-in for Unity's Camera: a real perspective projection over the fixed Screen; draws nothing.
 using System;
 using System.Collections.Generic;
 
@@ -6,13 +6,9 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		float? m_Aspect;
-
-		public float fieldOfView { get; set; } = 60f;
-		public float nearClipPlane { get; set; } = 0.3f;
-		public bool orthographic { get; set; }
-		public float orthographicSize { get; set; } = 5f;
-		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+		public float fieldOfView { get; } = 60f;
+		public float nearClipPlane { get; } = 0.3f;
+		public Rect rect { get; } = new Rect(0f, 0f, 1f, 1f);
 		public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0f);
 		public int cullingMask { get; set; } = -1;
 		public RenderTexture targetTexture { get; set; }
@@ -45,21 +41,20 @@ namespace UnityEngine
 			get
 			{
 				Rect p = pixelRect;
-				return m_Aspect ?? (p.height > 0f ? p.width / p.height : 1f);
+				return p.height > 0f ? p.width / p.height : 1f;
 			}
-			set { m_Aspect = value; }
 		}
 
 		public void Render()
 		{
 		}
 
-		// Half extents of the view at one unit in front of the camera (perspective) or of the whole view (orthographic).
+		// Half extents of the view at one unit in front of the camera.
 		Vector2 HalfView
 		{
 			get
 			{
-				float h = orthographic ? orthographicSize : (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+				float h = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 				return new Vector2(h * aspect, h);
 			}
 		}
@@ -68,15 +63,13 @@ namespace UnityEngine
 		{
 			Vector3 p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
 			Vector2 half = HalfView;
-			float div = orthographic ? 1f : p.z;
-			return new Vector3((p.x / div / half.x + 1f) * 0.5f, (p.y / div / half.y + 1f) * 0.5f, p.z);
+			return new Vector3((p.x / p.z / half.x + 1f) * 0.5f, (p.y / p.z / half.y + 1f) * 0.5f, p.z);
 		}
 
 		public Vector3 ViewportToWorldPoint(Vector3 position)
 		{
 			Vector2 half = HalfView;
-			float mul = orthographic ? 1f : position.z;
-			Vector3 p = new Vector3((position.x * 2f - 1f) * half.x * mul, (position.y * 2f - 1f) * half.y * mul, position.z);
+			Vector3 p = new Vector3((position.x * 2f - 1f) * half.x * position.z, (position.y * 2f - 1f) * half.y * position.z, position.z);
 			return transform.position + transform.rotation * p;
 		}
 
@@ -97,8 +90,7 @@ namespace UnityEngine
 		Ray ViewportPointToRay(Vector3 position)
 		{
 			Vector3 near = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-			Vector3 dir = orthographic ? transform.rotation * Vector3.forward : near - transform.position;
-			return new Ray(near, dir);
+			return new Ray(near, near - transform.position);
 		}
 
 		public Ray ScreenPointToRay(Vector3 position)

@@ -39,11 +39,6 @@ namespace UnityEngine
 			m_GameObject.SendMessage(methodName);
 		}
 
-		public void SendMessage(string methodName, object value)
-		{
-			m_GameObject.SendMessage(methodName, value);
-		}
-
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			m_GameObject.SendMessage(methodName, value, options);
@@ -57,10 +52,6 @@ namespace UnityEngine
 		public Collider collider { get { return m_GameObject.collider; } }
 		public Rigidbody rigidbody { get { return m_GameObject.rigidbody; } }
 		public Renderer renderer { get { return m_GameObject.renderer; } }
-		public AudioSource audio { get { return m_GameObject.audio; } }
-		public Camera camera { get { return m_GameObject.camera; } }
-		public Animation animation { get { return m_GameObject.animation; } }
-		public ParticleSystem particleSystem { get { return m_GameObject.particleSystem; } }
 	}
 
 	public class Behaviour : Component

@@ -23,8 +23,6 @@ namespace UnityEngine
 
 		// Set by Application.Quit.
 		public static bool QuitRequested { get; internal set; }
-		// The last Application.OpenURL.
-		public static string LastOpenedUrl { get; internal set; }
 		// Errors and exceptions logged since the last Reset.
 		public static int ErrorCount { get; internal set; }
 
@@ -57,7 +55,6 @@ namespace UnityEngine
 			PlayerPrefs.Reset();
 			GameObject.s_Building = 0;
 			QuitRequested = false;
-			LastOpenedUrl = null;
 			ErrorCount = 0;
 		}
 

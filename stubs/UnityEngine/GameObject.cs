@@ -41,7 +41,6 @@ namespace UnityEngine
 
 		public string tag
 		{
-			get { return m_Tag; }
 			set { m_Tag = value; }
 		}
 
@@ -213,9 +212,6 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		#endregion
 

@@ -17,11 +17,6 @@ namespace UnityEngine
 			this.width = width;
 			this.height = height;
 		}
-
-		public override string ToString()
-		{
-			return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
-		}
 	}
 
 	public struct Bounds
@@ -35,9 +30,9 @@ namespace UnityEngine
 			m_Extents = size * 0.5f;
 		}
 
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
-		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
+		public Vector3 center { get { return m_Center; } }
+		public Vector3 extents { get { return m_Extents; } }
+		public Vector3 size { get { return m_Extents * 2f; } }
 		public Vector3 min { get { return m_Center - m_Extents; } }
 		public Vector3 max { get { return m_Center + m_Extents; } }
 
@@ -48,12 +43,11 @@ namespace UnityEngine
 		}
 
 		// Slab test: distance along the ray to where it enters the box, or -1 on a miss or when the ray starts
-		// inside (as in Unity, a ray does not hit a collider around its origin); normal is the face it enters.
-		internal float Cast(Ray ray, out Vector3 normal)
+		// inside (as in Unity, a ray does not hit a collider around its origin).
+		internal float Cast(Ray ray)
 		{
 			float tMin = 0f, tMax = float.PositiveInfinity;
 			Vector3 lo = min, hi = max;
-			normal = -ray.direction;
 			for (int i = 0; i < 3; i++)
 			{
 				float o = ray.origin[i], d = ray.direction[i];
@@ -66,20 +60,13 @@ namespace UnityEngine
 					continue;
 				}
 				float t1 = (lo[i] - o) / d, t2 = (hi[i] - o) / d;
-				float sign = -1f;
 				if (t1 > t2)
 				{
 					float s = t1;
 					t1 = t2;
 					t2 = s;
-					sign = 1f;
 				}
-				if (t1 > tMin)
-				{
-					tMin = t1;
-					normal = Vector3.zero;
-					normal[i] = sign;
-				}
+				tMin = Math.Max(tMin, t1);
 				tMax = Math.Min(tMax, t2);
 				if (tMin > tMax)
 				{
@@ -87,11 +74,6 @@ namespace UnityEngine
 				}
 			}
 			return tMin > 0f ? tMin : -1f;
-		}
-
-		public override string ToString()
-		{
-			return string.Format("Center: {0}, Extents: {1}", m_Center, m_Extents);
 		}
 	}
 
@@ -106,17 +88,12 @@ namespace UnityEngine
 			m_Direction = direction.normalized;
 		}
 
-		public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-		public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
+		public Vector3 origin { get { return m_Origin; } }
+		public Vector3 direction { get { return m_Direction; } }
 
 		public Vector3 GetPoint(float distance)
 		{
 			return m_Origin + m_Direction * distance;
-		}
-
-		public override string ToString()
-		{
-			return string.Format("Origin: {0}, Dir: {1}", m_Origin, m_Direction);
 		}
 	}
 
@@ -124,14 +101,11 @@ namespace UnityEngine
 	{
 		internal Collider m_Collider;
 		internal Vector3 m_Point;
-		internal Vector3 m_Normal;
 		internal float m_Distance;
 
 		public Collider collider { get { return m_Collider; } }
-		public Vector3 point { get { return m_Point; } set { m_Point = value; } }
-		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-		public float distance { get { return m_Distance; } set { m_Distance = value; } }
-		public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
+		public Vector3 point { get { return m_Point; } }
+		public float distance { get { return m_Distance; } }
 	}
 
 	// Column-major like Unity: index = row + column * 4.
@@ -186,20 +160,9 @@ namespace UnityEngine
 			return m;
 		}
 
-		public Vector3 MultiplyPoint(Vector3 v)
-		{
-			float w = m30 * v.x + m31 * v.y + m32 * v.z + m33;
-			return MultiplyPoint3x4(v) / w;
-		}
-
 		public Vector3 MultiplyPoint3x4(Vector3 v)
 		{
 			return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z + m03, m10 * v.x + m11 * v.y + m12 * v.z + m13, m20 * v.x + m21 * v.y + m22 * v.z + m23);
-		}
-
-		public Vector3 MultiplyVector(Vector3 v)
-		{
-			return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
 		}
 
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
@@ -213,58 +176,6 @@ namespace UnityEngine
 				}
 			}
 			return m;
-		}
-
-		public Matrix4x4 inverse
-		{
-			get
-			{
-				// Gauss-Jordan elimination with partial pivoting; a singular matrix gives zero, as in Unity.
-				double[,] a = new double[4, 8];
-				for (int r = 0; r < 4; r++)
-				{
-					for (int c = 0; c < 4; c++)
-					{
-						a[r, c] = this[r, c];
-					}
-					a[r, r + 4] = 1;
-				}
-				for (int c = 0; c < 4; c++)
-				{
-					int p = c;
-					for (int r = c + 1; r < 4; r++)
-					{
-						if (Math.Abs(a[r, c]) > Math.Abs(a[p, c])) p = r;
-					}
-					if (Math.Abs(a[p, c]) < 1e-12)
-					{
-						return new Matrix4x4();
-					}
-					for (int k = 0; k < 8; k++)
-					{
-						double s = a[c, k];
-						a[c, k] = a[p, k];
-						a[p, k] = s;
-					}
-					double d = a[c, c];
-					for (int k = 0; k < 8; k++) a[c, k] /= d;
-					for (int r = 0; r < 4; r++)
-					{
-						if (r == c) continue;
-						double f = a[r, c];
-						for (int k = 0; k < 8; k++) a[r, k] -= f * a[c, k];
-					}
-				}
-				Matrix4x4 m = new Matrix4x4();
-				for (int r = 0; r < 4; r++)
-				{
-					for (int c = 0; c < 4; c++)
-					{
-						m[r, c] = (float)a[r, c + 4];
-					}
-				}
-				return m;
-			}
 		}
 	}
 

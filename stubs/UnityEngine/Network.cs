@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -58,7 +57,6 @@ namespace UnityEngine
 		public float progress { get { return m_Done ? 1f : 0f; } }
 		public string error { get { return m_Error; } }
 		public string text { get { return m_Done ? m_Text : ""; } }
-		public byte[] bytes { get { return Encoding.UTF8.GetBytes(text); } }
 		public AssetBundle assetBundle { get { return m_Bundle; } }
 
 		public void Dispose()

@@ -1,5 +1,5 @@
 // Stand-in for Unity's physics, plainly: box colliders as world AABBs, contacts from overlapping bounds,
-// raycasts against bounds; rigidbodies only keep their values.
+// raycasts against bounds; rigidbodies are inert.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -8,10 +8,7 @@ namespace UnityEngine
 {
 	public enum ForceMode
 	{
-		Force = 0,
-		Impulse = 1,
-		VelocityChange = 2,
-		Acceleration = 5
+		Force = 0
 	}
 
 	public class Collider : Component
@@ -69,7 +66,7 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity { get; set; }
+		public Vector3 velocity { get; }
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
 		}
@@ -107,12 +104,6 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		sealed class RefComparer : IEqualityComparer<Collider>
-		{
-			public bool Equals(Collider a, Collider b) { return ReferenceEquals(a, b); }
-			public int GetHashCode(Collider c) { return RuntimeHelpers.GetHashCode(c); }
-		}
-
 		struct Pair
 		{
 			public Collider a;
@@ -221,9 +212,9 @@ namespace UnityEngine
 			}
 		}
 
-		static RaycastHit Hit(Collider c, Ray ray, float distance, Vector3 normal)
+		static RaycastHit Hit(Collider c, Ray ray, float distance)
 		{
-			return new RaycastHit { m_Collider = c, m_Distance = distance, m_Point = ray.GetPoint(distance), m_Normal = normal };
+			return new RaycastHit { m_Collider = c, m_Distance = distance, m_Point = ray.GetPoint(distance) };
 		}
 
 		public static RaycastHit[] RaycastAll(Ray ray, float distance)
@@ -231,11 +222,10 @@ namespace UnityEngine
 			List<RaycastHit> hits = new List<RaycastHit>();
 			foreach (Collider c in LiveColliders())
 			{
-				Vector3 normal;
-				float d = c.bounds.Cast(ray, out normal);
+				float d = c.bounds.Cast(ray);
 				if (d >= 0f && d <= distance)
 				{
-					hits.Add(Hit(c, ray, d, normal));
+					hits.Add(Hit(c, ray, d));
 				}
 			}
 			hits.Sort((x, y) => x.distance.CompareTo(y.distance));

@@ -75,11 +75,6 @@ namespace UnityEngine
 			return Data.floats.TryGetValue(key, out value) ? value : defaultValue;
 		}
 
-		public static float GetFloat(string key)
-		{
-			return GetFloat(key, 0f);
-		}
-
 		public static string GetString(string key, string defaultValue)
 		{
 			string value;
@@ -99,12 +94,6 @@ namespace UnityEngine
 		public static void DeleteKey(string key)
 		{
 			Remove(key);
-		}
-
-		public static void DeleteAll()
-		{
-			s_Store = new Store();
-			s_Dirty = true;
 		}
 
 		public static void Save()

@@ -1,5 +1,5 @@
 // Stand-ins for Unity's rendering parts (renderers, materials, shaders, textures, meshes, lights):
-// inert holders that keep the values set on them and draw nothing.
+// inert holders that draw nothing.
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
@@ -8,20 +8,16 @@ namespace UnityEngine
 	public enum TextureFormat
 	{
 		RGB24 = 3,
-		RGBA32 = 4,
 		ARGB32 = 5
 	}
 
 	public enum FilterMode
 	{
-		Point = 0,
-		Bilinear = 1,
-		Trilinear = 2
+		Bilinear = 1
 	}
 
 	public enum LightType
 	{
-		Spot = 0,
 		Directional = 1,
 		Point = 2
 	}
@@ -30,7 +26,6 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
 		static readonly HashSet<string> s_Keywords = new HashSet<string>();
-		static readonly Dictionary<string, Vector4> s_Vectors = new Dictionary<string, Vector4>();
 
 		public static Shader Find(string name)
 		{
@@ -47,20 +42,11 @@ namespace UnityEngine
 		public static void EnableKeyword(string keyword) { s_Keywords.Add(keyword); }
 		public static void DisableKeyword(string keyword) { s_Keywords.Remove(keyword); }
 		public static bool IsKeywordEnabled(string keyword) { return s_Keywords.Contains(keyword); }
-		public static void SetGlobalVector(string propertyName, Vector4 vec) { s_Vectors[propertyName] = vec; }
-
-		public static Vector4 GetGlobalVector(string propertyName)
-		{
-			Vector4 v;
-			s_Vectors.TryGetValue(propertyName, out v);
-			return v;
-		}
+		public static void SetGlobalVector(string propertyName, Vector4 vec) { }
 	}
 
 	public class Material : Object
 	{
-		readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
-
 		public Material(Shader shader)
 		{
 			this.shader = shader;
@@ -70,24 +56,14 @@ namespace UnityEngine
 		{
 			shader = source.shader;
 			name = source.name;
-			m_Props = new Dictionary<string, object>(source.m_Props);
 		}
 
 		public Shader shader { get; set; }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+		public Texture mainTexture { set { } }
 
-		T Get<T>(string name)
-		{
-			object v;
-			return m_Props.TryGetValue(name, out v) && v is T ? (T)v : default(T);
-		}
-
-		public void SetColor(string propertyName, Color color) { m_Props[propertyName] = color; }
-		public Color GetColor(string propertyName) { return Get<Color>(propertyName); }
-		public void SetFloat(string propertyName, float value) { m_Props[propertyName] = value; }
-		public float GetFloat(string propertyName) { return Get<float>(propertyName); }
-		public void SetTexture(string propertyName, Texture texture) { m_Props[propertyName] = texture; }
-		public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName); }
+		public void SetColor(string propertyName, Color color) { }
+		public void SetFloat(string propertyName, float value) { }
+		public void SetTexture(string propertyName, Texture texture) { }
 	}
 
 	public class Renderer : Component
@@ -215,7 +191,7 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		public Mesh sharedMesh { get; set; }
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
+		public Mesh mesh { set { sharedMesh = value; } }
 	}
 
 	public class Light : Behaviour

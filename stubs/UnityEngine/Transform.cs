@@ -22,7 +22,6 @@ namespace UnityEngine
 
 		public Quaternion localRotation
 		{
-			get { return m_LocalRotation; }
 			set { m_LocalRotation = value; }
 		}
 

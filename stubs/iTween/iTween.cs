@@ -309,7 +309,7 @@ public class iTween : MonoBehaviour
 				break;
 			case Method.ScaleFrom:
 				to = Floats(t.localScale);
-				from = Override(ArgVector("scale", to));
+				from = Override(to);
 				t.localScale = ToVector3(from);
 				break;
 			case Method.ScaleBy:
@@ -322,7 +322,7 @@ public class iTween : MonoBehaviour
 				break;
 			case Method.RotateTo:
 				from = Floats(isLocal ? t.localEulerAngles : t.eulerAngles);
-				to = Override(ArgVector("rotation", from));
+				to = Override(from);
 				for (int i = 0; i < 3; i++)
 				{
 					float delta = (to[i] - from[i]) % 360f;
@@ -456,14 +456,9 @@ public class iTween : MonoBehaviour
 
 	object Box(float[] v)
 	{
-		object sample = args["from"];
-		if (sample is Color)
+		if (args["from"] is Color)
 		{
 			return new Color(v[0], v[1], v[2], v[3]);
-		}
-		if (sample is Vector3)
-		{
-			return ToVector3(v);
 		}
 		return v[0];
 	}
