@@ -80,7 +80,7 @@ public static class Assets
 		TextAsset inventory = Resources.Load("Store/storeInventory.json") as TextAsset;
 		List<PoolManaged>[] palsByClass = Enumerable.Range(0, 4).Select(i => new List<PoolManaged>()).ToArray();
 		int palIndex = 0;
-		foreach (JToken product in inventory == null ? new JArray() : JObject.Parse(inventory.text)["prodList"])
+		foreach (JToken product in JObject.Parse(inventory.text)["prodList"])
 		{
 			string id = (string)product["id"];
 			switch ((string)product["category"])

@@ -120,21 +120,7 @@ public static class Game
 				}
 			}
 		}
-		bool b;
-		int i;
-		float f;
-		if (bool.TryParse(arg, out b))
-		{
-			return b;
-		}
-		if (int.TryParse(arg, NumberStyles.Integer, CultureInfo.InvariantCulture, out i))
-		{
-			return i;
-		}
-		if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out f))
-		{
-			return f;
-		}
+		// No handler takes an argument: the engine calls one without it, or reports none.
 		return arg;
 	}
 

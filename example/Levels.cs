@@ -35,7 +35,7 @@ public static class Levels
 		return GameplayData.Load(Data(level).Save());
 	}
 
-	public static GameplayData Data(int level)
+	static GameplayData Data(int level)
 	{
 		GameplayData data = new GameplayData();
 		data.levelData = new GameplayData.LevelData

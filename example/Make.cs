@@ -79,11 +79,9 @@ public static class Make
 		return Add<T>(New(name, parent));
 	}
 
-	public static UILabel Label(string name, Transform parent, string text = "")
+	public static UILabel Label(string name, Transform parent)
 	{
-		UILabel label = New<UILabel>(name, parent);
-		label.text = text;
-		return label;
+		return New<UILabel>(name, parent);
 	}
 
 	public static Component Add(GameObject go, Type type)

@@ -1,6 +1,6 @@
 // The host program: starts the game at its boot scene (splash, then the main menu) and reads commands from standard
 // input, one a line:
-//   tap <objectName> <handler> [arg]   SendMessage of the handler to the named active object (arg: bool/int/float/string)
+//   tap <objectName> <handler> [arg]   SendMessage of the handler to the named active object (arg: as the handler's parameter)
 //   type <inputName> [text]            the text typed into the named UIInput
 //   press <KeyCode>                    key down for one frame (e.g. press Escape)
 //   axis <name> <value>                hold an input axis (Horizontal, Vertical)

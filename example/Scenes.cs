@@ -195,9 +195,8 @@ public static class Scenes
 	static GameObject ItemDisplay<T>(string name) where T : LargeItemDisplay
 	{
 		GameObject tile = Make.Prefab(name);
-		Make.Add<T>(tile);
+		T display = Make.Add<T>(tile);
 		Make.Add<UIDragScrollView>(tile);
-		T display = tile.GetComponent<T>();
 		// Each status text sits in the section that shows it.
 		display.candyPriceSection = Make.New("CandyPriceSection", tile.transform);
 		display.candyPriceLabel = Make.Label("candyPriceLabel", display.candyPriceSection.transform);

@@ -49,12 +49,6 @@ public class AlertPanel : GUIPanelBase
 
 	protected override void UpdatePanelInfo()
 	{
-		// Nothing set yet (a panel shown at start before its host set the texts).
-		if (message == null)
-		{
-			return;
-		}
-
 		WriteLabels(messageLabel.text == writtenMessage);
 	}
 

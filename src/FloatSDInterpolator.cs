@@ -1,21 +1,19 @@
 using UnityEngine;
 
+/// <summary>
+/// Float that eases toward targetValue over about smoothTime seconds, one step per Update call.
+/// </summary>
 public class FloatSDInterpolator : SDInterpolatorBase
 {
 	public FloatSDInterpolator(float smoothTime)
 	{
 		this.smoothTime = smoothTime;
 	}
-	private float _value;
 
 	/// <summary>
 	/// Setting it jumps there; the damping velocity is kept.
 	/// </summary>
-	public float value
-	{
-		get { return _value; }
-		set { _value = value; }
-	}
+	public float value;
 
 	public float targetValue;
 
@@ -27,7 +25,7 @@ public class FloatSDInterpolator : SDInterpolatorBase
 		// SmoothDamp gives NaN when no time passed, so a paused frame (timeScale 0) is skipped.
 		if(Time.deltaTime > 0f)
 		{
-			_value = Mathf.SmoothDamp(_value, targetValue, ref velocity, smoothTime);
+			value = Mathf.SmoothDamp(value, targetValue, ref velocity, smoothTime);
 		}
 	}
 }

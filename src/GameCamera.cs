@@ -19,9 +19,8 @@ public class GameCamera : BaseCamera
 		followTarget = true;
 	}
 
-	protected override void LateUpdate()
+	void LateUpdate()
 	{
-		base.LateUpdate();
 		if(followTarget)
 		{
 			Vector3 headPosition = GameManager.snake.head.cachedTransform.position;

@@ -7,21 +7,13 @@ using UnityEngine;
 /// </summary>
 public class OptimizedGameObject : MonoBehaviour
 {
-	[System.NonSerialized]
 	private Transform _cachedTransform;
-	[System.NonSerialized]
 	private FiniteStateMachine _cachedFSM;
-	[System.NonSerialized]
 	private PoolManaged _cachedPoolManaged;
-	[System.NonSerialized]
 	private Collider _cachedCollider;
-	[System.NonSerialized]
 	private Animation _cachedAnimation;
-	[System.NonSerialized]
 	private BlobShadow _cachedBlobShadow;
-	[System.NonSerialized]
 	private Camera _cachedCamera;
-	[System.NonSerialized]
 	private AudioSource _cachedAudio;
 
 	public Transform cachedTransform

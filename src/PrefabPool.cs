@@ -17,8 +17,6 @@ public class PrefabPool
 	private string name;
 	private Transform _holder;
 	private List<Slot> slots = new List<Slot>();
-	// Prefabs being filled up right now; an instance's Awake may ask for its own pool again.
-	private List<GameObject> filling = new List<GameObject>();
 
 	public PrefabPool(string name)
 	{
@@ -45,21 +43,8 @@ public class PrefabPool
 	/// </summary>
 	public void Preallocate(GameObject prefab, int count)
 	{
-		if(filling.Contains(prefab))
-		{
-			return;
-		}
 		DropDestroyed();
-		filling.Add(prefab);
-		int existing = 0;
-		for(int i = 0; i < slots.Count; i++)
-		{
-			if(slots[i].prefab == prefab)
-			{
-				existing++;
-			}
-		}
-		for(; existing < count; existing++)
+		for(int existing = slots.FindAll(s => s.prefab == prefab).Count; existing < count; existing++)
 		{
 			Slot slot = Create(prefab);
 			slot.free = true;
@@ -69,7 +54,6 @@ public class PrefabPool
 				slot.instance.cachedTransform.parent = holder;
 			}
 		}
-		filling.Remove(prefab);
 	}
 
 	/// <summary>
@@ -80,14 +64,7 @@ public class PrefabPool
 	public PoolManaged SpawnAt(GameObject prefab, Vector3 position, Quaternion rotation)
 	{
 		DropDestroyed();
-		Slot slot = null;
-		for(int i = 0; i < slots.Count && slot == null; i++)
-		{
-			if(slots[i].free && slots[i].prefab == prefab)
-			{
-				slot = slots[i];
-			}
-		}
+		Slot slot = slots.Find(s => s.free && s.prefab == prefab);
 		if(slot == null)
 		{
 			Debug.LogWarning("Pool " + name + " has no free instance of " + prefab.name + ", instantiating one");
@@ -117,14 +94,7 @@ public class PrefabPool
 	/// </summary>
 	public void Despawn(PoolManaged instance)
 	{
-		Slot slot = null;
-		for(int i = 0; i < slots.Count && slot == null; i++)
-		{
-			if(slots[i].instance == instance)
-			{
-				slot = slots[i];
-			}
-		}
+		Slot slot = slots.Find(s => s.instance == instance);
 		if(slot == null || slot.free)
 		{
 			return;
@@ -149,10 +119,6 @@ public class PrefabPool
 		slot.instance = go.GetComponent<PoolManaged>();
 		slot.instance.prefabPool = this;
 		slots.Add(slot);
-		if(slot.instance.instantiateDelegate != null)
-		{
-			slot.instance.instantiateDelegate();
-		}
 		return slot;
 	}
 

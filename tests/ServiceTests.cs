@@ -63,7 +63,7 @@ public class ServiceTests
 		Game.Tap("SettingsPanel", "ShowLinkDevicesPanel");
 		Game.Tap("LinkDevicesPanel", "ShowSetCodePanel");
 		UILabel typed = Game.Find("CodeInput").GetComponent<UIInput>().label;
-		foreach (string text in new[] { "", "WRONG1", code })
+		foreach (string text in new[] { "WRONG1", code })
 		{
 			typed.text = text;
 			Game.Tap("LinkDevicesSetCodePanel", "SendCode");

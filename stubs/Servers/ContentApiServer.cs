@@ -29,30 +29,23 @@ public static class ContentApiServer
 		switch (new Uri(url).AbsolutePath)
 		{
 			case "/json/oneway/SnakeStatus":
-				if (body == null)
-				{
-					return Answer(400, Failure);
-				}
 				saves[KeyOf(body["userIdentification"])] = Encoding.UTF8.GetString(postData);
 				return Answer(200, "{}");
 			case "/json/oneway/GetSnakeStatus":
 				string saved;
-				if (body != null && saves.TryGetValue(KeyOf(body), out saved))
+				if (saves.TryGetValue(KeyOf(body), out saved))
 				{
 					return Answer(200, saved);
 				}
 				return Answer(404, "");
 			case "/json/oneway/GetSnakeCode":
-				if (body == null)
-				{
-					return Answer(200, Failure);
-				}
 				string code = NewCode();
 				codes[code] = KeyOf(body);
 				return Answer(200, JsonConvert.SerializeObject(new Dictionary<string, string> { { "gamerCode", code } }));
 			case "/json/oneway/GetSnakeCodeStatus":
 				string key, linked;
-				string typed = body == null ? "" : ((string)body["gamerCode"] ?? "").Trim().ToUpperInvariant();
+				// The code is typed by the player: the body may be no JSON at all.
+				string typed = body == null ? "" : ((string)body["gamerCode"]).Trim().ToUpperInvariant();
 				if (codes.TryGetValue(typed, out key) && saves.TryGetValue(key, out linked))
 				{
 					return Answer(200, linked);
@@ -71,7 +64,7 @@ public static class ContentApiServer
 	{
 		try
 		{
-			return postData == null ? null : JObject.Parse(Encoding.UTF8.GetString(postData));
+			return JObject.Parse(Encoding.UTF8.GetString(postData));
 		}
 		catch (JsonException)
 		{
@@ -81,7 +74,7 @@ public static class ContentApiServer
 
 	static string KeyOf(JToken identification)
 	{
-		return identification == null ? "null" : identification.ToString(Formatting.None);
+		return identification.ToString(Formatting.None);
 	}
 
 	static string NewCode()
