@@ -401,7 +401,6 @@ public static class Scenes
 		settings.gameServiceLogoutPanel = Panel<AlertPanel>("GameServiceLogoutPanel", parent);
 		settings.settingsChangeAlertPanel = Panel<AlertPanel>("SettingsChangeAlertPanel", parent);
 		settings.settingsConfirmationDialogue = Panel<ConfirmationDialoguePanel>("SettingsConfirmationDialogue", parent);
-		settings.cheatsPanel = Panel<CheatsPanel>("CheatsPanel", parent);
 
 		LanguageSelectPanel languages = Panel<LanguageSelectPanel>("LanguageSelectPanel", parent);
 		languages.settingsPanel = settings;

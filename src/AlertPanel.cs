@@ -52,14 +52,6 @@ public class AlertPanel : GUIPanelBase
 		WriteLabels(messageLabel.text == writtenMessage);
 	}
 
-	/// <summary>
-	/// OK button: closes the alert.
-	/// </summary>
-	public void Accept()
-	{
-		Deactivate();
-	}
-
 	private void WriteLabels(bool writeMessage)
 	{
 		titleLabel.text = GetText(title);

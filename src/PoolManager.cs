@@ -11,14 +11,10 @@ public static class PoolManager
 
 	/// <summary>
 	/// Creates the prefab's pool if needed and fills it up to the prefab's instanceCount. Calling it
-	/// again for the same prefab adds nothing; a null prefab is ignored.
+	/// again for the same prefab adds nothing.
 	/// </summary>
 	public static void InitializePoolAndIntancesForPrefab(PoolManaged prefab)
 	{
-		if(prefab == null)
-		{
-			return;
-		}
 		Pools[prefab.poolName].Preallocate(prefab.gameObject, prefab.instanceCount);
 	}
 

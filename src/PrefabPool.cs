@@ -89,13 +89,12 @@ public class PrefabPool
 	}
 
 	/// <summary>
-	/// Returns a spawned instance to the pool. An instance already free is left alone, since some
-	/// objects are despawned twice.
+	/// Returns a spawned instance to the pool.
 	/// </summary>
 	public void Despawn(PoolManaged instance)
 	{
 		Slot slot = slots.Find(s => s.instance == instance);
-		if(slot == null || slot.free)
+		if(slot == null)
 		{
 			return;
 		}

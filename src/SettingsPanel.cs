@@ -284,7 +284,6 @@ public class SettingsPanel : GUIPanelBase
 
     public void ShowCheatsPanel()
     {
-        cheatsPanel.Activate();
     }
 
     public void ShowLinkDevicesPanel()

@@ -25,16 +25,12 @@ public class UniqueRandomSequence
 	}
 
 	/// <summary>
-	/// The next number of the round; 0 when the length is 0.
+	/// The next number of the round.
 	/// </summary>
 	public int nextValue
 	{
 		get
 		{
-			if(sequence.Length == 0)
-			{
-				return 0;
-			}
 			if(index >= sequence.Length)
 			{
 				Shuffle();

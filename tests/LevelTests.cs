@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 7: start a level, play it, win, lose, pause.
+// Start a level, play it, win, lose, pause.
 public class LevelTests
 {
 	/// <summary>

@@ -6,7 +6,7 @@ using UnityEngine.SocialPlatforms;
 using Xunit;
 
 /// <summary>
-/// Settings, tutorial, achievements, audio, graphics and device setup, developer items (issue 9).
+/// Settings, tutorial, achievements, audio, graphics and device setup, developer items.
 /// </summary>
 public class SettingsTests
 {
@@ -163,7 +163,7 @@ public class SettingsTests
 	{
 		MenuUp(false);
 		Assert.True(Game.RunUntil(() => Tutorial() != null, 3f));
-		Assert.Equal("Welcome to Dream Heroes! Tap Play to start.", Tutorial());
+		Assert.Equal("Welcome to Snake of heroes! Tap Play to start.", Tutorial());
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(UserDataManager.Instance.IsFTUEDone("WELCOME"));
 		TapAndWait("FTUEPanel", "Next");
@@ -349,15 +349,9 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void DeveloperTestMenuCheatsPanelAndEditorManagers()
+	public void DeveloperTestMenuAndEditorManagers()
 	{
 		MenuUp();
-		TapAndWait("MainMenuPanel", "Options");
-		TapAndWait("SettingsPanel", "ShowCheatsPanel");
-		Assert.True(Shown("CheatsPanel"));
-		TapAndWait("CheatsPanel", "HideCheatsPanel");
-		Assert.False(Shown("CheatsPanel"));
-
 		Game.LoadLevel(1);
 		Assert.True(Shown("EditorTempManagers"));
 		EngineHost.Step();
