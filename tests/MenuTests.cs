@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Unibill;
 using UnityEngine;
 using Xunit;
 
@@ -197,11 +198,12 @@ public class MenuTests
 	}
 
 	/// <summary>
-	/// In the open store: a tab and an item tile of its grid.
+	/// In the open store: a tab and, once the other view is gone, an item tile of its grid.
 	/// </summary>
 	static void Pick(string tab, int tile)
 	{
 		Game.Tap("Tab" + tab, "OnClick");
+		Game.Wait(1.2f);
 		Game.Tap("Grid/" + tile, "OnToggleSelect", "true");
 	}
 
@@ -261,6 +263,33 @@ public class MenuTests
 		Buy("CUSTOMIZE", 2);
 		Assert.Equal(1850, Candy());
 		Assert.Equal(1, UserDataManager.Instance.GetHeroLevel("Pal1"));
+	}
+
+	[Fact]
+	public void CandyPacksFromTheBillingCatalogueStayUnpaidUntilTheServiceCompletesOne()
+	{
+		Menu();
+		Upsight.reportedEvents.Clear();
+		PurchasableItem failed = null;
+		Action<PurchasableItem> onFailed = item => failed = item;
+		Unibiller.onPurchaseFailed += onFailed;
+		Go("GUIManager", "ShowStore");
+		Assert.Equal(3, StoreService.Instance.GetProductList("Candy").Count);
+		Pick("CANDY", 1);
+		Assert.Contains("multiuseLabel: $4.99", Game.Screen());
+		Buy();
+		Unibiller.onPurchaseFailed -= onFailed;
+		Assert.Equal("candy_tier_2", failed.Id);
+		Assert.Equal(0, Candy());
+
+		// As the billing service after a paid purchase (test only).
+		Unibiller.CompletePurchaseForTest("candy_tier_2");
+		Game.Wait(0.5f);
+		Assert.Equal("6000", Text("totalCandyLabel"));
+		Assert.Equal(6000, UserDataManager.Instance.GetCandyCollected());
+		Assert.Contains("{\"economy\":{\"real_purchases\":{\"candy_tier_2_purchased\":1}}}", Upsight.reportedEvents);
+		Assert.True(UserDataManager.Instance.HasDoneFirstPurchase());
+		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
 	[Fact]

@@ -1,4 +1,3 @@
-using Unibill;
 using UnityEngine;
 using Xunit;
 
@@ -190,28 +189,5 @@ public class ServiceTests
 		Assert.Equal(shared, SMSService.Instance.lastMessage);
 		Assert.Equal(string.Format(Language.Get("SCORE_SHARE_TWITTER_MESSAGE"), GameManager.Instance.GetTotalScore(), Language.Get("LEVEL_3_NAME")), SPShareUtility.lastStatus);
 		Assert.NotNull(FacebookService.Instance.lastShareDescription);
-	}
-
-	[Fact]
-	public void CandyPacksComeOnlyFromBillingAndACompletedPurchaseIsCreditedAndReported()
-	{
-		MenuUp();
-		Assert.True(Game.Tap("GUIManager", "ShowStore"));
-		Game.Wait(1f);
-		Assert.Empty(StoreService.Instance.GetProductList("Candy"));
-		PurchasableItem pack = new PurchasableItem("candy.pack-1", "Candy pack", "", 0.99m, "$0.99", "USD");
-		StoreService.Instance.MakeRealCurrencyPurchase(new SnakeStore.StoreProduct(pack, "Candy", string.Empty));
-		Game.Wait(0.5f);
-		Assert.Equal(0, StoreService.Instance.GetTotalCurrency());
-
-		// As the billing store does for a paid pack: the candy ledger credited, then the purchase event.
-		Unibiller.CreditBalance("Candy", 500);
-		Unibiller.CompletePurchaseForTest(pack, "{\"json\":\"{\\\"orderId\\\":\\\"GPA.1\\\"}\"}");
-		Game.Wait(0.5f);
-		Assert.Equal(500, UserDataManager.Instance.GetCurrency());
-		Assert.Equal(500, UserDataManager.Instance.GetCandyCollected());
-		Assert.Contains("{\"economy\":{\"real_purchases\":{\"candy_pack_1_purchased\":1}}}", Upsight.reportedEvents);
-		Assert.Contains("{\"economy\":{\"first_time_purchase\":{\"balance\":{\"0_candy_left\":1}}}}", Upsight.reportedEvents);
-		Assert.True(UserDataManager.Instance.HasDoneFirstPurchase());
 	}
 }

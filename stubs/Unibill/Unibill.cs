@@ -1,7 +1,10 @@
-// Stand-in for Unibill billing: no store here, so no real-money items and every purchase fails; the virtual currency ledger works (PlayerPrefs).
+// Stand-in for Unibill billing: the real-money items come from the catalogue in Resources/unibillInventory.json, but no store
+// is here, so every purchase fails (unpaid); the virtual currency ledger works (PlayerPrefs).
 #pragma warning disable CS0067 // events the real service raises; this stand-in never does
 using System;
 using System.Globalization;
+using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 public class PurchasableItem
@@ -52,11 +55,11 @@ namespace Unibill
 		public static bool Initialised { get; private set; }
 
 		/// <summary>
-		/// No store is reachable here: nothing to buy with real money.
+		/// The packs of the catalogue; each also names the amount of a virtual currency it credits.
 		/// </summary>
 		public static PurchasableItem[] AllPurchasableItems
 		{
-			get { return new PurchasableItem[0]; }
+			get { return Catalogue().Select(Item).ToArray(); }
 		}
 
 		public static void Initialise(object runtimeProducts)
@@ -66,7 +69,17 @@ namespace Unibill
 
 		public static PurchasableItem GetPurchasableItemById(string id)
 		{
-			return null;
+			return Catalogue().Where(pack => (string)pack["id"] == id).Select(Item).FirstOrDefault();
+		}
+
+		static JArray Catalogue()
+		{
+			return JArray.Parse(((TextAsset)Resources.Load("unibillInventory")).text);
+		}
+
+		static PurchasableItem Item(JToken pack)
+		{
+			return new PurchasableItem((string)pack["id"], (string)pack["title"], (string)pack["description"], (decimal)pack["price"], (string)pack["priceString"], (string)pack["isoCurrencySymbol"]);
 		}
 
 		/// <summary>
@@ -110,12 +123,15 @@ namespace Unibill
 		}
 
 		/// <summary>
-		/// TEST ONLY: raises onPurchaseCompleteEvent as a store would after a paid purchase (it credits nothing itself).
-		/// The game never calls it. Listeners on objects destroyed by an earlier EngineHost.Reset are skipped, since
-		/// these static events outlive it.
+		/// TEST ONLY: as the service after a paid purchase, credits the pack's Candy to the ledger, then raises
+		/// onPurchaseCompleteEvent with a store receipt. The game never calls it. Listeners on objects destroyed by an
+		/// earlier EngineHost.Reset are skipped, since these static events outlive it.
 		/// </summary>
-		public static void CompletePurchaseForTest(PurchasableItem item, string receipt)
+		public static void CompletePurchaseForTest(string id)
 		{
+			PurchasableItem item = GetPurchasableItemById(id);
+			CreditBalance("Candy", (decimal)Catalogue().First(pack => (string)pack["id"] == id)["Candy"]);
+			string receipt = new JObject { { "json", new JObject { { "orderId", "TEST." + id } }.ToString() } }.ToString();
 			if (onPurchaseCompleteEvent == null)
 			{
 				return;
