@@ -387,6 +387,14 @@ public static class Scenes
 			Make.New<UISprite>("Sprite" + i, settings.gameServiceToggle.transform);
 		}
 		settings.hiDefeffects = Toggle(Make.New("EffectsToggle", s), settings, "OnEffectsChanged");
+		foreach (EControlScheme scheme in new[] { EControlScheme.SWIPE, EControlScheme.TAP })
+		{
+			ControlSchemeToggle schemeToggle = Make.New<ControlSchemeToggle>(scheme + "Toggle", s);
+			Make.Add<BoxCollider>(schemeToggle.gameObject);
+			schemeToggle.controlScheme = scheme;
+			schemeToggle.activeSprite = Make.New<UISprite>("ActiveSprite", schemeToggle.transform);
+			schemeToggle.cancelSprite = Make.New<UISprite>("CancelSprite", schemeToggle.transform);
+		}
 		settings.languageLabel = Make.Label("LanguageLabel", s);
 		settings.currentLanguageLabel = Make.Label("CurrentLanguageLabel", s);
 

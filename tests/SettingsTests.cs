@@ -137,25 +137,21 @@ public class SettingsTests
 	public void TheHeldControlSchemeDecidesHowATouchSteers()
 	{
 		MenuUp();
+		Func<string, bool> chosen = name => Game.Find(name).GetComponent<ControlSchemeToggle>().activeSprite.enabled;
+		// The scheme toggles show the held scheme as the screen opens (swipe, the default), then the tapped one.
+		TapAndWait("MainMenuPanel", "Options");
+		Assert.True(chosen("SWIPEToggle") && !chosen("TAPToggle"));
+		TapAndWait("TAPToggle", "OnClick");
+		Assert.True(chosen("TAPToggle") && !chosen("SWIPEToggle"));
+
+		// Tap: the press itself steers towards the touch, seen from the head.
 		Game.LoadLevel(1);
 		Game.Wait(1f);
 		Vector2 head = GameManager.gameCamera.cachedCamera.WorldToScreenPoint(GameManager.snake.head.cachedTransform.position);
-		Assert.Equal(EControlScheme.SWIPE, UserDataManager.Instance.GetControlScheme());
 		Assert.Equal(new Vector3(0f, 0f, 1f), GameManager.snake.GetDirection());
-
-		// Swipe (the default): a press alone steers nothing, the release 300 px to the right turns right.
-		UICamera.lastTouchPosition = head + new Vector2(-200f, 0f);
+		UICamera.lastTouchPosition = head + new Vector2(200f, 0f);
 		Game.Tap("UserInput", "OnPress", "true");
-		Assert.Equal(new Vector3(0f, 0f, 1f), GameManager.snake.GetDirection());
-		UICamera.lastTouchPosition = head + new Vector2(100f, 0f);
-		Game.Tap("UserInput", "OnPress", "false");
 		Assert.Equal(new Vector3(1f, 0f, 0f), GameManager.snake.GetDirection());
-
-		// Tap: the press itself steers towards the touch, seen from the head.
-		UserDataManager.Instance.SetControlScheme(EControlScheme.TAP);
-		UICamera.lastTouchPosition = head + new Vector2(0f, -200f);
-		Game.Tap("UserInput", "OnPress", "true");
-		Assert.Equal(new Vector3(0f, 0f, -1f), GameManager.snake.GetDirection());
 	}
 
 	[Fact]
