@@ -180,15 +180,24 @@ public static class Assets
 	}
 
 	/// <summary>
-	/// A buff object named after its product (BuffBase takes its id from the name) with the buff class of that name, and its drop.
+	/// A buff object named after its product (BuffBase takes its id from the name) with the buff class of that name (a Call… id:
+	/// CallClassBuff calling that class) and the values its class needs, and its drop.
 	/// </summary>
 	static void Buff(string id)
 	{
-		Type buffType = typeof(BuffBase).Assembly.GetTypes().Where(t => typeof(BuffBase).IsAssignableFrom(t) && !t.IsAbstract)
-			.OrderByDescending(t => id.StartsWith(t.Name.Replace("Buff", "")) ? t.Name.Length : 0).First();
+		Type buffType = id.StartsWith("Call") ? typeof(CallClassBuff) : typeof(BuffBase).Assembly.GetType(id + "Buff");
 		GameObject buff = Asset("Store/Buffs/" + id + "/" + id + "Object");
-		Make.Add(buff, buffType);
-		((BuffBase)buff.GetComponent(buffType)).duration = 30f;
+		BuffBase buffBase = (BuffBase)Make.Add(buff, buffType);
+		buffBase.duration = 30f;
+		switch (buffBase)
+		{
+			case CallClassBuff call: call.characterClass = Enum.Parse<Hero.ClassHeroStats.EHeroClass>(id.Substring(4).TrimEnd('s')); break;
+			case ShieldBuff shield: shield.hitCount = 3; break;
+			case CandyDuplicatorBuff candy: candy.candyDuplicationRate = 1; break;
+			case SpeedBuff speed: speed.speedMultiplier = 1.5f; break;
+			case IncreaseEnergyDropsBuff drops: drops.extraDropPercentage = 0.5f; break;
+			case EnemyAttackRangeBuff range: range.attackRangeMultiplier = 2f; break;
+		}
 
 		GameObject drop = Pooled("Store/Buffs/" + id + "/" + id + "Drop", "Buff");
 		Make.Add<BoxCollider>(drop).isTrigger = true;

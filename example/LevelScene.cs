@@ -10,6 +10,7 @@ public static class LevelScene
 	public static void Build(int level)
 	{
 		Scenes.ServiceLoader();
+		Make.New<BuffManager>("BuffManager");
 		Make.New<GameManager>("GameManager");
 		Make.New<WaveManager>("WaveManager").gameplayDataFileName = Levels.FileName(level);
 		Make.New<PrefabManager>("PrefabManager");

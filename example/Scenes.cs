@@ -52,7 +52,7 @@ public static class Scenes
 		GameObject bundle = Make.Prefab("ServiceBundle");
 		bundle.tag = "ServiceBundle";
 		foreach (Type service in new Type[] { typeof(ConfigurationManager), typeof(VersioningService), typeof(UserDataManager),
-			typeof(AdditionalContentDownloader), typeof(AchievementManager), typeof(BetManager), typeof(BuffManager), typeof(AudioManager),
+			typeof(AdditionalContentDownloader), typeof(AchievementManager), typeof(BetManager), typeof(AudioManager),
 			typeof(StoreService), typeof(EnergyManager), typeof(UpsightService), typeof(GameplayDataManager), typeof(FPSManager),
 			typeof(LocalizationService), typeof(FacebookService), typeof(GameSocialService), typeof(AdColonyService),
 			typeof(LocalNotificationService), typeof(SMSService), typeof(UniRateService), typeof(TwitterService) })
@@ -254,6 +254,7 @@ public static class Scenes
 	static void BuildBoot()
 	{
 		ServiceLoader();
+		Make.New<BuffManager>("BuffManager");
 		DeviceConfiguration device = Make.New<DeviceConfiguration>("DeviceConfiguration");
 		device.landscapeLeft = true;
 		device.landscapeRight = true;
@@ -280,6 +281,7 @@ public static class Scenes
 	static void BuildMainMenu()
 	{
 		ServiceLoader();
+		Make.New<BuffManager>("BuffManager");
 		Make.New<HeroManager>("HeroManager");
 		JukeboxCamera jukeboxCamera = MainCamera<JukeboxCamera>("JukeboxCamera");
 		jukeboxCamera.transform.position = new Vector3(0f, 0f, -5f);

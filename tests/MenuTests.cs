@@ -106,8 +106,9 @@ public class MenuTests
 		Assert.Equal("1/2", Text("GhostLabel"));
 		Assert.Equal("+12", Text("betstats/betLabel"));
 		Assert.Equal(new[] { true, true, false }, GUIManager.Instance.levelSelectPanel.levelInfoPanel.starSection.starArr.Select(s => s.awardedSprite.enabled));
-		Assert.Equal("Magnet", Text("LevelInfoPanel/0/itemName"));
-		Assert.Equal("135", Text("LevelInfoPanel/0/candyPriceLabel"));
+		SnakeStore.StoreProduct buffOfTheDay = StoreService.Instance.GetBuffOfTheDay();
+		Assert.Equal(buffOfTheDay.defName, Text("LevelInfoPanel/0/itemName"));
+		Assert.Equal((buffOfTheDay.regPrice * 9 / 10).ToString(), Text("LevelInfoPanel/0/candyPriceLabel"));
 		Assert.Same(buttons[0].gameplayData, WaveManager.globalGameplayData);
 	}
 
@@ -269,8 +270,9 @@ public class MenuTests
 		Menu();
 		StoreService.Instance.AddCurrency(300);
 		Go("GUIManager", "ShowStore");
+		int price = (int)StoreService.Instance.GetStoreProductById("Magnet").GetPriceFloat();
 		Buy("BUFFS", 0);
-		Assert.Equal(165, Candy());
+		Assert.Equal(300 - price, Candy());
 		Assert.True(Owned("Magnet"));
 		Game.LoadLevel(1);
 		Assert.True(Game.RunUntil(() => UnityEngine.Object.FindObjectsOfType(typeof(BuffIndicator)).Length == 1, 5f));
@@ -279,11 +281,44 @@ public class MenuTests
 		Go("HUDManager", "ShowStore");
 		Assert.Equal(0f, Time.timeScale);
 		Buy("BUFFS", 0);
-		Assert.Equal(30, Candy());
+		Assert.Equal(300 - 2 * price, Candy());
 		Assert.True(BuffManager.Instance.IsBuffActive("Magnet"));
 		Assert.Contains("multiuseLabel: Active", Game.Screen());
 		Go("StorePanel", "SendStoreClosedMessage");
 		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void LevelKeysCycleEveryWeaponAndEveryBuffBoughtInALevelRunsAtOnceAndNotInTheNext()
+	{
+		Menu();
+		StoreService.Instance.AddCurrency(3000);
+		Game.LoadLevel(1);
+		Game.Wait(1f);
+		CharacterEquipment equipment = GameManager.snake.head.equipmentManager.characterEquipment;
+		Assert.Equal(new[] { "Melee2", "Melee3", "Melee4", "Range1", "Range2", "Range3", "Range4", "Melee1" },
+			Enumerable.Range(0, 8).Select(i => { Game.Press(KeyCode.P); return equipment.gearID; }));
+		Game.Press(KeyCode.O);
+		Assert.Equal("Range4", equipment.gearID);
+
+		string[] buffs = { "Magnet", "Shield", "CandyDuplicator", "CallAttackers", "CallCollectors", "CallDefenders", "CallScorers",
+			"AttackRate", "AttackRange", "Speed", "IncreaseEnergyDrops", "EnemyAttackRate", "EnemyAttackRange" };
+		Go("HUDManager", "ShowStore");
+		for (int i = 0; i < buffs.Length; i++)
+		{
+			Buy("BUFFS", i);
+		}
+		Assert.All(buffs, buff => Assert.True(BuffManager.Instance.IsBuffActive(buff), buff));
+		Assert.Equal(buffs.Length, HUDManager.Instance.overlayPanel.buffTable.GetComponentsInChildren<BuffIndicator>().Length);
+		Assert.Equal(1.5f, GameManager.snake.speedMultiplier);
+		Assert.Equal(2f, GameManager.snake.head.attackRateMultiplier);
+		Go("StorePanel", "SendStoreClosedMessage");
+
+		Assert.True(Game.Tap("HUDManager", "LoadNextLevel"));
+		Assert.True(Game.RunUntil(() => Application.loadedLevelName == "Game02", 10f));
+		Game.Wait(5f);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(BuffIndicator)));
+		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
 	[Fact]
