@@ -83,15 +83,24 @@ public static class Game
 	}
 
 	/// <summary>
-	/// As an NGUI button: SendMessage of the handler to the named active object (with the argument converted to the
-	/// handler's parameter type), then one frame. False if no such active object.
+	/// As an NGUI button: SendMessage of the handler to the named active object, or to its nearest parent that has the
+	/// handler (a button's click reaches its panel), with the argument converted to the handler's parameter type, then
+	/// one frame. False if no such active object, or if its collider is off (a locked button: NGUI delivers no click).
 	/// </summary>
 	public static bool Tap(string objectName, string handler, string arg = null)
 	{
 		GameObject target = Find(objectName);
-		if (target == null)
+		if (target == null || (target.collider != null && !target.collider.enabled))
 		{
 			return false;
+		}
+		for (Transform t = target.transform; t != null; t = t.parent)
+		{
+			if (Method(t.gameObject, handler, -1) != null)
+			{
+				target = t.gameObject;
+				break;
+			}
 		}
 		if (arg == null)
 		{
@@ -107,21 +116,34 @@ public static class Game
 
 	static object Argument(GameObject target, string handler, string arg)
 	{
+		MethodInfo method = Method(target, handler, 1);
+		if (method != null)
+		{
+			Type parameter = method.GetParameters()[0].ParameterType;
+			return parameter.IsEnum ? Enum.Parse(parameter, arg, true) : Convert.ChangeType(arg, parameter, CultureInfo.InvariantCulture);
+		}
+		// No handler takes an argument: the engine calls one without it, or reports none.
+		return arg;
+	}
+
+	/// <summary>
+	/// The object's handler of that name (with that many parameters; any number when negative), or null.
+	/// </summary>
+	static MethodInfo Method(GameObject target, string handler, int parameters)
+	{
 		foreach (MonoBehaviour behaviour in target.GetComponents<MonoBehaviour>())
 		{
 			for (Type type = behaviour.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
 			{
 				MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.FirstOrDefault(m => m.Name == handler && m.GetParameters().Length == 1);
+					.FirstOrDefault(m => m.Name == handler && (parameters < 0 || m.GetParameters().Length == parameters));
 				if (method != null)
 				{
-					Type parameter = method.GetParameters()[0].ParameterType;
-					return parameter.IsEnum ? Enum.Parse(parameter, arg, true) : Convert.ChangeType(arg, parameter, CultureInfo.InvariantCulture);
+					return method;
 				}
 			}
 		}
-		// No handler takes an argument: the engine calls one without it, or reports none.
-		return arg;
+		return null;
 	}
 
 	/// <summary>

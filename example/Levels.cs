@@ -1,5 +1,6 @@
 // The three small levels the host ships (the third costs energy and skips betting), made with the game's own
-// GameplayData classes and saved with GameplayData.Save, as the level editor would write them.
+// GameplayData classes and saved with GameplayData.Save, as the level editor would write them. The two betting levels
+// hold twelve pals: a snake that collects them (13 with its head) meets the lowest bet's ten companions with three over.
 using UnityEngine;
 
 public static class Levels
@@ -37,6 +38,7 @@ public static class Levels
 
 	static GameplayData Data(int level)
 	{
+		bool betting = level < 3;
 		GameplayData data = new GameplayData();
 		data.levelData = new GameplayData.LevelData
 		{
@@ -54,26 +56,26 @@ public static class Levels
 			twoStarScore = 400 * level,
 			threeStarScore = 600 * level,
 			autoFillScores = false,
-			maxBetPalCount = 20,
-			skipBetting = level == 3
+			maxBetPalCount = betting ? 13 : 20,
+			skipBetting = !betting
 		};
 
-		// Wave 1: two pals to collect, candy, one enemy standing guard.
+		// Wave 1: a row of pals to collect (eight on a betting level, else two), candy, one enemy standing guard.
 		GameplayData.Wave first = Wave("Wave 1");
-		Spawner(first, "Pals", new Vector3(0f, 0f, 5f), 1.5f);
+		Spawner(first, "Pals", new Vector3(-7f, 0f, 5f), 1.5f, new Vector3(5f, 0f, 5f));
 		Spawner(first, "Candy", new Vector3(-5f, 0f, 0f), 2f);
 		Spawner(first, "Enemies", new Vector3(6f, 0f, 6f), 1f, new Vector3(6f, 0f, -6f), new Vector3(-6f, 0f, -6f));
-		Element(first, Assets.PalSpawnerPath, 0, 2, 0, ESpawnMessage.Idle);
+		Element(first, Assets.PalSpawnerPath, 0, betting ? 8 : 2, 0, ESpawnMessage.Idle).spawnDistribution = ESpawnDistribution.Path;
 		Element(first, "Prefabs/Collectables/Candy", 1, 3, 0);
 		Element(first, "Prefabs/Collectables/Candy10", 1, 1, 0);
 		Element(first, Assets.EnemyPath, 2, 1, 0, ESpawnMessage.Idle);
 		data.waves.Add(first);
 
-		// Wave 2: one more pal and enemies (more on level 2), energy, a treasure and a magnet.
+		// Wave 2: a row of four more pals (one on level 3) and enemies (more on level 2), energy, a treasure and a magnet.
 		GameplayData.Wave second = Wave("Wave 2");
-		Spawner(second, "Pals", new Vector3(-4f, 0f, -4f), 1.5f);
+		Spawner(second, "Pals", new Vector3(-7f, 0f, -1f), 1.5f, new Vector3(5f, 0f, -1f));
 		Spawner(second, "Enemies", new Vector3(5f, 0f, -5f), 2f);
-		Element(second, Assets.PalSpawnerPath, 0, 1, 0, ESpawnMessage.Idle);
+		Element(second, Assets.PalSpawnerPath, 0, betting ? 4 : 1, 0, ESpawnMessage.Idle).spawnDistribution = ESpawnDistribution.Path;
 		Element(second, "Prefabs/Collectables/Energy", 0, 1, 0);
 		Element(second, "Prefabs/Collectables/Treasure", 0, 1, 0);
 		Element(second, "Store/Buffs/Magnet/MagnetDrop", 0, 1, 0);
@@ -97,7 +99,7 @@ public static class Levels
 		wave.spawners.Add(spawner);
 	}
 
-	static void Element(GameplayData.Wave wave, string prefabPath, int spawnerIndex, int count, int level, params ESpawnMessage[] messages)
+	static GameplayData.WaveElement Element(GameplayData.Wave wave, string prefabPath, int spawnerIndex, int count, int level, params ESpawnMessage[] messages)
 	{
 		GameplayData.WaveElement element = new GameplayData.WaveElement
 		{
@@ -113,5 +115,6 @@ public static class Levels
 			element.spawnMessages.Add(new GameplayData.SpawnMessage { message = message, delay = 0.5f });
 		}
 		wave.waveElements.Add(element);
+		return element;
 	}
 }

@@ -1,6 +1,7 @@
 // The host program: starts the game at its boot scene (splash, then the main menu) and reads commands from standard
 // input, one a line:
-//   tap <objectName> <handler> [arg]   SendMessage of the handler to the named active object (arg: as the handler's parameter)
+//   tap <objectName> <handler> [arg]   SendMessage of the handler to the named active object or its nearest parent that has it
+//                                      (arg: as the handler's parameter); refused while the object's collider is off (locked)
 //   type <inputName> [text]            the text typed into the named UIInput
 //   press <KeyCode>                    key down for one frame (e.g. press Escape)
 //   axis <name> <value>                hold an input axis (Horizontal, Vertical)
@@ -67,7 +68,8 @@ public static class Program
 			case "tap":
 				if (words.Length < 3 || !Game.Tap(words[1], words[2], words.Length > 3 ? string.Join(" ", words, 3, words.Length - 3) : null))
 				{
-					Console.WriteLine("? no active object " + (words.Length > 1 ? words[1] : "(name missing)"));
+					Console.WriteLine(words.Length > 2 && Game.Find(words[1]) != null ? "? locked " + words[1]
+						: "? no active object " + (words.Length > 1 ? words[1] : "(name missing)"));
 				}
 				break;
 			case "type":

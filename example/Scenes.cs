@@ -22,7 +22,8 @@ public static class Scenes
 			languageButton = Make.Prefab("LanguageButton");
 			LanguageButton button = Make.Add<LanguageButton>(languageButton);
 			Make.New<UISprite>("Background", languageButton.transform);
-			Toggle(languageButton, button, "ChangeValue");
+			// One radio list: choosing a language turns the others off.
+			Toggle(languageButton, button, "ChangeValue").group = 8;
 		});
 		EngineHost.RegisterScene(Boot, () => Make.Build(BuildBoot));
 		EngineHost.RegisterScene(MainMenu, () => Make.Build(BuildMainMenu));

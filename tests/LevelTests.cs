@@ -120,7 +120,8 @@ public class LevelTests
 	[Fact]
 	public void KeysAxesAndTouchesSteerAndTheHeadCollectsFightsAndCountsOnTheHud()
 	{
-		Level(1);
+		// The level with three pals: the plain steering below keeps so short a snake untangled.
+		Level(3);
 		Snake snake = GameManager.snake;
 		Transform head = snake.head.cachedTransform;
 		Game.Press(KeyCode.RightArrow);

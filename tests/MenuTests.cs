@@ -151,7 +151,7 @@ public class MenuTests
 	public void HeldBetButtonsSpeedUpWithinCandyAndThresholdsAndThePlayPaysTheBet()
 	{
 		Menu();
-		StoreService.Instance.AddCurrency(500);
+		StoreService.Instance.AddCurrency(100);
 		Go("MainMenuPanel", "Play");
 		Go("LevelButton01", "Click");
 		Go("LevelInfoPanel", "ShowBetOrContinue");
@@ -161,15 +161,17 @@ public class MenuTests
 		Hold("RightArrow", 1f);
 		Assert.InRange(BetManager.Instance.GetCurrentBet(), 2, 30);
 		Hold("RightArrow", 3f);
-		Assert.Equal("500 17 1000", Bet());
+		Assert.Equal("100 11 200", Bet());
 		Assert.False(Game.Find("RightArrow").collider.enabled);
 		Assert.True(Game.Find("LeftArrow").collider.enabled);
 
+		// With more candy, a step down unlocks the right arrow; the level's 13 companions cap the bet.
 		StoreService.Instance.AddCurrency(1500);
+		Hold("LeftArrow", 0.1f);
 		Hold("RightArrow", 5f);
-		Assert.Equal("1267 20 2534", Bet());
+		Assert.Equal("160 13 320", Bet());
 		Go("LevelSelectPanel", "StartLevel");
-		Assert.Equal(2000 - 1267, StoreService.Instance.GetTotalCurrency());
+		Assert.Equal(1600 - 160, StoreService.Instance.GetTotalCurrency());
 		Assert.Equal(50, EnergyManager.Instance.currentEnergy);
 		Assert.Equal(Scenes.Loader, Application.loadedLevelName);
 		Assert.Equal("Game01", PlayerPrefs.GetString("LevelToLoad"));
