@@ -312,17 +312,16 @@ public class Snake : OptimizedGameObject {
 		switch(hero.classHeroStats.characterClass)
 		{
 		case Hero.ClassHeroStats.EHeroClass.Attacker:
-			// Reads classLevelValues directly, while AddClassValue uses GetClassLevelValue.
-			attackersValue -= hero.classHeroStats.classLevelValues[hero.heroLevel];
+			attackersValue -= hero.classHeroStats.GetClassLevelValue( hero.heroLevel );
 			break;
 		case Hero.ClassHeroStats.EHeroClass.Defender:
-			defendersValue -= hero.classHeroStats.classLevelValues[hero.heroLevel];
+			defendersValue -= hero.classHeroStats.GetClassLevelValue( hero.heroLevel );
 			break;
 		case Hero.ClassHeroStats.EHeroClass.Scorer:
-			scorersValue -= hero.classHeroStats.classLevelValues[hero.heroLevel];
+			scorersValue -= hero.classHeroStats.GetClassLevelValue( hero.heroLevel );
 			break;
 		case Hero.ClassHeroStats.EHeroClass.Collector:
-			collectorsValue -= hero.classHeroStats.classLevelValues[hero.heroLevel];
+			collectorsValue -= hero.classHeroStats.GetClassLevelValue( hero.heroLevel );
 			break;
 		}
 	}

@@ -165,6 +165,19 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void BreakingTheSnakeTakesBackWhatItsPalsAddedToTheScoreAndClassValues()
+	{
+		Level(1);
+		Snake snake = GameManager.snake;
+		Func<float[]> values = () => new[] { snake.GetScoreMultiplier(), snake.GetAttackersValue(), snake.GetDefendersValue(), snake.GetCollectorsValue() };
+		float[] headAlone = values();
+		Assert.True(Play(() => snake.GetCompanionCount() >= 5, 60f));
+		Game.Press(KeyCode.B);
+		Assert.Equal(1, snake.GetCompanionCount());
+		Assert.Equal(headAlone, values());
+	}
+
+	[Fact]
 	public void WinningPaysTheBetOnceUnlocksTheNextLevelAndItsPalAndNextLoadsIt()
 	{
 		Level(1);
