@@ -129,8 +129,9 @@ namespace Unibill
 		/// </summary>
 		public static void CompletePurchaseForTest(string id)
 		{
-			PurchasableItem item = GetPurchasableItemById(id);
-			CreditBalance("Candy", (decimal)Catalogue().First(pack => (string)pack["id"] == id)["Candy"]);
+			JToken pack = Catalogue().First(p => (string)p["id"] == id);
+			PurchasableItem item = Item(pack);
+			CreditBalance("Candy", (decimal)pack["Candy"]);
 			string receipt = new JObject { { "json", new JObject { { "orderId", "TEST." + id } }.ToString() } }.ToString();
 			if (onPurchaseCompleteEvent == null)
 			{
