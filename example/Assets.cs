@@ -1,5 +1,5 @@
 // Blank prefabs (the game component each loader asks for, colliders, no art) registered under the Resources paths
-// the game loads, plus the pals, gear, buffs and the enemy the level files name.
+// the game loads, plus the pals, gear, buffs and the enemies the level files name.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,6 +9,7 @@ using UnityEngine;
 public static class Assets
 {
 	public const string EnemyPath = "Prefabs/Enemies/Bully";
+	public const string ShooterPath = "Prefabs/Enemies/Shooter";
 	public const string PalSpawnerPath = "Prefabs/Spawners/ClassHeroSpawner";
 
 	static readonly string[] effects = { "Hero Grab Effect", "Character Spawn", "Hero Despawn", "Enemy Despawn", "Hazard Spawn", "Hit",
@@ -68,7 +69,11 @@ public static class Assets
 			Weapon("Prefabs/Weapons/Ranged/Gun", false);
 
 			StoreObjects();
-			Enemy();
+			Enemy(EnemyPath);
+			// The shooter holds the gear's gun, with a reach of its own.
+			WeaponBase gun = Resources.Load<GameObject>("Prefabs/Weapons/Ranged/Gun").GetComponent<WeaponBase>();
+			gun.range = 5f;
+			Enemy(ShooterPath).weapon = gun;
 		});
 	}
 
@@ -197,6 +202,7 @@ public static class Assets
 			case SpeedBuff speed: speed.speedMultiplier = 1.5f; break;
 			case IncreaseEnergyDropsBuff drops: drops.extraDropPercentage = 0.5f; break;
 			case EnemyAttackRangeBuff range: range.attackRangeMultiplier = 2f; break;
+			case MagnetBuff magnet: magnet.radius = 5f; magnet.strength = 1f; break;
 		}
 
 		GameObject drop = Pooled("Store/Buffs/" + id + "/" + id + "Drop", "Buff");
@@ -241,12 +247,13 @@ public static class Assets
 		return go.GetComponent<PoolManaged>();
 	}
 
-	static void Enemy()
+	static Enemy Enemy(string path)
 	{
-		GameObject go = Pooled(EnemyPath, "Enemy");
+		GameObject go = Pooled(path, "Enemy");
 		Enemy enemy = Character<Enemy>(go, "Model");
 		Make.Add<ChildCollider>(go).root = go.transform;
 		enemy.scoreValue = 100;
 		enemy.stats = Enumerable.Range(0, 3).Select(level => new CharacterBase.Stats { baseHealth = 4 + 4 * level, baseAttackPower = 1 + level, baseAttackRange = 1.5f, baseAttackRate = 2f, baseSpeed = 2f }).ToArray();
+		return enemy;
 	}
 }

@@ -71,7 +71,7 @@ public static class Levels
 		Element(first, Assets.EnemyPath, 2, 1, 0, ESpawnMessage.Idle);
 		data.waves.Add(first);
 
-		// Wave 2: a row of four more pals (one on level 3) and enemies (more on level 2), energy, a treasure and a magnet.
+		// Wave 2: a row of four more pals (one on level 3) and enemies (more on level 2, one of them shooting), energy, a treasure and a magnet.
 		GameplayData.Wave second = Wave("Wave 2");
 		Spawner(second, "Pals", new Vector3(-7f, 0f, -1f), 1.5f, new Vector3(5f, 0f, -1f));
 		Spawner(second, "Enemies", new Vector3(5f, 0f, -5f), 2f);
@@ -80,6 +80,12 @@ public static class Levels
 		Element(second, "Prefabs/Collectables/Treasure", 0, 1, 0);
 		Element(second, "Store/Buffs/Magnet/MagnetDrop", 0, 1, 0);
 		Element(second, Assets.EnemyPath, 1, level, level - 1, ESpawnMessage.Idle);
+		if (level == 2)
+		{
+			// On its own spot, below the row of pals: its shots would hit a Bully standing next to it.
+			Spawner(second, "Shooter", new Vector3(-3f, 0f, -5f), 0.5f);
+			Element(second, Assets.ShooterPath, 2, 1, 1, ESpawnMessage.Idle);
+		}
 		data.waves.Add(second);
 		return data;
 	}

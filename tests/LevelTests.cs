@@ -45,13 +45,14 @@ public class LevelTests
 
 	/// <summary>
 	/// One frame played as a player would: an arrow key towards the nearest ghost (they fly away), else the nearest
-	/// pal or pickup, else a point beside an enemy (the swing reaches it there; running into it would break the snake).
+	/// pal or pickup, else a point beside an enemy (the swing reaches it there; running into it would break the snake);
+	/// with a goal, straight to it.
 	/// </summary>
-	static void Steer()
+	static void Steer(Transform goal = null)
 	{
 		Snake snake = GameManager.snake;
 		Vector3 head = snake.head.cachedTransform.position;
-		List<Vector3> goals = All<Butterfly>().Where(b => b.lifeTime > 2f).Select(b => b.transform.position).OrderBy(g => (g - head).sqrMagnitude).ToList();
+		List<Vector3> goals = goal != null ? new List<Vector3> { goal.position } : All<Butterfly>().Where(b => b.lifeTime > 2f).Select(b => b.transform.position).OrderBy(g => (g - head).sqrMagnitude).ToList();
 		goals = goals.Count > 0 ? goals : All<Hero>().Where(h => !snake.Contains(h) && (State(h) == "Idle" || State(h) == "Patrol")).Select(h => h.transform.position)
 			.Concat(All<Collectable>().Select(c => c.transform.position)).Concat(All<Treasure>().Select(c => c.transform.position))
 			.Concat(All<BuffDrop>().Select(c => c.transform.position))
@@ -76,11 +77,11 @@ public class LevelTests
 		}
 	}
 
-	static bool Play(Func<bool> until, float maxSeconds)
+	static bool Play(Func<bool> until, float maxSeconds, Transform goal = null)
 	{
 		for (float t = 0f; t < maxSeconds && !until(); t += EngineHost.FrameTime)
 		{
-			Steer();
+			Steer(goal);
 		}
 		return until();
 	}
@@ -175,6 +176,28 @@ public class LevelTests
 		Game.Press(KeyCode.B);
 		Assert.Equal(1, snake.GetCompanionCount());
 		Assert.Equal(headAlone, values());
+	}
+
+	[Fact]
+	public void AShootingEnemyHitsTheSnakeFromRangeAndFallsLikeTheOthers()
+	{
+		Level(2);
+		Enemy shooter = null;
+		Assert.True(Play(() => (shooter = WaveManager.Instance.GetAliveEnemies().FirstOrDefault(e => e.weapon is RangedWeapon)) != null, 90f));
+		// It waits three seconds after its spawn before it fires.
+		Play(() => false, 3f);
+		Hero hit = null;
+		float distance = 0f;
+		Assert.True(Play(() =>
+		{
+			distance = Vector3.Distance(shooter.cachedTransform.position, GameManager.snake.head.cachedTransform.position);
+			hit = GameManager.snake.GetHeroes().FirstOrDefault(h => h.bullet != null && h.bullet.owner == shooter.gameObject);
+			return hit != null;
+		}, 30f, shooter.cachedTransform));
+		Assert.True(distance > 2f);
+		Assert.True(hit.healthBar.value < 1f);
+		Assert.True(Play(() => !WaveManager.Instance.GetAliveEnemies().Contains(shooter), 90f));
+		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 
 	[Fact]

@@ -308,11 +308,14 @@ public class MenuTests
 		Game.LoadLevel(1);
 		Assert.True(Game.RunUntil(() => UnityEngine.Object.FindObjectsOfType(typeof(BuffIndicator)).Length == 1, 5f));
 		Assert.False(Owned("Magnet"));
+		// Unsteered, the head runs up and down the middle: the candy of wave 1, 3 to 7 to its left, comes only by the magnet.
+		Assert.True(Game.RunUntil(() => GameManager.Instance.GetCollectedCandyTotal() > 0, 15f));
+		Assert.True(Mathf.Abs(GameManager.snake.head.cachedTransform.position.x) < 1f);
 
 		Go("HUDManager", "ShowStore");
 		Assert.Equal(0f, Time.timeScale);
 		Buy("BUFFS", 0);
-		Assert.Equal(300 - 2 * price, Candy());
+		Assert.Equal(300 - 2 * price + GameManager.Instance.GetCollectedCandyTotal(), Candy());
 		Assert.True(BuffManager.Instance.IsBuffActive("Magnet"));
 		Assert.Contains("multiuseLabel: Active", Game.Screen());
 		Go("StorePanel", "SendStoreClosedMessage");
