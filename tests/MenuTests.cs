@@ -12,6 +12,7 @@ public class MenuTests
 	static void Menu(bool tutorialsSeen = true)
 	{
 		Game.Start();
+		UnityEngine.Random.seed = 7;
 		Assert.True(Game.RunUntil(Game.MainMenuUp, 60f), Game.Screen());
 		Game.Wait(0.5f);
 		if (tutorialsSeen)
