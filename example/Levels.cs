@@ -68,7 +68,7 @@ public static class Levels
 		Element(first, Assets.PalSpawnerPath, 0, betting ? 8 : 2, 0, ESpawnMessage.Idle).spawnDistribution = ESpawnDistribution.Path;
 		Element(first, "Prefabs/Collectables/Candy", 1, 3, 0);
 		Element(first, "Prefabs/Collectables/Candy10", 1, 1, 0);
-		Element(first, Assets.EnemyPath, 2, 1, 0, ESpawnMessage.Idle);
+		Element(first, Assets.EnemyPath, 2, 1, 0, ESpawnMessage.Idle, ESpawnMessage.Aggressive);
 		data.waves.Add(first);
 
 		// Wave 2: a row of four more pals (one on level 3) and enemies (more on level 2, one of them shooting), energy, a treasure and a magnet.
@@ -79,12 +79,12 @@ public static class Levels
 		Element(second, "Prefabs/Collectables/Energy", 0, 1, 0);
 		Element(second, "Prefabs/Collectables/Treasure", 0, 1, 0);
 		Element(second, "Store/Buffs/Magnet/MagnetDrop", 0, 1, 0);
-		Element(second, Assets.EnemyPath, 1, level, level - 1, ESpawnMessage.Idle);
+		Element(second, Assets.EnemyPath, 1, level, level - 1, ESpawnMessage.Idle, ESpawnMessage.Aggressive);
 		if (level == 2)
 		{
 			// On its own spot, below the row of pals: its shots would hit a Bully standing next to it.
 			Spawner(second, "Shooter", new Vector3(-3f, 0f, -5f), 0.5f);
-			Element(second, Assets.ShooterPath, 2, 1, 1, ESpawnMessage.Idle);
+			Element(second, Assets.ShooterPath, 2, 1, 1, ESpawnMessage.Idle, ESpawnMessage.Aggressive);
 		}
 		data.waves.Add(second);
 		return data;

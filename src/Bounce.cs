@@ -45,7 +45,7 @@ public class Bounce : OptimizedGameObject {
 		                                                  new Vector3(MAX_RADIUS, 0f, MAX_RADIUS));
 		}while(!DorveroTools.SafePosition(endPos, collider.bounds) && endPosSearches < MAX_END_POS_SEARCHES);
 
-		if(endPosSearches == MAX_END_POS_SEARCHES)
+		if(!DorveroTools.SafePosition(endPos, collider.bounds))
 			endPos = startPos;
 		
 		float t = 0;

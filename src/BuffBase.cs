@@ -29,7 +29,7 @@ public class BuffBase : MonoBehaviour
 
             if (duration <= 0)
             {
-                Deactivate();
+                MonoSingleton<BuffManager>.Instance.DeactivateBuff(this);
             }
         }
     }

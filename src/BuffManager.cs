@@ -98,13 +98,14 @@ public class BuffManager : MonoSingleton<BuffManager> {
   public void DeactivateBuff(BuffBase buffBase)
   {
     buffBase.Deactivate();
+    // A deactivated buff is no longer active, so deactivating all buffs later skips it.
+    activeBuffs.Remove(buffBase);
   }
 
   public void DeactivateAllBuffs()
   {
-    // activeBuffs is not emptied here; ClearActiveBuffs must be called separately or the next
-    // deactivation repeats.
-    foreach (BuffBase buff in activeBuffs)
+    // Each deactivation takes its buff off activeBuffs, so the loop runs over a copy.
+    foreach (BuffBase buff in activeBuffs.ToList())
     {
       DeactivateBuff(buff);
     }

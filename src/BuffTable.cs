@@ -29,11 +29,11 @@ public class BuffTable : MonoBehaviour
 			GetComponent<UITable>().repositionNow = true;
 			
 			buffsInDisplayDict.Add(buffToAdd.GetBuffID(), buffInstance.GetComponent<BuffIndicator>());
+			// The new indicator starts at 0 stacks: the first add makes it 1.
+			buffInstance.GetComponent<BuffIndicator>().Stack();
 		}
 		else
 		{
-			// The indicator made on the first add starts at 0 stacks and is never stacked, so the
-			// label reads one lower than the number of adds.
 			buffsInDisplayDict[buffToAdd.GetBuffID()].Stack();
 		}
 	}

@@ -60,15 +60,19 @@ public class ButterflyStatePatrol : ButterflyStatebase
     private void GetNewPosition()
     {
         RaycastHit hit;
-        // Retries until the line to the point hits nothing; in a fully enclosed spot this loop
-        // never ends.
+        // Retries until the line to the point hits nothing, ten times at most; in a fully enclosed
+        // spot the butterfly stays where it is and tries again on the next pick.
+        int tries = 0;
         do
         {
+            tries++;
             // Turns by up to 90 degrees either way from the last heading.
             direction += UnityEngine.Random.Range(-90, 90);
             positionInterpolator.targetValue = butterfly.cachedTransform.position + DorveroTools.SphericalOffset(new Vector3(UnityEngine.Random.Range(2.0f, 5.0f), 0.0f, direction));
             Physics.Linecast(butterfly.cachedTransform.position + Vector3.up, positionInterpolator.targetValue + Vector3.up, out hit);
-        } while (hit.collider != null);
+        } while (hit.collider != null && tries < 10);
+        if (hit.collider != null)
+            positionInterpolator.targetValue = butterfly.cachedTransform.position;
 
         t = 0.0f;
     }

@@ -119,7 +119,7 @@ public class Enemy : CharacterBase, ISpawned
 		health = GetMaxHealth();
 
 		isPatroller = false;
-		isAggressive = true;
+		isAggressive = false;
 
 		collidersList.Clear();
 		cachedCollider.enabled = false;

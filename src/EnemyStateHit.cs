@@ -31,9 +31,8 @@ public class EnemyStateHit : EnemyStateBase
 				endPos = startPos;
 			}
 		}
-		// Length multiplied by speed, so a higher speed makes this state last longer than the
-		// clip.
-		duration = enemy.cachedAnimation["Hit"].length * enemy.statesAnimInfo.hitAnimationSpeed;
+		// The clip played at its speed: a higher speed makes this state shorter.
+		duration = enemy.cachedAnimation["Hit"].length / enemy.statesAnimInfo.hitAnimationSpeed;
 		enemy.cachedAnimation["Hit"].speed = enemy.statesAnimInfo.hitAnimationSpeed;
 		enemy.cachedAnimation.CrossFade("Hit");
 		// Faces the attacker, opposite to the push direction; zero when no knockback happened.

@@ -105,6 +105,8 @@ public class Hazard : PoolManaged, ISpawned
 		collider.enabled = false;
 
 		yield return StartCoroutine(SpawnTintCoroutine(3, Color.red));
+		// The shared tint turns the colliders back on at its end: the dying hazard harms no more.
+		SetCollidersEnabled(false);
 
 		GetComponent<EmitFromChildMeshes>().Emit();
 

@@ -231,12 +231,12 @@ public class Hero : CharacterBase, ISpawned
 	}
 
 	/// <summary>
-	/// Only positions is cleared; timestamps keeps its entries, so the two lists no longer line up
-	/// by index.
+	/// Clears both parallel lists, so they stay lined up by index.
 	/// </summary>
 	public void ClearPositionCache()
     {
         positions.Clear();
+        timestamps.Clear();
     }
 
 	public void ActivateShield(int hits)
@@ -393,13 +393,16 @@ public class Hero : CharacterBase, ISpawned
 
 			if (gameObject == GameManager.snake.head.gameObject)
 			{
+				// A shield hit takes the blow: the chain holds and no damage is taken.
 				if(GameManager.snake.head.shieldHits>0)
 				{
 					GameManager.snake.head.shieldHits--;
+					damage = 0;
 				}
-				// A head collision always breaks the chain at index 1, whether or not a shield hit
-				// was used.
-				GameManager.snake.BreakupAtIndex(1);
+				else
+				{
+					GameManager.snake.BreakupAtIndex(1);
+				}
 			}
 			TakeDamage(damage);
 			EventManager<FTUE_EVENTS>.Broadcast("SNAKE.FTUE_EVENT", FTUE_EVENTS.GAMEPLAY_09_TOUCH_ENEMIES);
@@ -445,7 +448,7 @@ public class Hero : CharacterBase, ISpawned
 				{
 					// Only heroes standing idle or patrolling can be grabbed, so heroes already
 					// joining or fighting are skipped.
-					if(hero.cachedFSM.currentState != null && hero.cachedFSM.currentState.name==HeroStateIdle.name || hero.cachedFSM.currentState.name==HeroStatePatrol.name)
+					if(hero.cachedFSM.currentState != null && (hero.cachedFSM.currentState.name==HeroStateIdle.name || hero.cachedFSM.currentState.name==HeroStatePatrol.name))
 					{
 						StopAllCoroutines();
 						CancelInvoke();

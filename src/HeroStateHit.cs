@@ -37,9 +37,8 @@ public class HeroStateHit : HeroStateBase
         endPosition = hero.cachedTransform.position + DorveroTools.SphericalOffset(new Vector3(5.0f, 0.0f, Random.value * 360.0f));
 
         RaycastHit hit;
-        // Any hit other than a wall or hazard cancels the knockback, so the hero falls in place;
-        // walls and hazards do not block it.
-        if (Physics.Linecast(startPosition + Vector3.up, endPosition + Vector3.up, out hit) && !hit.collider.CompareTag("Wall") && !hit.collider.CompareTag("Hazard"))
+        // A wall or hazard in the way cancels the knockback, so the hero falls in place.
+        if (Physics.Linecast(startPosition + Vector3.up, endPosition + Vector3.up, out hit) && (hit.collider.CompareTag("Wall") || hit.collider.CompareTag("Hazard")))
         {
             endPosition = startPosition;
         }

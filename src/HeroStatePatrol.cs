@@ -102,6 +102,7 @@ public class HeroStatePatrol : HeroStateBase
         else
         {
             EnterIdle();
+            return;
         }
 
         SetupAnimation();

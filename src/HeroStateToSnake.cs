@@ -27,17 +27,15 @@ public class HeroStateToSnake : HeroStateBase
         // Starts at 0.01, not zero, so the scale never collapses fully.
         hero.cachedTransform.localScale = Vector3.one * 0.01f;
 
+        if(hero.weapon == null)
+        {
+            hero.RestoreHeroEquipment();
+        }
         string animation = hero.weapon.type == EWeaponType.Melee ? "Run" : "RunWithGun";
         hero.cachedAnimation[animation].normalizedTime = UnityEngine.Random.value;
         hero.cachedAnimation[animation].speed = hero.statesAnimInfo.movementAnimationSpeed;
         hero.cachedAnimation.Play(animation, PlayMode.StopAll);
 
-        // The weapon is read above before this null check, so the restore only helps code that
-        // runs after it.
-        if(hero.weapon == null)
-        {
-            hero.RestoreHeroEquipment();
-        }
         hero.weapon.gameObject.SetActive(false);
     }
 
@@ -49,8 +47,8 @@ public class HeroStateToSnake : HeroStateBase
         float scale = Mathf.SmoothStep(0.0f, 1.0f, scaleNt);
         hero.cachedTransform.localScale = Vector3.one * Mathf.Max(scale, 0.01f);
         hero.Tint(Color.Lerp(Color.white, Color.black, scaleNt));
-        // scaleNt is clamped to at least 0, so the weapon comes back on the first update.
-        if (scaleNt >= 0 && hero.weapon != null && !hero.weapon.gameObject.activeSelf)
+        // The weapon comes back once the hero has grown back to full size (scaleNt 1).
+        if (scaleNt >= 1 && hero.weapon != null && !hero.weapon.gameObject.activeSelf)
         {
             hero.weapon.gameObject.SetActive(true);
         }

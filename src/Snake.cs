@@ -64,6 +64,7 @@ public class Snake : OptimizedGameObject {
 	{
 		EventManager<string>.AddListener("SNAKE.LEADER_CHANGED", OnLeaderChanged);
 		EventManager<float>.AddListener("BUFF_PLAYER_SPEED_ACTIVATED", OnPlayerSpeedActivated);
+		EventManager<float>.AddListener("BUFF_PLAYER_SPEED_DEACTIVATED", OnPlayerSpeedDeactivated);
 		EventManager.AddListener("SNAKE.CONTINUE_SELECTED", OnContinueSelected);
 	}
 
@@ -71,6 +72,7 @@ public class Snake : OptimizedGameObject {
 	{
 		EventManager<string>.RemoveListener("SNAKE.LEADER_CHANGED", OnLeaderChanged);
 		EventManager<float>.RemoveListener("BUFF_PLAYER_SPEED_ACTIVATED", OnPlayerSpeedActivated);
+		EventManager<float>.RemoveListener("BUFF_PLAYER_SPEED_DEACTIVATED", OnPlayerSpeedDeactivated);
 		EventManager.RemoveListener("SNAKE.CONTINUE_SELECTED", OnContinueSelected);
 	}
 	
@@ -237,7 +239,8 @@ public class Snake : OptimizedGameObject {
 	}
 	
 	/// <summary>
-	/// Detaches every hero from index onward; class values are removed before the list shrinks.
+	/// Detaches every hero from index onward; class values are removed before the list shrinks, save
+	/// the head's, which stays in the list.
 	/// </summary>
 	public void BreakupAtIndex(int index)
 	{
@@ -246,7 +249,7 @@ public class Snake : OptimizedGameObject {
 			heroes[i].leader = null;
 			heroes[i].cachedTransform.parent = null;
 			heroes[i].ClearPositionCache();
-			RemoveClassValue(heroes[i]);
+			if(i > 0) RemoveClassValue(heroes[i]);
 			heroes[i].cachedFSM.SetState("Hit", true);
 		}
 		// Losing the head stops the snake: input off and speed zero.

@@ -19,6 +19,6 @@ public class SpeedBuff : BuffBase
 
 	protected override void OnBuffDeactivated()
 	{
-		EventManager<float>.Broadcast("BUFF_PLAYER_SPEED_ACTIVATED", speedMultiplier, MessengerMode.DONT_REQUIRE_LISTENER);
+		EventManager<float>.Broadcast("BUFF_PLAYER_SPEED_DEACTIVATED", speedMultiplier, MessengerMode.DONT_REQUIRE_LISTENER);
 	}
 }

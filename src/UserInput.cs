@@ -42,24 +42,24 @@ public class UserInput : MonoBehaviour
         {
             MonoSingleton<UserDataManager>.Instance.ResetFTUE();
         }
-        if (Input.GetKeyDown(KeyCode.UpArrow))
+        if (inputEnabled && Input.GetKeyDown(KeyCode.UpArrow))
         {
             GameManager.snake.SetDirection(new Vector3(0, 0, 1));
         }
-        if (Input.GetKeyDown(KeyCode.DownArrow))
+        if (inputEnabled && Input.GetKeyDown(KeyCode.DownArrow))
         {
             GameManager.snake.SetDirection(new Vector3(0, 0, -1));
         }
-        if (Input.GetKeyDown(KeyCode.LeftArrow))
+        if (inputEnabled && Input.GetKeyDown(KeyCode.LeftArrow))
         {
             GameManager.snake.SetDirection(new Vector3(-1, 0, 0));
         }
-        if (Input.GetKeyDown(KeyCode.RightArrow))
+        if (inputEnabled && Input.GetKeyDown(KeyCode.RightArrow))
         {
             GameManager.snake.SetDirection(new Vector3(1, 0, 0));
         }
         // Diagonal axis input is snapped to its stronger axis, like a swipe.
-        if (Mathf.Abs(Input.GetAxis("Horizontal")) + Mathf.Abs(Input.GetAxis("Vertical")) > 0)
+        if (inputEnabled && Mathf.Abs(Input.GetAxis("Horizontal")) + Mathf.Abs(Input.GetAxis("Vertical")) > 0)
         {
             //Controller, joystick or keyboard.
             Vector2 directionVec = GetConstrainedSwipeDirection(new Vector2(Input.GetAxis("Horizontal"), Input.GetAxis("Vertical")));

@@ -10,10 +10,13 @@ namespace EffectSystem
 
 		/// <summary>
 		/// The effect runs from this call; infinite effects stay in the list and are never
-		/// deactivated here.
+		/// deactivated here. An effect applied again while active is undone first, so it is listed
+		/// once and runs its full duration anew.
 		/// </summary>
 		public void ApplyEffect(Effect effect)
 		{
+			if (activeEffects.Remove(effect))
+				effect.Deactivate();
 			effect.Activate();
 			activeEffects.Add(effect);
 		}
