@@ -37,8 +37,9 @@ public class HeroStateHit : HeroStateBase
         endPosition = hero.cachedTransform.position + DorveroTools.SphericalOffset(new Vector3(5.0f, 0.0f, Random.value * 360.0f));
 
         RaycastHit hit;
-        // A wall or hazard in the way cancels the knockback, so the hero falls in place.
-        if (Physics.Linecast(startPosition + Vector3.up, endPosition + Vector3.up, out hit) && (hit.collider.CompareTag("Wall") || hit.collider.CompareTag("Hazard")))
+        // Any hit other than a hazard, a wall included, cancels the knockback, so the hero falls in
+        // place; hazards do not block it.
+        if (Physics.Linecast(startPosition + Vector3.up, endPosition + Vector3.up, out hit) && !hit.collider.CompareTag("Hazard"))
         {
             endPosition = startPosition;
         }

@@ -333,4 +333,110 @@ public class LevelTests
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(Shown("PausePanel"));
 	}
+
+	[Fact]
+	public void ASpeedBuffTakenTwiceShowsTwoStacksAndEachDeactivationTakesOneBackOnce()
+	{
+		Level(1);
+		Snake snake = GameManager.snake;
+		BuffBase speed = StoreService.Instance.GetStoreProductById("Speed").productObject.GetComponent<BuffBase>();
+		BuffTable table = HUDManager.Instance.overlayPanel.buffTable;
+		BuffManager.Instance.ActivateBuff(speed);
+		BuffManager.Instance.ActivateBuff(speed);
+		Assert.Equal(2.25f, snake.speedMultiplier, 3);
+		BuffIndicator indicator = Assert.Single(table.GetComponentsInChildren<BuffIndicator>());
+		Assert.True(indicator.buffLabel.enabled);
+		Assert.Equal("x2", indicator.buffLabel.text);
+
+		BuffManager.Instance.DeactivateBuff(speed);
+		EngineHost.Step();
+		Assert.Single(table.GetComponentsInChildren<BuffIndicator>());
+		Assert.Equal(1.5f, snake.speedMultiplier, 3);
+		BuffManager.Instance.DeactivateBuff(speed);
+		// At the run's end nothing is left to deactivate.
+		BuffManager.Instance.DeactivateAllBuffs();
+		EngineHost.Step();
+		Assert.Empty(table.GetComponentsInChildren<BuffIndicator>());
+		Assert.Equal(1f, snake.speedMultiplier, 3);
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	[Fact]
+	public void AShieldHitSparesTheChainAndAHeadDeathThenContinueKeepsTheHeadsClassValue()
+	{
+		Level(1);
+		StoreService.Instance.AddCurrency(100);
+		Snake snake = GameManager.snake;
+		Func<float[]> values = () => new[] { snake.GetScoreMultiplier(), snake.GetAttackersValue(), snake.GetDefendersValue(), snake.GetCollectorsValue() };
+		float[] headAlone = values();
+		Assert.True(Play(() => snake.GetCompanionCount() >= 3, 60f));
+		int count = snake.GetCompanionCount();
+		BuffManager.Instance.ActivateBuff(StoreService.Instance.GetStoreProductById("Shield").productObject.GetComponent<BuffBase>());
+		// Straight into the enemy: the shield takes the blow.
+		Enemy enemy = WaveManager.Instance.GetAliveEnemies().First();
+		Transform head = snake.head.cachedTransform;
+		int energy = EnergyManager.Instance.currentEnergy;
+		Assert.True(Play(() => Vector3.Distance(head.position, enemy.cachedTransform.position) < 0.9f, 30f, enemy.cachedTransform));
+		EngineHost.Step();
+		Assert.True(snake.GetCompanionCount() >= count);
+		Assert.Equal(energy, EnergyManager.Instance.currentEnergy);
+
+		EnergyManager.Instance.SetEnergy(1);
+		snake.head.TakeDamage(5);
+		Assert.True(Game.RunUntil(() => Shown("GameOverPanel"), 5f));
+		Game.Tap("HUDManager", "Continue");
+		Assert.True(Game.RunUntil(() => Time.timeScale == 1f, 6f));
+		Assert.Equal(headAlone, values());
+	}
+
+	[Fact]
+	public void EnemiesTurnAggressiveOnlyWhenTheLevelSaysSoAndAHitLastsItsClipAtItsSpeed()
+	{
+		Level(1);
+		Enemy enemy = null;
+		Assert.True(Game.RunUntil(() => (enemy = WaveManager.Instance.GetAliveEnemies().FirstOrDefault()) != null, 10f));
+		Assert.False(enemy.isAggressive);
+		Game.Wait(1f);
+		Assert.True(enemy.isAggressive);
+
+		// A hit clip played at twice its speed: the hit is over in half the clip's length.
+		enemy.statesAnimInfo.hitAnimationSpeed = 2f;
+		Func<string> state = () => enemy.cachedFSM.currentState == null ? null : enemy.cachedFSM.currentState.name;
+		Assert.True(Play(() => state() == "Hit", 60f));
+		float hit = 0f;
+		for (; state() == "Hit" && hit < 3f; hit += EngineHost.FrameTime)
+		{
+			EngineHost.Step();
+		}
+		Assert.InRange(hit, 0.4f, 0.6f);
+	}
+
+	[Fact]
+	public void AKnockedOffPalStaysInsideTheWallsAndOneWithoutAWeaponIsGrabbedWithANewOne()
+	{
+		Level(1);
+		Snake snake = GameManager.snake;
+		Hero pal = null;
+		Assert.True(Game.RunUntil(() => (pal = All<Hero>().FirstOrDefault(h => !snake.Contains(h) && State(h) == "Idle")) != null, 10f));
+		UnityEngine.Object.Destroy(pal.weapon.gameObject);
+		pal.weapon = null;
+		EngineHost.Step();
+		Assert.True(Play(() => snake.Contains(pal), 30f, pal.transform));
+		Assert.True(pal.weapon != null);
+
+		// A pal knocked off as the head turns away from a wall: it is not thrown through the wall.
+		Transform head = snake.head.cachedTransform;
+		float inside = LevelScene.ArenaHalfSize + 0.5f;
+		for (int i = 0; i < 10; i++)
+		{
+			Assert.True(Play(() => snake.GetCompanionCount() >= 2, 60f));
+			// The head turns 1.5 short of a wall; its pal comes as close a moment later.
+			Assert.True(Game.RunUntil(() => Mathf.Max(Mathf.Abs(head.position.x), Mathf.Abs(head.position.z)) > LevelScene.ArenaHalfSize - 1.6f, 10f));
+			Game.Wait(0.3f);
+			Game.Press(KeyCode.B);
+			Game.Wait(1.5f);
+			Assert.All(All<Hero>(), h => Assert.True(Mathf.Abs(h.transform.position.x) < inside && Mathf.Abs(h.transform.position.z) < inside, h.name + " " + h.transform.position));
+		}
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
 }
