@@ -118,7 +118,7 @@ public class UserInput : MonoBehaviour
     private void OnDrag(Vector2 delta)
     {
         //Only do the drag distance thing if we're in swipe mode.
-        if (ongoingPress)
+        if (inputEnabled && ongoingPress)
         {
             currentScreenPos = UICamera.lastTouchPosition;
             // Steers mid-drag once past the threshold, before release.
