@@ -44,6 +44,8 @@ public class Collectable : OptimizedGameObject, ISpawned {
 
 	void SpawnDelegate()
 	{
+		// A reused pickup may have ended its last life mid-blink.
+		cachedBillboard.alpha = cachedBlobShadow.alpha = 1f;
 		StartCoroutine(ScaleCoroutine(0f, 1f, 0.5f));
 	}
 

@@ -7,9 +7,8 @@ public class Float : OptimizedGameObject {
 
 	private void Start()
 	{
-		// World height is read here but applied to localPosition; the two agree only without a
-		// moving parent.
-		initialPosY = transform.position.y;
+		// Local height, as Update writes it to localPosition.
+		initialPosY = transform.localPosition.y;
 	}
 
 	private void Update()

@@ -152,11 +152,11 @@ public class GameManager : MonoSingleton<GameManager> {
 	/// Debug input handling.
 	/// </summary>
 	private void Update() {
-		// E forces a win and F forces a loss in any build.
-		if (Input.GetKeyDown(KeyCode.E)) {
+		// E forces a win and F forces a loss in development builds only.
+		if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.E)) {
 			EndGame(true);
 		}
-		if (Input.GetKeyDown(KeyCode.F)) {
+		if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.F)) {
 			EndGame(false);
 		}
 	}

@@ -14,14 +14,18 @@ public abstract class MonoSingleton<T> : MonoBehaviour
 			if ( instance == null )
 			{
 				// Prefer an object already in the scene; only if none exists is a temporary
-				// GameObject carrying T created. Init runs once per new assignment.
+				// GameObject carrying T created, whose Awake already calls Init. Init runs once per
+				// new assignment.
 				instance = ( T )FindObjectOfType(typeof( T ));
 				
 				if ( instance == null )
 				{
 					instance = new GameObject("Temp Instance of "+typeof(T).ToString(),typeof(T)).GetComponent<T>();
 				}
-				instance.Init();
+				else
+				{
+					instance.Init();
+				}
 			}
 			return instance;
 		}

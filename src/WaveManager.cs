@@ -144,7 +144,8 @@ public class WaveManager : MonoSingleton<WaveManager>
             {
                 for (int j = 0; j < gameplayData.waves[i].waveElements.Count; j++)
                 {
-                    PoolManager.InitializePoolAndIntancesForPrefab(gameplayData.waves[i].waveElements[j].prefab);
+                    if (gameplayData.waves[i].waveElements[j].prefab != null)
+                        PoolManager.InitializePoolAndIntancesForPrefab(gameplayData.waves[i].waveElements[j].prefab);
                 }
             }
         }
@@ -634,15 +635,15 @@ public class WaveManager : MonoSingleton<WaveManager>
         }
 
         /// <summary>
-        /// The next wave comes 4 seconds after both lists empty. This can be reached again for the
-        /// same wave, and it can also be reached while a timed wave has already scheduled the next
-        /// one.
+        /// The next wave comes 4 seconds after both lists empty. A timed wave may already have
+        /// scheduled the next one (or its spawn); that schedule is dropped, so only this one stands.
         /// </summary>
         void TrySpawnNextWave()
         {
             if (spawnedHeroes.Count == 0 && spawnedEnemies.Count == 0)
             {
                 DestroyCollectablesAndHazzards();
+                CancelInvoke();
                 Invoke("SpawnNextWave", 4f);
             }
         }
@@ -702,7 +703,7 @@ public class WaveManager : MonoSingleton<WaveManager>
         }
 
         /// <summary>
-        /// Unlike GetTotalEnemyCount, these totals do not skip elements whose prefab is null.
+        /// Like GetTotalEnemyCount, these totals skip elements whose prefab is null.
         /// </summary>
         public int GetTotalGhostCount()
         {
@@ -712,7 +713,7 @@ public class WaveManager : MonoSingleton<WaveManager>
             {
                 foreach (GameplayData.WaveElement waveElement in wave.waveElements)
                 {
-                    Butterfly ghost = waveElement.prefab.gameObject.GetComponent<Butterfly>();
+                    Butterfly ghost = waveElement.prefab != null ? waveElement.prefab.gameObject.GetComponent<Butterfly>() : null;
                     if (ghost != null)
                     {
                         totalCount += waveElement.count;
@@ -731,7 +732,7 @@ public class WaveManager : MonoSingleton<WaveManager>
             {
                 foreach (GameplayData.WaveElement waveElement in wave.waveElements)
                 {
-                    Treasure treasure = waveElement.prefab.GetComponent<Treasure>();
+                    Treasure treasure = waveElement.prefab != null ? waveElement.prefab.GetComponent<Treasure>() : null;
                     if (treasure != null)
                     {
                         totalCount += waveElement.count;

@@ -333,4 +333,71 @@ public class LevelTests
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(Shown("PausePanel"));
 	}
+
+	[Fact]
+	public void AReleaseBuildTakesNoDebugKeyToWinOrLose()
+	{
+		Level(3);
+		EngineHost.DebugBuild = false;
+		Assert.True(Game.RunUntil(() => WaveManager.Instance.GetCurrentWave() == 1, 6f));
+		Game.Press(KeyCode.E);
+		Game.Press(KeyCode.F);
+		Game.Wait(5f);
+		Assert.False(GameManager.Instance.gameOver);
+		Assert.False(Shown("LevelCompletePanel") || Shown("GameOverPanel"));
+	}
+
+	[Fact]
+	public void ATimedWaveClearedBeforeItsClockBringsTheNextWaveOnce()
+	{
+		Level(3);
+		GameplayData.Wave first = GameplayDataManager.Instance.GetGameplayData(Levels.FileName(3)).waves[0];
+		first.timedDestroy = true;
+		first.delay = 12f;
+		Assert.True(Game.RunUntil(() => WaveManager.Instance.GetCurrentWave() == 1, 6f));
+		// Its one enemy falls at once: the wave is cleared long before its clock runs out.
+		WaveManager.Instance.GetAliveEnemies().Single().Die();
+		Assert.True(Game.RunUntil(() => WaveManager.Instance.GetCurrentWave() == 2, 8f));
+		Game.Wait(8f);
+		Assert.False(GameManager.Instance.gameOver);
+		Assert.NotEmpty(WaveManager.Instance.GetAliveEnemies());
+	}
+
+	[Fact]
+	public void AWaveElementWithoutAPrefabIsSkippedFromTheStartToTheEnd()
+	{
+		Menu();
+		// A level file naming a prefab the game does not hold: that element has no prefab.
+		GameplayData data = GameplayDataManager.Instance.GetGameplayData(Levels.FileName(1));
+		data.waves[1].waveElements.Add(new GameplayData.WaveElement { prefabPath = "Prefabs/Collectables/Missing" });
+		Assert.True(Game.Tap("LevelButton01", "Click"));
+		Assert.True(Game.Tap("LevelInfoPanel", "ShowBetOrContinue"));
+		Game.Wait(1f);
+		Assert.True(Game.Tap("LevelSelectPanel", "StartLevel"));
+		Assert.True(Game.RunUntil(() => Application.loadedLevelName == "Game01", 10f));
+		Assert.True(Game.RunUntil(() => WaveManager.Instance.GetCurrentWave() == 1, 8f));
+		Game.Press(KeyCode.E);
+		Assert.True(Game.RunUntil(() => Shown("LevelCompletePanel"), 6f));
+		Game.Wait(2f);
+		Assert.Contains("treasureLabel: 0%", Game.Screen());
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	[Fact]
+	public void CandyBackFromThePoolAfterBlinkingAwayIsSeenAgain()
+	{
+		Level(3);
+		Assert.True(Game.RunUntil(() => WaveManager.Instance.GetCurrentWave() == 1, 6f));
+		Game.Wait(1f);
+		Collectable[] firstWave = WaveManager.Instance.spawnedCollectables.ToArray();
+		// The wave's enemy falls: the candy left lying blinks and shrinks away.
+		WaveManager.Instance.GetAliveEnemies().Single().Die();
+		Assert.True(Game.RunUntil(() => WaveManager.Instance.GetCurrentWave() == 2, 8f));
+		// An enemy of the next wave falls and drops candy from the same pool.
+		WaveManager.Instance.GetAliveEnemies().First().Die();
+		Game.Wait(0.6f);
+		Collectable[] back = firstWave.Where(c => c.gameObject.activeInHierarchy).ToArray();
+		Assert.NotEmpty(back);
+		Assert.All(back, c => Assert.Equal(1f, c.GetComponentInChildren<Billboard>().alpha));
+	}
 }

@@ -1,4 +1,4 @@
-// Stand-ins for UnityEngine.Debug (to standard error only when UNITY_LOG=1; errors counted for the host) and SystemInfo.
+// Stand-ins for UnityEngine.Debug (to standard error only when UNITY_LOG=1; errors counted for the host; isDebugBuild as the host sets it) and SystemInfo.
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -8,6 +8,8 @@ namespace UnityEngine
 	public static class Debug
 	{
 		static readonly bool s_Print = Environment.GetEnvironmentVariable("UNITY_LOG") == "1";
+
+		public static bool isDebugBuild { get { return EngineHost.DebugBuild; } }
 
 		static void Write(string kind, object message)
 		{

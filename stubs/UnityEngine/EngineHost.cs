@@ -25,6 +25,8 @@ namespace UnityEngine
 		public static bool QuitRequested { get; internal set; }
 		// Errors and exceptions logged since the last Reset.
 		public static int ErrorCount { get; internal set; }
+		// Debug.isDebugBuild: the host runs a development build; a test may run a release build.
+		public static bool DebugBuild = true;
 
 		public static void Reset()
 		{
@@ -56,6 +58,7 @@ namespace UnityEngine
 			GameObject.s_Building = 0;
 			QuitRequested = false;
 			ErrorCount = 0;
+			DebugBuild = true;
 		}
 
 		public static void RegisterScene(string name, Action build)
