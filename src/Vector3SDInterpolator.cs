@@ -18,9 +18,9 @@ public class Vector3SDInterpolator : SDInterpolatorBase
 	public Vector3 targetValue;
 
 	public Vector3 immediateValue{
-		// Current and target are set to the same point; the damping velocity from earlier moves is
-		// kept.
-		set { _value = targetValue = value; Update(); }		
+		// Current and target are set to the same point, and the damping velocity from earlier moves
+		// is dropped, so the value stays there.
+		set { _value = targetValue = value; velocity = Vector3.zero; Update(); }		
 	}
 
 	// dampening

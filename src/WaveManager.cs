@@ -456,7 +456,6 @@ public class WaveManager : MonoSingleton<WaveManager>
 						spawnedPalList.Add(hero.heroID, new List<Hero>(){hero});
 					}
 
-					// Only this immediate path calls Grow; the delayed coroutine path does not.
 					hero.Grow();
 
 					Destroy(go);
@@ -524,6 +523,8 @@ public class WaveManager : MonoSingleton<WaveManager>
 						spawnedPalList.Add(hero.heroID, new List<Hero>(){hero});
 					}
 					
+					hero.Grow();
+
 					Destroy(go);
                 }
                 else
