@@ -14,7 +14,7 @@ public class LinkDevicesGetCodePanel : GUIPanelBase
         codeString.text = Language.Get("LINK_DEVICES_PANEL_GENERATING_CODE");
 
         // URL for code generation
-        const string URL = "http://contentapi.example/json/oneway/GetSnakeCode";
+        const string URL = "https://contentapi.example/json/oneway/GetSnakeCode";
 
         string userData = MonoSingleton<UserDataManager>.Instance.SerializeUserIdentification();
 

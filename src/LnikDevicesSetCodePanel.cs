@@ -13,7 +13,7 @@ public class LnikDevicesSetCodePanel : GUIPanelBase
     public void SendCode()
     {
         // URL for getting code status
-        const string URL = "http://contentapi.example/json/oneway/GetSnakeCodeStatus";
+        const string URL = "https://contentapi.example/json/oneway/GetSnakeCodeStatus";
 
         string userData = "{\"gamerCode\": \"" + codeInput.label.text + "\"}";
 

@@ -281,7 +281,7 @@ public class UserDataManager : MonoSingleton<UserDataManager>
     {
         Save();
 
-        string url = @"http://contentapi.example/json/oneway/SnakeStatus";
+        string url = @"https://contentapi.example/json/oneway/SnakeStatus";
         string savestate = SerializeUserData();
 
         Dictionary<string, string> headers = new Dictionary<string, string>();
@@ -302,7 +302,7 @@ public class UserDataManager : MonoSingleton<UserDataManager>
     {
         Debug.Log("Loading from server");
 
-        string url = @"http://contentapi.example/json/oneway/GetSnakeStatus";
+        string url = @"https://contentapi.example/json/oneway/GetSnakeStatus";
         string userid = SerializeUserIdentification();
 
         Dictionary<string, string> headers = new Dictionary<string, string>();

@@ -190,4 +190,23 @@ public class ServiceTests
 		Assert.Equal(string.Format(Language.Get("SCORE_SHARE_TWITTER_MESSAGE"), GameManager.Instance.GetTotalScore(), Language.Get("LEVEL_3_NAME")), SPShareUtility.lastStatus);
 		Assert.NotNull(FacebookService.Instance.lastShareDescription);
 	}
+
+	[Fact]
+	public void SavesLoadsAndLinkCodesGoToTheContentApiOverHttps()
+	{
+		MenuUp();
+		System.Collections.Generic.List<string> urls = new System.Collections.Generic.List<string>();
+		EngineHost.RegisterServer(ContentApiServer.Host, (url, body) => { urls.Add(url); return ContentApiServer.Handle(url, body); });
+		MenuTap("Options");
+		Game.Tap("SettingsPanel", "SaveToServer");
+		Game.Tap("SettingsPanel", "LoadFromServer");
+		Game.Tap("SettingsPanel", "ShowLinkDevicesPanel");
+		Game.Tap("LinkDevicesPanel", "ShowGetCodePanel");
+		Game.Wait(0.5f);
+		Game.Tap("LinkDevicesPanel", "ShowSetCodePanel");
+		Game.Tap("LinkDevicesSetCodePanel", "SendCode");
+		Game.Wait(0.5f);
+		Assert.Equal(4, urls.Count);
+		Assert.All(urls, url => Assert.StartsWith("https://", url));
+	}
 }
