@@ -327,7 +327,7 @@ public class UserDataManager : MonoSingleton<UserDataManager>
 
             if (deserializedUserData.lastSaveDate >= userData.lastSaveDate){
                 Debug.Log("Using stored userdata");
-                userData = deserializedUserData;
+                MergeUserData(deserializedUserData);
             }
             else {
                 Debug.Log("Merged user data with server data.");

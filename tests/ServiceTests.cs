@@ -209,4 +209,25 @@ public class ServiceTests
 		Assert.Equal(4, urls.Count);
 		Assert.All(urls, url => Assert.StartsWith("https://", url));
 	}
+
+	[Fact]
+	public void ANewerServerCopyKeepsWhatWasBoughtAndPlayedOnlyOnThisDevice()
+	{
+		MenuUp();
+		MenuTap("Options");
+		Game.Tap("SettingsPanel", "SaveToServer");
+		Game.Wait(0.5f);
+		UserDataManager.Instance.AddPurchasedProduct("Pal2");
+		UserDataManager.Instance.SetLevelProgress(1, "School", 3, 500, 0, 0, 10);
+		// Another device of the same player saves later, without those.
+		string key = System.Linq.Enumerable.Single(ContentApiServer.saves.Keys);
+		Newtonsoft.Json.Linq.JObject newer = Newtonsoft.Json.Linq.JObject.Parse(ContentApiServer.saves[key]);
+		newer["lastSaveDate"] = System.DateTime.Now.AddMinutes(1);
+		ContentApiServer.saves[key] = newer.ToString();
+
+		Game.Tap("SettingsPanel", "LoadFromServer");
+		Game.Wait(0.5f);
+		Assert.True(UserDataManager.Instance.HasPurchasedProduct("Pal2"));
+		Assert.Equal(500, UserDataManager.Instance.GetLevelProgress(1).highScore);
+	}
 }
