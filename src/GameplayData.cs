@@ -569,20 +569,22 @@ public class GameplayData
 
 	public void Save(string path)
 	{
-		FileStream fileStream = new FileStream(path, FileMode.Create, FileAccess.Write);
+		MemoryStream mem = new MemoryStream();
 
 		try
 		{
 			BinaryFormatter bf = new BinaryFormatter();
-			bf.Serialize(fileStream, this);
+			bf.Serialize(mem, this);
+			File.WriteAllBytes(path, mem.ToArray());
 		}
 		catch (SerializationException e)
 		{
 			Debug.LogWarning("Failed to save GameplayData: " + e.Message);
+			throw;
 		}
 		finally
 		{
-			fileStream.Close();
+			mem.Close();
 		}
 	}
 
@@ -597,6 +599,7 @@ public class GameplayData
 		catch (SerializationException e)
 		{
 			Debug.LogWarning("Failed to save GameplayData: " + e.Message);
+			throw;
 		}
 		finally
 		{
