@@ -58,8 +58,6 @@ public class ConfigurationManager : MonoSingleton<ConfigurationManager> {
         {
             try
             {
-                // int.Parse and float.Parse use the current culture, so a value like "1.5" can
-                // fail to parse on devices with a comma decimal separator.
                 return int.Parse(configDictionary[key]);
             }
             catch (System.Exception e)
@@ -89,7 +87,7 @@ public class ConfigurationManager : MonoSingleton<ConfigurationManager> {
         {
             try
             {
-                return float.Parse(configDictionary[key]);
+                return float.Parse(configDictionary[key], System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (System.Exception e)
             {

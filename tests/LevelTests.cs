@@ -333,4 +333,26 @@ public class LevelTests
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(Shown("PausePanel"));
 	}
+
+	[Fact]
+	public void BetThresholdsFromTheConfigurationHoldOnADeviceWithCommaDecimals()
+	{
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+		try
+		{
+			Menu();
+			StoreService.Instance.AddCurrency(200);
+			Assert.True(Game.Tap("LevelButton01", "Click"));
+			Assert.True(Game.Tap("LevelInfoPanel", "ShowBetOrContinue"));
+			// Thresholds 100, 100^1.05 (126) and 126^1.05 (161): a bet of 120 wins one companion more.
+			BetManager.Instance.SetCurrentBet(120);
+			Assert.Equal(120, BetManager.Instance.GetCurrentBet());
+			Assert.Equal(11, BetManager.Instance.GetCompanionTarget());
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+	}
 }
