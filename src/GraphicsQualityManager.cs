@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Text;
+using System.Collections.Generic;
 
 public class GraphicsQualityManager : MonoSingleton<GraphicsQualityManager>
 {
@@ -7,8 +8,8 @@ public class GraphicsQualityManager : MonoSingleton<GraphicsQualityManager>
 
     /// <summary>
     /// The shadow renderer is always switched on whatever the setting; only the other effects
-    /// follow state. High-quality objects are searched again each time, so objects that are already
-    /// inactive cannot be found by tag and stay off.
+    /// follow state. High-quality objects are searched again each time; the ones found before are
+    /// kept, since a tag search cannot find the ones already switched off.
     /// </summary>
     private void SetHiQuality(bool state)
     {
@@ -22,7 +23,13 @@ public class GraphicsQualityManager : MonoSingleton<GraphicsQualityManager>
 
     private void FindHQObjects()
     {
-        hqObjects = GameObject.FindGameObjectsWithTag("HighQuality");
+        List<GameObject> found = new List<GameObject>(GameObject.FindGameObjectsWithTag("HighQuality"));
+        foreach(GameObject go in hqObjects)
+        {
+            if(go != null && !found.Contains(go))
+                found.Add(go);
+        }
+        hqObjects = found.ToArray();
     }
 
     private void EnableHQObjects(bool state)

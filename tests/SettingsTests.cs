@@ -368,4 +368,16 @@ public class SettingsTests
 		Game.Tap("FacebookTest", "ReturnToMenu");
 		Assert.Equal("TestMenu", Application.loadedLevelName);
 	}
+
+	[Fact]
+	public void HighQualitySwitchedBackOnInTheSameLevelShowsItsObjectsAgain()
+	{
+		MenuUp();
+		Game.LoadLevel(1);
+		Game.Wait(0.5f);
+		Assert.False(Shown("Decorations"));
+		PlayerPrefs.SetString("Quality", "High");
+		GraphicsQualityManager.Instance.ResetQuality();
+		Assert.True(Shown("Decorations"));
+	}
 }
