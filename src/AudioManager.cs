@@ -223,13 +223,12 @@ public class AudioManager : MonoSingleton<AudioManager> {
         {
 			GameObject go = new GameObject("Audio SFX");
 			go.transform.position = point;
-			// The delay passed on here is waited a second time inside PlaySFX, so a delay of 0.5
-			// starts the sound after about 1 second.
-			PlaySFX(sfxName, go, volume, pitch, delay);
+			// The delay has been waited above, so the sound starts now.
+			PlaySFX(sfxName, go, volume, pitch, 0);
 
-			// The temporary object is destroyed after the clip length, counted from now, so any
-			// added delay or lower pitch cuts the tail of the sound.
-			Destroy(go, Instance.sfxDict[sfxName].audioClip.length);
+			// The temporary object is destroyed when the sound ends: the clip length, counted from
+			// now, stretched by a lower pitch.
+			Destroy(go, Instance.sfxDict[sfxName].audioClip.length / pitch);
 		}
         else
         {

@@ -380,4 +380,18 @@ public class SettingsTests
 		GraphicsQualityManager.Instance.ResetQuality();
 		Assert.True(Shown("Decorations"));
 	}
+
+	[Fact]
+	public void ASoundAtAPointWaitsItsDelayOnceAndPlaysToItsEnd()
+	{
+		MenuUp();
+		// A one-second clip after a one-second delay, at half pitch: it plays from 1 s to 3 s.
+		AudioManager.PlaySFXAtPoint("G-14_NewWave", Vector3.zero, 1f, 0.5f, 1f);
+		Game.Wait(1.2f);
+		Assert.True(Shown("Audio SFX") && GameObject.Find("Audio SFX").GetComponent<AudioSource>().isPlaying);
+		Game.Wait(1.6f);
+		Assert.True(Shown("Audio SFX") && GameObject.Find("Audio SFX").GetComponent<AudioSource>().isPlaying);
+		Game.Wait(0.4f);
+		Assert.False(Shown("Audio SFX"));
+	}
 }
