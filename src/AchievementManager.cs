@@ -115,6 +115,8 @@ public class AchievementManager : MonoSingleton<AchievementManager>
 		((PlayGamesPlatform)Social.Active).IncrementAchievement (GetIdFromAchievement (achievement), completedSteps, success => {
 			if (success) {
 				Debug.Log ("Reporting was successful");
+				// Read again: another report may have stored its steps since this one was sent.
+				currentSteps = PlayerPrefs.GetInt (achievement.ToString (), currentSteps);
 				Debug.Log (string.Format ("Steps: {0}/{1}", currentSteps, GetStepsFromAchievement (achievement)));
 				// Once the local count reaches the goal, later increments are still sent but
 				// neither stored nor reported again.

@@ -39,6 +39,7 @@ public static class AssetLoader
 		if (!string.IsNullOrEmpty(www.error))
 		{
 			// On a download error the callback is never called, so callers must not wait on it.
+			www.Dispose();
 			yield break;
 		}
 		

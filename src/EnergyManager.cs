@@ -208,7 +208,7 @@ public class EnergyManager : MonoSingleton<EnergyManager> {
 	void SetNotifications() {
 		// Clears earlier reminders first, so repeated pauses do not pile up duplicates.
 		CancelNotifications ();
-		if (currentEnergy < 50) {
+		if (currentEnergy < maxEnergy) {
             MonoSingleton<LocalNotificationService>.Instance.ScheduleLocalNotification(Language.Get("NOTIFICATION_YOU_HAVE_FULL_ENERGY"), GetRemainingTimeForMaxEnergy());
 		}
 		if (MonoSingleton<StoreService>.Instance.GetTotalCurrency () >= 10000) {

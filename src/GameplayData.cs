@@ -65,6 +65,8 @@ public class GameplayData
 			androidLeaderboardId = (string) GetValue(info, "androidLeaderboardId", typeof(string), string.Empty);
 			iosLeaderboardId = (string) GetValue(info, "iosLeaderboardId", typeof(string), string.Empty);
 
+			autoFillScores = (bool) GetValue(info, "autoFillScores", typeof(bool), true);
+
 			maxBetPalCount = (int) GetValue(info, "maxBetPalCount", typeof(int), 20);
 		}
 
@@ -90,6 +92,8 @@ public class GameplayData
 
 			info.AddValue("androidLeaderboardId", androidLeaderboardId, typeof(string));
 			info.AddValue("iosLeaderboardId", iosLeaderboardId, typeof(string));
+
+			info.AddValue("autoFillScores", autoFillScores, typeof(bool));
 
 			info.AddValue("maxBetPalCount", maxBetPalCount, typeof(int));
 		}
@@ -196,6 +200,7 @@ public class GameplayData
 		public object Clone()
 		{
 			Spawner theClone = new Spawner();
+			theClone.name = name;
 			theClone.position = position;
 			theClone.radius = radius;
 			theClone.color = color;
@@ -394,7 +399,7 @@ public class GameplayData
 			count = (int) GetValue(info, "count", typeof(int), 1);
 			spawnDelay = (float) GetValue(info, "spawnDelay", typeof(float), 0.0f);
 			spawnOrientation = (ESpawnOrientation) (int) GetValue(info, "spawnOrientation", typeof(ESpawnOrientation), ESpawnOrientation.Random);
-			spawnOrientationValue = (int) GetValue(info, "spawnOrientationValue", typeof(int), 0);
+			spawnOrientationValue = (float) GetValue(info, "spawnOrientationValue", typeof(float), 0.0f);
 			spawnDistribution = (ESpawnDistribution) (int) GetValue(info, "spawnDistribution", typeof(ESpawnDistribution), ESpawnDistribution.Spawner);
 			scatter = (float) GetValue(info, "scatter", typeof(float), 0.0f);
 			waypointRestOverride = (float) GetValue(info, "waypointRestOverride", typeof(float), -1.0f);
@@ -445,7 +450,7 @@ public class GameplayData
 			info.AddValue("spawnMessageCount", spawnMessages.Count, typeof(int));
 
 			info.AddValue("spawnOrientation", spawnOrientation, typeof(ESpawnOrientation));
-			info.AddValue("spawnOrientationValue", spawnOrientationValue, typeof(int));
+			info.AddValue("spawnOrientationValue", spawnOrientationValue, typeof(float));
 			info.AddValue("spawnDistribution", spawnDistribution, typeof(ESpawnDistribution));
 			info.AddValue("scatter", scatter, typeof(float));
 			info.AddValue("waypointRestOverride", waypointRestOverride, typeof(float));
@@ -605,7 +610,7 @@ public class GameplayData
 		{
 			mem.Close();
 		}
-		return mem.GetBuffer();
+		return mem.ToArray();
 	}
 
 	public int GetTotalCandyCount()

@@ -51,5 +51,9 @@ public class LinkDevicesGetCodePanel : GUIPanelBase
                 codeString.text = reader.Value.ToString();
             }
         }
+        else
+        {
+            codeString.text = "Error retreiving code";
+        }
     }
 }

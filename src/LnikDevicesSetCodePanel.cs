@@ -49,5 +49,9 @@ public class LnikDevicesSetCodePanel : GUIPanelBase
 
             }
         }
+        else
+        {
+            settingsPanel.ShowSettingsChangeAlertPanel("SYNC_UNSUCCESSFUL_TITLE", "SYNC_UNSUCCESSFUL_TEXT", "MISC_BUTTON_SELECTION_YES");
+        }
     }
 }

@@ -56,6 +56,7 @@ public class UserDataManager : MonoSingleton<UserDataManager>
 				for(int i = 0; i < userData.characterEquipmentList.Count; i++){
 					if(userData.characterEquipmentList[i].characterID == newCharacterEquipment.characterID){
 						userData.characterEquipmentList[i] = newCharacterEquipment;
+						Save();
 						return;
 					} 
 				}
@@ -68,6 +69,7 @@ public class UserDataManager : MonoSingleton<UserDataManager>
 		for(int i = 0; i < userData.characterLevelList.Count; i++){
 			if(userData.characterLevelList[i].characterID == heroID){
 				userData.characterLevelList[i] = new CharacterLevel(heroID, Mathf.Max(userData.characterLevelList[i].level, level));
+				Save();
 				return;
 			} 
 		}
