@@ -437,6 +437,22 @@ public class GameplayData
 		public object Clone()
 		{
 			WaveElement theCopy = new WaveElement();
+			theCopy.prefab = prefab;
+			theCopy.prefabPath = prefabPath;
+			theCopy.level = level;
+			theCopy.count = count;
+			theCopy.spawnDelay = spawnDelay;
+
+			for (int i = 0; i < spawnMessages.Count; i++)
+				theCopy.spawnMessages.Add(spawnMessages[i].Clone() as SpawnMessage);
+
+			theCopy.spawnOrientation = spawnOrientation;
+			theCopy.spawnOrientationValue = spawnOrientationValue;
+			theCopy.spawner = spawner;
+			theCopy.spawnDistribution = spawnDistribution;
+			theCopy.scatter = scatter;
+			theCopy.waypointRestOverride = waypointRestOverride;
+			theCopy.spawnerIndex = spawnerIndex;
 
 			return theCopy;
 		}
