@@ -14,7 +14,7 @@ public class LinkDevicesGetCodePanel : GUIPanelBase
         codeString.text = Language.Get("LINK_DEVICES_PANEL_GENERATING_CODE");
 
         // URL for code generation
-        const string URL = "http://contentapi.example/json/oneway/GetSnakeCode";
+        const string URL = "https://contentapi.example/json/oneway/GetSnakeCode";
 
         string userData = MonoSingleton<UserDataManager>.Instance.SerializeUserIdentification();
 
@@ -50,6 +50,10 @@ public class LinkDevicesGetCodePanel : GUIPanelBase
                 reader.Read();
                 codeString.text = reader.Value.ToString();
             }
+        }
+        else
+        {
+            codeString.text = "Error retreiving code";
         }
     }
 }

@@ -13,7 +13,7 @@ public class LnikDevicesSetCodePanel : GUIPanelBase
     public void SendCode()
     {
         // URL for getting code status
-        const string URL = "http://contentapi.example/json/oneway/GetSnakeCodeStatus";
+        const string URL = "https://contentapi.example/json/oneway/GetSnakeCodeStatus";
 
         string userData = "{\"gamerCode\": \"" + codeInput.label.text + "\"}";
 
@@ -48,6 +48,10 @@ public class LnikDevicesSetCodePanel : GUIPanelBase
                 settingsPanel.ShowSettingsChangeAlertPanel("SYNC_SUCCESSFUL_TITLE", "SYNC_SUCCESSFUL_TEXT", "MISC_BUTTON_SELECTION_YES");
 
             }
+        }
+        else
+        {
+            settingsPanel.ShowSettingsChangeAlertPanel("SYNC_UNSUCCESSFUL_TITLE", "SYNC_UNSUCCESSFUL_TEXT", "MISC_BUTTON_SELECTION_YES");
         }
     }
 }

@@ -56,6 +56,7 @@ public class UserDataManager : MonoSingleton<UserDataManager>
 				for(int i = 0; i < userData.characterEquipmentList.Count; i++){
 					if(userData.characterEquipmentList[i].characterID == newCharacterEquipment.characterID){
 						userData.characterEquipmentList[i] = newCharacterEquipment;
+						Save();
 						return;
 					} 
 				}
@@ -68,6 +69,7 @@ public class UserDataManager : MonoSingleton<UserDataManager>
 		for(int i = 0; i < userData.characterLevelList.Count; i++){
 			if(userData.characterLevelList[i].characterID == heroID){
 				userData.characterLevelList[i] = new CharacterLevel(heroID, Mathf.Max(userData.characterLevelList[i].level, level));
+				Save();
 				return;
 			} 
 		}
@@ -281,7 +283,7 @@ public class UserDataManager : MonoSingleton<UserDataManager>
     {
         Save();
 
-        string url = @"http://contentapi.example/json/oneway/SnakeStatus";
+        string url = @"https://contentapi.example/json/oneway/SnakeStatus";
         string savestate = SerializeUserData();
 
         Dictionary<string, string> headers = new Dictionary<string, string>();
@@ -302,7 +304,7 @@ public class UserDataManager : MonoSingleton<UserDataManager>
     {
         Debug.Log("Loading from server");
 
-        string url = @"http://contentapi.example/json/oneway/GetSnakeStatus";
+        string url = @"https://contentapi.example/json/oneway/GetSnakeStatus";
         string userid = SerializeUserIdentification();
 
         Dictionary<string, string> headers = new Dictionary<string, string>();
@@ -327,7 +329,7 @@ public class UserDataManager : MonoSingleton<UserDataManager>
 
             if (deserializedUserData.lastSaveDate >= userData.lastSaveDate){
                 Debug.Log("Using stored userdata");
-                userData = deserializedUserData;
+                MergeUserData(deserializedUserData);
             }
             else {
                 Debug.Log("Merged user data with server data.");
