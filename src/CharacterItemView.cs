@@ -137,7 +137,7 @@ public class CharacterItemView : GUIPanelBase
 		// destroyed.
 		if (amountOfInstances < productDataList.Count) CreateStoreButtons(productDataList.Count - amountOfInstances);
 		
-		UpdateDisplayInfo(palDictionary);
+		UpdateDisplayInfo(productDataList);
 		
 		heroLevelLabel.text = MonoSingleton<UserDataManager>.Instance.GetHeroLevel(currentHeroProductId).ToString();
 		
@@ -168,7 +168,8 @@ public class CharacterItemView : GUIPanelBase
 	
 	public void UpdateDisplayGrid(List<SnakeStore.StoreProduct> productList, bool autoselectFirst = true)
 	{
-		string currentProductID = MonoSingleton<HeroManager>.Instance.GetCurrentHeroStoreProduct().id;
+		currentHeroStoreProduct = MonoSingleton<HeroManager>.Instance.GetCurrentHeroStoreProduct();
+		string currentProductID = currentHeroStoreProduct.id;
 		
 		// Check if there are enough prefab instances, if not, create as many as needed.
 		int amountOfInstances = storeItemDisplayGrid.transform.childCount; // Amount of children inside this list.
@@ -329,8 +330,14 @@ public class CharacterItemView : GUIPanelBase
 	public void ChangeSelectedHero(bool nextHero)
 	{
 		// The Customize section shows the hero's own upgrades from the dictionary. Any other
-		// section shows the Gear list.
+		// section shows the Gear list. The preview moves to the new hero with the animation set-up
+		// that OnActivate gave the old one, and the old one gets it back as OnDeactivate would.
+		if(heroReference != null)
+			heroReference.transform.FindChild("Hero").GetComponent<Animation>().animatePhysics = false;
 		MonoSingleton<HeroManager>.Instance.ChangeCurrentHero(nextHero);
+		heroReference = MonoSingleton<HeroManager>.Instance.GetCurrentHero();
+		heroReference.cachedAnimation.animatePhysics = true;
+		heroReference.cachedAnimation.Stop();
 		
 		if (storePanel.GetCurrentStoreSection() == StorePanel.EStoreSection.CUSTOMIZE)
 		{
@@ -396,7 +403,11 @@ public class CharacterItemView : GUIPanelBase
 			}
 		}
 		else
+		{
 			this.makeLeaderButton.SetActive(false);
+			this.isLeaderButton.SetActive(false);
+			this.cantMakeLeaderButton.SetActive(false);
+		}
 	}
 	
 	private void UpdateHeroClassIcon(Hero.ClassHeroStats.EHeroClass heroClass)

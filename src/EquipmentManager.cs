@@ -63,22 +63,22 @@ public class EquipmentManager : OptimizedGameObject
 			case "Hats":
 				// Removing the old item first destroys its model and clears its stats before the
 				// new product replaces the slot field.
-				UnequipItem ("Hats");
+				UnequipItem ("Hats", dontSave);
 				equippedHat = product;
 				characterEquipment.hatID = product.id;
 				break;
 			case "Clothing":
-				UnequipItem ("Clothing");
+				UnequipItem ("Clothing", dontSave);
 				equippedBody = product;
 				characterEquipment.bodyID = product.id;
 				break;
 			case "Shoes":
-				UnequipItem ("Shoes");
+				UnequipItem ("Shoes", dontSave);
 				equippedShoes = product;
 				characterEquipment.shoesID = product.id;
 				break;
 			case "Gear":
-				UnequipItem ("Gear");
+				UnequipItem ("Gear", dontSave);
 				equippedGear = product;
 				characterEquipment.gearID = product.id;
 				break;
@@ -117,6 +117,12 @@ public class EquipmentManager : OptimizedGameObject
 
 	public void UnequipItem(StoreProduct product)
 	{
+		// Another item of the category (or none) is worn: there is nothing of this one to remove.
+		if(!HasEquipped(product))
+		{
+			return;
+		}
+
 		switch (product.category)
 		{
 			case "Hats":
@@ -149,11 +155,10 @@ public class EquipmentManager : OptimizedGameObject
 			{
 				if(totalEquipmentStatValueDict.ContainsKey(statName))
 				{
-					// Subtracts the current sum over all equipped slots, not just this item's
-					// value, so the result depends on which slots are still filled; for example, a
-					// total of 5 with 3 still equipped elsewhere becomes 2. A negative result
-					// drops the stat entirely.
-					totalEquipmentStatValueDict[statName] = totalEquipmentStatValueDict[statName] - GetEquipmentStatValue(statName);
+					// Subtracts this item's own value (truncated as GetEquipmentStatValue does), so
+					// what the other slots give stays; for example, a total of 5 with 3 from this
+					// item becomes 2. A negative result drops the stat entirely.
+					totalEquipmentStatValueDict[statName] = totalEquipmentStatValueDict[statName] - (int)product.GetFloatStatValue(statName);
 
 					if(totalEquipmentStatValueDict[statName] < 0)
 					{
@@ -166,7 +171,7 @@ public class EquipmentManager : OptimizedGameObject
 		SaveEquipment();
 	}
 
-	public void UnequipItem(string productCategory)
+	public void UnequipItem(string productCategory, bool dontSave = false)
 	{
 		// An empty product stands in when the slot is empty or the category is unknown, so the
 		// stat loop below can still read argsDict.
@@ -214,7 +219,9 @@ public class EquipmentManager : OptimizedGameObject
 			{
 				if(totalEquipmentStatValueDict.ContainsKey(statName))
 				{
-					totalEquipmentStatValueDict[statName] = totalEquipmentStatValueDict[statName] - GetEquipmentStatValue(statName);
+					// Only the removed item's value goes; the slot still holds it here, so the sum
+					// over all slots would take the other slots' values too.
+					totalEquipmentStatValueDict[statName] = totalEquipmentStatValueDict[statName] - (int)product.GetFloatStatValue(statName);
 					
 					if(totalEquipmentStatValueDict[statName] < 0)
 					{
@@ -224,7 +231,10 @@ public class EquipmentManager : OptimizedGameObject
 			}
 		}
 		
-		SaveEquipment();
+		if(!dontSave)
+		{
+			SaveEquipment();
+		}
 	}
 
 	#endregion
@@ -311,9 +321,8 @@ public class EquipmentManager : OptimizedGameObject
 
 	private void CheckAndUnequip(ref StoreProduct currentlyEquipped, StoreProduct itemToUnequip)
 	{
-		// Clears the slot only when the IDs match; the model and the saved ID are cleared by the
-		// caller regardless.
-		if(currentlyEquipped.id == itemToUnequip.id)
+		// Clears the slot only when the IDs match; an empty slot has nothing to clear.
+		if(currentlyEquipped != null && currentlyEquipped.id == itemToUnequip.id)
 		{
 			currentlyEquipped = null;
 		}

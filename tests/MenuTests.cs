@@ -419,4 +419,46 @@ public class MenuTests
 			UnbiasedTime.Instance.offset = TimeSpan.Zero;
 		}
 	}
+
+	[Fact]
+	public void UnequippedGearTakesItsStatsAlongAndLeavesTheLeadersEmptySlotAlone()
+	{
+		Menu();
+		StoreService.Instance.AddCurrency(2000);
+		Go("GUIManager", "ShowStore");
+		Pick("GEAR", 0);
+		Go("StorePanel", "UnequipProduct");
+		Assert.Equal(0, HeroManager.Instance.GetCurrentHero().equipmentManager.GetTotalEquipmentValue("damage"));
+
+		// Pal 2 comes with the stick; taking it off Pal 2 finds nothing to take off Pal 1, the leader.
+		Go("CharacterItemView", "ChangeSelectedHero", "true");
+		Buy();
+		Pick("GEAR", 0);
+		Go("StorePanel", "UnequipProduct");
+		Assert.Equal("", UserDataManager.Instance.GetEquipment("Pal2").gearID);
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
+
+	[Fact]
+	public void ChangingHeroInTheGearSectionMovesThePreviewAndTheLeaderButtonsToTheNewHero()
+	{
+		Menu();
+		StoreService.Instance.AddCurrency(2000);
+		Go("GUIManager", "ShowStore");
+		Game.Tap("TabGEAR", "OnClick");
+		Game.Wait(1.2f);
+		CharacterItemView view = GUIManager.Instance.storePanel.characterItemView;
+		Assert.True(view.isLeaderButton.activeSelf);
+
+		Go("CharacterItemView", "ChangeSelectedHero", "true");
+		Hero pal2 = HeroManager.Instance.GetCurrentHero();
+		Assert.Equal("Pal2", pal2.heroID);
+		Assert.True(pal2.cachedAnimation.animatePhysics);
+		Assert.False(view.isLeaderButton.activeSelf || view.makeLeaderButton.activeSelf || view.cantMakeLeaderButton.activeSelf);
+
+		Buy();
+		Assert.True(Owned("Pal2"));
+		Assert.True(view.makeLeaderButton.activeSelf);
+		Assert.False(view.isLeaderButton.activeSelf);
+	}
 }
