@@ -199,8 +199,9 @@ public class FTUEPanel : GUIPanelBase {
 
         imageScale = ftueMessage.imageScale;
         Texture2D[] images = currentFTUEMessage.images;
-        // Old textures were cleared above, so this array only holds this message's images.
-        uiTextures = new UITexture[images.Length];
+        // Old textures were cleared above, so this array only holds this message's images (none
+        // for a message without an images array).
+        uiTextures = new UITexture[images != null ? images.Length : 0];
 
         int maxWidth = 0, maxHeight = 0;
         if (images != null) {
@@ -261,9 +262,11 @@ public class FTUEPanel : GUIPanelBase {
         } else if (!string.IsNullOrEmpty(currentFTUEMessage.pointedSceneObjectName))
         {
             // The found object is cached on the message, so later shows of it use the first
-            // branch.
+            // branch. An object not in the scene yet gets no arrow; the Next button stays.
             currentFTUEMessage.pointedSceneObject = GameObject.Find(currentFTUEMessage.pointedSceneObjectName);
-            PointSceneObject(currentFTUEMessage.pointedSceneObject, currentFTUEMessage.useEventTrigger);
+            if (currentFTUEMessage.pointedSceneObject != null) {
+                PointSceneObject(currentFTUEMessage.pointedSceneObject, currentFTUEMessage.useEventTrigger);
+            }
         }
         // if we could not find a EventTrigger component, use default behaviour
         if (UIEventTrigger.next == null) {

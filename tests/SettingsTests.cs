@@ -368,4 +368,20 @@ public class SettingsTests
 		Game.Tap("FacebookTest", "ReturnToMenu");
 		Assert.Equal("TestMenu", Application.loadedLevelName);
 	}
+
+	[Fact]
+	public void ATutorialStepWithoutImagesAndWithItsSceneObjectNotYetThereShowsWithItsNextButton()
+	{
+		Game.Start();
+		FTUEMessage welcome = Resources.Load<FTUEMessage>("Prefabs/FTUE/WELCOME");
+		welcome.images = null;
+		welcome.pointedSceneObjectName = "Treasure";
+		Assert.True(Game.RunUntil(() => Game.MainMenuUp() && Tutorial() != null, 60f));
+		Assert.True(FTUEPanel.Instance.nextButton.activeSelf);
+		Assert.Equal(0f, Time.timeScale);
+		TapAndWait("FTUEPanel", "Next");
+		Assert.Null(Tutorial());
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(0, EngineHost.ErrorCount);
+	}
 }
