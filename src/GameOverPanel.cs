@@ -111,6 +111,7 @@ public class GameOverPanel : GUIPanelBase
 	public void UpdateLevelScore(float newScore)
 	{
 		totalScoreValue = newScore;
+		levelScoreLabel.text = ((int)totalScoreValue).ToString();
 		UpdateStars();
 	}
 	
@@ -129,7 +130,7 @@ public class GameOverPanel : GUIPanelBase
 	
 	/// <summary>
 	/// Thresholds are strict: a score equal to a threshold counts as reaching it. Each band fills
-	/// only the next star, so a jump past a band never calls AwardStar on the skipped star here.
+	/// only the next star; the stars below it are awarded too, in case one update jumped past a band.
 	/// </summary>
 	private void UpdateStars()
 	{	
@@ -149,6 +150,10 @@ public class GameOverPanel : GUIPanelBase
 		}	
 		else if(totalScoreValue < threeStarScore)
 		{
+			if(!starSection.starArr[0].IsAwarded())
+			{
+				starSection.starArr[0].AwardStar();
+			}
 			if(!starSection.starArr[1].IsAwarded())
 			{
 				starSection.starArr[1].AwardStar();
@@ -157,6 +162,8 @@ public class GameOverPanel : GUIPanelBase
 		}
 		else
 		{
+			starSection.starArr[0].AwardStar();
+			starSection.starArr[1].AwardStar();
 			starSection.starArr[2].AwardStar();
 		}
 	}

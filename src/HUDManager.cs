@@ -99,9 +99,10 @@ public class HUDManager : MonoSingleton<HUDManager>
     private void OnApplicationPause(bool pause)
     {
         Debug.Log("OnApplicationPause");
-        // Skips the call when the game is already paused so the pause panels are not animated in a
-        // second time.
-        if (!PauseManager.Instance.paused)
+        // Only going to the background pauses; resuming (or starting) leaves the game running. Skips
+        // the call when the game is already paused so the pause panels are not animated in a second
+        // time.
+        if (pause && !PauseManager.Instance.paused)
         {
             Pause();
         }

@@ -176,6 +176,11 @@ public class LevelCompletePanel : GUIPanelBase
 		}	
 		else
 		{
+			// A single update can jump past both thresholds, so star one is awarded here too.
+			if(!starSection.starArr[0].IsAwarded())
+			{
+				starSection.starArr[0].AwardStar();
+			}
 			if(!starSection.starArr[1].IsAwarded())
 			{
 				starSection.starArr[1].AwardStar();

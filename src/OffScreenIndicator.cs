@@ -92,13 +92,13 @@ public class OffScreenIndicator : MonoBehaviour {
 		// Points behind the camera have a negative z and are mirrored so the arrow points to the
 		// correct side.
 		if (rawPosition.z < 0) rawPosition *= -1f;
-        screenPosition = rawPosition;
+		// Placement works from the screen centre, as SetRotation does.
+        screenPosition = rawPosition - new Vector3(DorveroTools.halfScreen.x, DorveroTools.halfScreen.y, 0f);
 		
 	}
 	
 	void SetRotation(){
-		// The angle is measured from halfScreen, while placement treats the position as already
-		// centered.
+		// The angle is measured from halfScreen, the centre that placement works from too.
 		float dy = rawPosition.y - DorveroTools.halfScreen.y;
 		float dx = rawPosition.x - DorveroTools.halfScreen.x;
 

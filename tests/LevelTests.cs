@@ -333,4 +333,42 @@ public class LevelTests
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(Shown("PausePanel"));
 	}
+
+	[Fact]
+	public void ResumingTheAppLeavesTheLevelRunning()
+	{
+		Level(1);
+		Game.Wait(1f);
+		EngineHost.SendApplicationPause(false);
+		EngineHost.Step();
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(Shown("PausePanel"));
+	}
+
+	[Fact]
+	public void AScoreJumpingPastTwoThresholdsAwardsBothStars()
+	{
+		Level(1);
+		Game.Press(KeyCode.E);
+		Assert.True(Game.RunUntil(() => Shown("LevelCompletePanel"), 6f));
+		LevelCompletePanel panel = (LevelCompletePanel)HUDManager.Instance.levelCompletePanel;
+		// Level 1 gives a star at 200 and a second at 400.
+		panel.UpdateLevelScore(500f);
+		Assert.True(panel.starSection.starArr[0].IsAwarded());
+		Assert.True(panel.starSection.starArr[1].IsAwarded());
+	}
+
+	[Fact]
+	public void AnOffScreenEnemysArrowSitsOnTheEdgeTheWayItPoints()
+	{
+		Level(1);
+		Assert.True(Game.RunUntil(() => WaveManager.Instance.GetAliveEnemies().Length > 0, 10f));
+		// The enemy walks off the screen's left side, above the middle.
+		WaveManager.Instance.GetAliveEnemies()[0].cachedTransform.position = new Vector3(-40f, 0f, 10f);
+		EngineHost.Step();
+		OffScreenIndicator indicator = All<OffScreenIndicator>().Single(i => i.GetComponent<UISprite>().alpha > 0f);
+		Vector3 at = indicator.transform.localPosition.normalized, points = indicator.transform.rotation * Vector3.right;
+		Assert.True(Vector3.Dot(at, points) > 0.999f, at + " " + points);
+		Assert.True(at.x < 0f && at.y > 0f);
+	}
 }
