@@ -296,16 +296,23 @@ public class HeroManager : MonoSingleton<HeroManager> {
 	}
 	
 	public RenderTexture GetHeroRenderTexture() {
+		// One preview camera, light and texture per manager: later calls get the same texture,
+		// which the camera keeps drawing into.
+		if (previewCamera != null) {
+			return previewCamera.GetComponent<Camera>().targetTexture;
+		}
 		// The texture is 580 by 828 pixels with a 32-bit depth buffer.
 		RenderTexture CharacterRenderTexture = new RenderTexture(580, 828, 32);
 		CharacterRenderTexture.filterMode = FilterMode.Bilinear;
 		
 		GameObject cameraGO = new GameObject("CharacterPreviewCamera", new System.Type[]{typeof(Camera)});
+		previewCamera = cameraGO;
 		Camera myCamera = cameraGO.GetComponent<Camera>();
-		// The camera draws only the CharacterSnapshot layer. The clear background leaves
-		// everything else transparent.
+		// The camera draws only the CharacterSnapshot layer. Clearing to the clear background
+		// colour (not the skybox) leaves everything else transparent.
 		myCamera.cullingMask = LayerMask.GetMask(new string[]{"CharacterSnapshot"});
 		myCamera.targetTexture = CharacterRenderTexture;
+		myCamera.clearFlags = CameraClearFlags.SolidColor;
 		myCamera.backgroundColor = Color.clear;
 		myCamera.transform.parent = transform;
 		myCamera.transform.localPosition = new Vector3(0.13f, -47.13f, 5.1f);

@@ -205,5 +205,7 @@ public class SocialSlider : MonoBehaviour
 		// Read screen contents into the texture
 		tex.ReadPixels( new Rect(0, 0, width, height), 0, 0 );
 		tex.Apply();
+		// Nothing keeps the screenshot, so its texture is released at once.
+		Destroy( tex );
 	}
 }

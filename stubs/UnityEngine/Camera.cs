@@ -4,6 +4,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+	public enum CameraClearFlags
+	{
+		Skybox = 1,
+		SolidColor = 2,
+		Depth = 3,
+		Nothing = 4
+	}
+
 	public class Camera : Behaviour
 	{
 		public float fieldOfView { get; } = 60f;
@@ -12,6 +20,7 @@ namespace UnityEngine
 		public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0f);
 		public int cullingMask { get; set; } = -1;
 		public RenderTexture targetTexture { get; set; }
+		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 
 		// The first enabled camera tagged "MainCamera" among the active ones, else the first enabled camera.
 		public static Camera main
