@@ -266,9 +266,9 @@ public class GUIManager : MonoSingleton<GUIManager>
 	public void HideCredits()
 	{
 		if (!buttonLock) {
-			// Set to false inside a branch where it is already false, then the coroutine unlocks
-			// it again.
-			this.buttonLock = false;
+			// Locked while the panels animate, as every other show method does; the coroutine
+			// unlocks it.
+			this.buttonLock = true;
 			this.currentMenu = EMenu.OPTIONS;
 			settingsPanel.Activate();
 			creditsPanel.Close();

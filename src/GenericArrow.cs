@@ -9,10 +9,12 @@ public class GenericArrow : MonoBehaviour
 {
 	Hashtable animationOptions;
 	public GameObject arrowSprite;
+	Vector3 restPosition;
 
 	void Awake()
 	{
 		animationOptions = new Hashtable();
+		restPosition = transform.localPosition;
 	}
 	
 	public void Show()
@@ -23,8 +25,10 @@ public class GenericArrow : MonoBehaviour
 
 	public void Hide()
 	{
-		// Stopping the tweens breaks the loop; a later Show starts it again.
+		// Stopping the tweens breaks the loop; a later Show starts it again. A move stopped part way
+		// is undone, so the arrow does not drift.
 		iTween.Stop(gameObject);
+		transform.localPosition = restPosition;
 		GetComponent<UIWidget>().alpha = 0;
 	}
 

@@ -104,11 +104,13 @@ public class LargeItemDisplay : MonoBehaviour
 
 		if( storeProduct.category == "Gear" )
 		{   
-			// A gear item without a damage stat leaves the section as the previous product left
-			// it.
+			// A gear item without a damage stat hides the section, so a reused tile shows no
+			// damage of the previous product.
 			if ( storeProduct.HasStat( "damage" ) ) {
 				damageStatSection.SetActive( true );
 				damageStatLabel.text = storeProduct.GetIntStatValue("damage").ToString();
+			} else {
+				damageStatSection.SetActive( false );
 			}
 		}
 		else

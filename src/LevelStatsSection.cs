@@ -309,9 +309,9 @@ public class LevelStatsSection : MonoBehaviour
 
     void UpdateGhostScore(float newValue)
     {
-        // This adds at most one ghost per frame, even if the tweened value jumps by more than one
-        // between frames.
-        if ((int)newValue > currentGhostNumber)
+        // Adds every ghost the tweened value has passed since the last frame, even when it jumps by
+        // more than one.
+        while ((int)newValue > currentGhostNumber)
         {
             //Show Butterfly IN UI
             AddCollectedGhost();
