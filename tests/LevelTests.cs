@@ -328,6 +328,11 @@ public class LevelTests
 		Game.Wait(0.5f);
 		Assert.NotEqual(at, head.position);
 
+		// Coming back to the app leaves the level running; going to the background pauses it.
+		EngineHost.SendApplicationPause(false);
+		EngineHost.Step();
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(Shown("PausePanel"));
 		EngineHost.SendApplicationPause(true);
 		EngineHost.Step();
 		Assert.Equal(0f, Time.timeScale);
@@ -527,17 +532,6 @@ public class LevelTests
 		{
 			System.Globalization.CultureInfo.CurrentCulture = culture;
 		}
-	}
-
-	[Fact]
-	public void ResumingTheAppLeavesTheLevelRunning()
-	{
-		Level(1);
-		Game.Wait(1f);
-		EngineHost.SendApplicationPause(false);
-		EngineHost.Step();
-		Assert.Equal(1f, Time.timeScale);
-		Assert.False(Shown("PausePanel"));
 	}
 
 	[Fact]
