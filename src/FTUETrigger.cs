@@ -19,17 +19,17 @@ public class FTUETrigger : OptimizedGameObject {
         // Returns null when no object has the tag or the only match is the snake's head.
         GameObject[] allObjs = GameObject.FindGameObjectsWithTag(sceneObjectToGrabTag);
         float distance = float.MaxValue;
-        GameObject gameObject = null;
+        GameObject closestObject = null;
 
         foreach (GameObject go in allObjs) {
             float d = Vector3.Distance(cachedTransform.position, go.transform.position);
             // The snake's head is skipped so the arrow never points at the player.
             if (d < distance && go != GameManager.snake.head.gameObject) {
                 distance = d;
-                gameObject = go;
+                closestObject = go;
             }
         }
 
-        return gameObject;
+        return closestObject;
     }
 }

@@ -35,20 +35,20 @@ public class GenericArrow : MonoBehaviour
 	public void StartAnimation()
 	{
 		transform.localScale = Vector3.one;
-		float speed = 1.5f;
+		float duration = 1.5f;
 		
 		animationOptions.Clear();
 		// ScaleBy multiplies the scale, giving a squash of 1.15 x 0.95; AnimateReset brings it
 		// back to 1.
 		animationOptions.Add("y", 0.95f);
 		animationOptions.Add("x", 1.15f);
-		animationOptions.Add("time", speed);
+		animationOptions.Add("time", duration);
 		animationOptions.Add("easetype", iTween.EaseType.easeOutElastic);
 		iTween.ScaleBy(arrowSprite.gameObject, animationOptions);
 		
 		animationOptions.Clear();
 		animationOptions.Add("y", 0.05f);
-		animationOptions.Add("time", speed);
+		animationOptions.Add("time", duration);
 		animationOptions.Add("islocal", true);
 		animationOptions.Add("easetype", iTween.EaseType.easeOutElastic);
 		animationOptions.Add("oncomplete", "AnimateReset");
@@ -58,19 +58,19 @@ public class GenericArrow : MonoBehaviour
 
 	public void AnimateReset()
 	{
-		float speed = 0.5f;
+		float duration = 0.5f;
 		
 		animationOptions.Clear();
 		animationOptions.Add("y", 1.0f);
 		animationOptions.Add("x", 1.0f);
-		animationOptions.Add("time", speed);
+		animationOptions.Add("time", duration);
 		animationOptions.Add("easetype", iTween.EaseType.linear);
 		iTween.ScaleTo(arrowSprite.gameObject, animationOptions);
 		
 		animationOptions.Clear();
 		// This cancels the +0.05 move from StartAnimation so the arrow does not drift.
 		animationOptions.Add("y", -0.05f);
-		animationOptions.Add("time", speed);
+		animationOptions.Add("time", duration);
 		animationOptions.Add("islocal", true);
 		animationOptions.Add("easetype", iTween.EaseType.linear);
 		animationOptions.Add("oncomplete", "StartAnimation");

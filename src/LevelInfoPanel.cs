@@ -48,8 +48,8 @@ public class LevelInfoPanel : GUIPanelBase
 		MonoSingleton<BetManager>.Instance.betSkipped = gameplayData.levelData.skipBetting;
 
 		// UPSIGHT EVENT
-		string levelNumber = string.Format("level_{0}_info_opened", gameplayData.levelData.levelNumber);
-		MonoSingleton<UpsightService>.Instance.ReportEvent(levelNumber, 1, "user_actions", "ui_flow", string.Empty);
+		string levelInfoEvent = string.Format("level_{0}_info_opened", gameplayData.levelData.levelNumber);
+		MonoSingleton<UpsightService>.Instance.ReportEvent(levelInfoEvent, 1, "user_actions", "ui_flow", string.Empty);
 	}
 	
 	protected override void UpdatePanelInfo()

@@ -22,24 +22,24 @@ public class WEBViewPanel : GUIPanelBase
 		this.uniWebView.GetComponent<UniWebView>().insets = new UniWebViewEdgeInsets(
 				(int)(UniWebViewHelper.screenHeight * titleSize), 0, 0, 0);
 		
-		string versionKey = string.Empty;
+		string websiteKey = string.Empty;
 		if(Language.CurrentLanguage() == LanguageCode.ES)
 		{
-			versionKey = "moreWebsiteAndroidES";			
+			websiteKey = "moreWebsiteAndroidES";			
 		}
 		else
 		{
-			versionKey = "moreWebsiteAndroid";
+			websiteKey = "moreWebsiteAndroid";
 		}
 	
 		// check for an updated URL from other resources
-		if(string.IsNullOrEmpty( MonoSingleton<ConfigurationManager>.Instance.GetString( versionKey ) ))
+		if(string.IsNullOrEmpty( MonoSingleton<ConfigurationManager>.Instance.GetString( websiteKey ) ))
 		{
 			this.uniWebView.GetComponent<UniWebView>().url = url;
 		}
 		else
 		{
-			this.uniWebView.GetComponent<UniWebView>().url = MonoSingleton<ConfigurationManager>.Instance.GetString( versionKey );
+			this.uniWebView.GetComponent<UniWebView>().url = MonoSingleton<ConfigurationManager>.Instance.GetString( websiteKey );
 
 		}
 		
