@@ -56,7 +56,7 @@ public class LevelStatsSection : MonoBehaviour
     int lastGhostScorValue;
     int currentCompanionNumber;
     int targetCompanionNumber;
-    int lastValue;
+    int lastBetRewardValue;
 
     int lastCandyRewardValue;
     int lastEnergyRewardValue;
@@ -509,12 +509,12 @@ public class LevelStatsSection : MonoBehaviour
     {
         int newValueInt = (int)newValue;
 
-        // lastValue is used only for the bet reward and is never reset here.
-        if (newValueInt > lastValue)
+        // lastBetRewardValue is never reset here.
+        if (newValueInt > lastBetRewardValue)
         {
 
-            int difference = newValueInt - lastValue;
-            lastValue = newValueInt;
+            int difference = newValueInt - lastBetRewardValue;
+            lastBetRewardValue = newValueInt;
             levelCompletePanel.AddLevelScore(difference);
             levelCompletePanel.AddCandyScore(difference);
             // The label counts down the part of the prize not yet paid out, while the same amount

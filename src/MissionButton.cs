@@ -15,14 +15,14 @@ public class MissionButton : MonoBehaviour
     private bool          unlocked;
 
 
-    public void SetInfo (Texture missionTexture, int index, int mdedals, int highScore, bool unlocked)
+    public void SetInfo (Texture missionTexture, int index, int medals, int highScore, bool unlocked)
     {
         this.unlocked = unlocked;
         missionImageTexture.mainTexture = missionTexture;
         levelNumberLabel.text           = string.Format(Language.Get("MISSION_BUTTON_TITLE"), index + 1);
         name                            = string.Format("{0:00}", index);
         lockSprite.gameObject.SetActive(!unlocked);
-        medalsLabel.text                = mdedals.ToString() + "/" + MAX_MEDALS_PER_MISSION.ToString();
+        medalsLabel.text                = medals.ToString() + "/" + MAX_MEDALS_PER_MISSION.ToString();
         highScoreLabel.text             = highScore.ToString();
         dimmerSprite.color              = this.unlocked == true ? Color.clear : new Color(0f, 0f, 0f, 0.5f);
     }

@@ -65,13 +65,13 @@ public class StatsSection : MonoBehaviour {
 		
 		// Keys copied to a list so they can be read by position; rows beyond the stat count are
 		// hidden.
-		List<string> keyss = new List<string>(statDict.Keys);
+		List<string> keys = new List<string>(statDict.Keys);
 		for( int i = 0; i < uiTable.transform.childCount; i++)
 		{
 			if (i < statDict.Count) 
 			{
 				uiTable.transform.GetChild(i).gameObject.SetActive(true);
-				uiTable.transform.GetChild(i).GetComponent<DisplayStatsElement>().SetInformation(keyss[i],statDict[keyss[i]].ToString());
+				uiTable.transform.GetChild(i).GetComponent<DisplayStatsElement>().SetInformation(keys[i],statDict[keys[i]].ToString());
 			}
 			else
 			{
