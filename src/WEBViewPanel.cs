@@ -18,7 +18,7 @@ public class WEBViewPanel : GUIPanelBase
 	{
 		// The top inset scales with the aspect ratio; a 16:9 screen gives about 0.148 of the
 		// screen height.
-		float titleSize = ((float)Screen.width / (float)Screen.height) * 0.125f / 1.5f;
+		float titleSize = ((float)Screen.width / Screen.height) * 0.125f / 1.5f;
 		this.uniWebView.GetComponent<UniWebView>().insets = new UniWebViewEdgeInsets(
 				(int)(UniWebViewHelper.screenHeight * titleSize), 0, 0, 0);
 		
