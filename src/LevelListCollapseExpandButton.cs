@@ -53,7 +53,7 @@ public class LevelListCollapseExpandButton : MonoBehaviour {
 		// The camera offset animates alongside the panel so the view shifts over by the same
 		// half-second timing.
 		iTween.MoveTo( levelListPanel, iTween.Hash( "y", 0, "islocal", true, "time", 0.5f, "easetype", "easeInOutQuad" ) );
-		iTween.ValueTo( gameObject, iTween.Hash( "from", 0, "to", JukeboxCamera.xOffsetForLevelList, "time", 0.5f, "easetype", "easeInOutQuad", "onupdate", "UpdateCameraOffsetValue", "onpudateTarget", gameObject ) );
+		iTween.ValueTo( gameObject, iTween.Hash( "from", 0, "to", JukeboxCamera.xOffsetForLevelList, "time", 0.5f, "easetype", "easeInOutQuad", "onupdate", "UpdateCameraOffsetValue", "onupdatetarget", gameObject ) );
 	}
 	
 	void Expand()
@@ -61,7 +61,7 @@ public class LevelListCollapseExpandButton : MonoBehaviour {
 		arrowSprite.cachedTransform.localEulerAngles = new Vector3( 0.0f, 0.0f, 0.0f );
 		
 		iTween.MoveTo( levelListPanel, iTween.Hash( "y", 900, "islocal", true, "time", 0.5f, "easetype", "easeInOutQuad" ) );
-		iTween.ValueTo( gameObject, iTween.Hash( "from", JukeboxCamera.xOffsetForLevelList, "to", 0, "time", 0.5f, "easetype", "easeInOutQuad", "onupdate", "UpdateCameraOffsetValue", "onpudateTarget", gameObject ) );
+		iTween.ValueTo( gameObject, iTween.Hash( "from", JukeboxCamera.xOffsetForLevelList, "to", 0, "time", 0.5f, "easetype", "easeInOutQuad", "onupdate", "UpdateCameraOffsetValue", "onupdatetarget", gameObject ) );
 		
 		expanded = true;
 	}
