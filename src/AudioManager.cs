@@ -73,7 +73,7 @@ public class AudioManager : MonoSingleton<AudioManager> {
 		// with the singleton.
 		GameObject musicGO = new GameObject("Music Source");
 		musicSource = musicGO.AddComponent<AudioSource>();
-		(musicSource.transform as Transform).parent = transform;
+		musicSource.transform.parent = transform;
     }
 
 	// Load all sfx files from recources folder and add SFX keys to dictionary

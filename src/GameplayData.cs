@@ -361,7 +361,7 @@ public class GameplayData
 		{
 			prefabPath = (string) GetValue(info, "prefabPath", typeof(string), string.Empty);
 
-			prefab = (PoolManaged) Resources.Load<PoolManaged>(prefabPath);
+			prefab = Resources.Load<PoolManaged>(prefabPath);
 
 			// Let's just try and turn the old data into the new
 			if (prefab == null)
@@ -398,9 +398,9 @@ public class GameplayData
 			level = (int) GetValue(info, "level", typeof(int), 0);
 			count = (int) GetValue(info, "count", typeof(int), 1);
 			spawnDelay = (float) GetValue(info, "spawnDelay", typeof(float), 0.0f);
-			spawnOrientation = (ESpawnOrientation) (int) GetValue(info, "spawnOrientation", typeof(ESpawnOrientation), ESpawnOrientation.Random);
+			spawnOrientation = (ESpawnOrientation) GetValue(info, "spawnOrientation", typeof(ESpawnOrientation), ESpawnOrientation.Random);
 			spawnOrientationValue = (float) GetValue(info, "spawnOrientationValue", typeof(float), 0.0f);
-			spawnDistribution = (ESpawnDistribution) (int) GetValue(info, "spawnDistribution", typeof(ESpawnDistribution), ESpawnDistribution.Spawner);
+			spawnDistribution = (ESpawnDistribution) GetValue(info, "spawnDistribution", typeof(ESpawnDistribution), ESpawnDistribution.Spawner);
 			scatter = (float) GetValue(info, "scatter", typeof(float), 0.0f);
 			waypointRestOverride = (float) GetValue(info, "waypointRestOverride", typeof(float), -1.0f);
 
@@ -549,7 +549,7 @@ public class GameplayData
 		try
 		{
 			BinaryFormatter bf = new BinaryFormatter();
-			GameplayData gameplayData = (GameplayData) bf.Deserialize(stream) as GameplayData;
+			GameplayData gameplayData = (GameplayData) bf.Deserialize(stream);
 
 			return gameplayData;
 		}
@@ -572,7 +572,7 @@ public class GameplayData
 		try
 		{
 			BinaryFormatter bf = new BinaryFormatter();
-			GameplayData gameplayData = (GameplayData) bf.Deserialize(fileStream) as GameplayData;
+			GameplayData gameplayData = (GameplayData) bf.Deserialize(fileStream);
 
 			return gameplayData;
 		}
