@@ -29,8 +29,7 @@ public static class AssetLoader
 		{
 			yield return null;
 		}				
-		string url = string.Empty;
-		url = androidUrl;
+		string url = androidUrl;
 		// The same url with a new version number forces a download; a matching version is served
 		// from the cache.
 		WWW www = WWW.LoadFromCacheOrDownload(url, MonoSingleton<VersioningService>.Instance.GetVersion(versionID));
