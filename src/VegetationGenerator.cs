@@ -83,19 +83,19 @@ public class VegetationGenerator : OptimizedGameObject {
 
 		int vertexLimit = 0xffff;
 		int count = 0;
-		int billiondVertex = 0;
+		int vertexTotal = 0;
 		int plantCount = 1;
 
 		Material material = plants[0].GetComponent<MeshRenderer>().sharedMaterial;
 
 		// Sums vertex counts of leading plants until the running total reaches 0xffff, the 16-bit
 		// index limit; count ends as the number of plants summed.
-		for ( ; billiondVertex < vertexLimit && count < plants.Count; billiondVertex += plants[count].GetComponent<MeshFilter>().sharedMesh.vertexCount, count++ ) {
+		for ( ; vertexTotal < vertexLimit && count < plants.Count; vertexTotal += plants[count].GetComponent<MeshFilter>().sharedMesh.vertexCount, count++ ) {
 		}
 
 		// When the last plant added pushed the total past the limit, it is dropped from this
 		// batch.
-		if ( billiondVertex > vertexLimit ) {
+		if ( vertexTotal > vertexLimit ) {
 			count--;
 		}
 
