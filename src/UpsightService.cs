@@ -221,8 +221,8 @@ public class UpsightService : MonoSingleton<UpsightService> {
         Upsight.reportCustomEvent(customEvent);
     }
 
-    private string AddToJsonFormat(string str1, string str2){
-        return string.Format(@"{{""{0}"": {1}}}", str1, str2);
+    private string AddToJsonFormat(string key, string value){
+        return string.Format(@"{{""{0}"": {1}}}", key, value);
     }
 
 	#endregion
