@@ -698,12 +698,12 @@ public class GameplayData
 			{
 				if (waveElement != null && waveElement.prefab != null)
 				{
-					T temp = waveElement.prefab.GetComponent<T>();
+					T component = waveElement.prefab.GetComponent<T>();
 
-					if (temp != null)
+					if (component != null)
 					{
-						if (temp is Candy)
-							count += waveElement.count * temp.GetComponent<Candy>().value;
+						if (component is Candy)
+							count += waveElement.count * component.GetComponent<Candy>().value;
 						else
 							count += waveElement.count;
 					}
