@@ -51,7 +51,7 @@ public class PointsLabel : OptimizedGameObject
 		// root's origin is.
 		Vector2 screenPosition = (Vector2) GameManager.gameCamera.cachedCamera.WorldToScreenPoint(worldPosition) - new Vector2(Screen.width, Screen.height) * 0.5f;
 		
-		cachedTransform.localPosition = (Vector3) Vector2.Scale(Vector2.Lerp(screenPosition, screenPosition + new Vector2(0, 100), liveTime / 2.0f), DorveroTools.NGUIScreenSizeAdjustment);
+		cachedTransform.localPosition = Vector2.Scale(Vector2.Lerp(screenPosition, screenPosition + new Vector2(0, 100), liveTime / 2.0f), DorveroTools.NGUIScreenSizeAdjustment);
 	
 		label.alpha = alphaCurve.Evaluate(liveTime);
 	}

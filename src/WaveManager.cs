@@ -314,7 +314,7 @@ public class WaveManager : MonoSingleton<WaveManager>
                         Vector2 scatter = UnityEngine.Random.insideUnitCircle * waveElement.scatter;
 
                         spawnPositionInfos[i] = new SpawnPositionInfo();
-                        spawnPositionInfos[i].position = GetPathPosition(waveElement.spawner, ((float)i) / ((float)spawnPositionInfos.Length), pm, false /* Not a closed path */, out spawnPositionInfos[i].waypointIndex) + new Vector3(scatter.x, 0f, scatter.y);
+                        spawnPositionInfos[i].position = GetPathPosition(waveElement.spawner, (float)i / spawnPositionInfos.Length, pm, false /* Not a closed path */, out spawnPositionInfos[i].waypointIndex) + new Vector3(scatter.x, 0f, scatter.y);
                         spawnPositionInfos[i].spawner = waveElement.spawner;
                     }
                     break;
@@ -323,7 +323,7 @@ public class WaveManager : MonoSingleton<WaveManager>
                     {
                         Vector2 scatter = UnityEngine.Random.insideUnitCircle * waveElement.scatter;
                         spawnPositionInfos[i] = new SpawnPositionInfo();
-                        spawnPositionInfos[i].position = GetPathPosition(waveElement.spawner, ((float)i) / ((float)spawnPositionInfos.Length), pm, true /* Closed Path */, out spawnPositionInfos[i].waypointIndex) + new Vector3(scatter.x, 0f, scatter.y);
+                        spawnPositionInfos[i].position = GetPathPosition(waveElement.spawner, (float)i / spawnPositionInfos.Length, pm, true /* Closed Path */, out spawnPositionInfos[i].waypointIndex) + new Vector3(scatter.x, 0f, scatter.y);
                         spawnPositionInfos[i].spawner = waveElement.spawner;
                     }
                     break;
@@ -750,7 +750,7 @@ public class WaveManager : MonoSingleton<WaveManager>
         /// </summary>
         public float GetWaveProgressPercentage()
         {
-            return (float)waveNumber / (float)(GetTotalWaveNumber());
+            return (float)waveNumber / GetTotalWaveNumber();
         }
         #endregion
 
