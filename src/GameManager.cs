@@ -229,8 +229,8 @@ public class GameManager : MonoSingleton<GameManager> {
 		}
 		startingEnergyValue = EnergyManager.Instance.currentEnergy;
 
-        string levelWinEvent = string.Format("level_{0}_started", waveManager.gameplayData.levelData.levelNumber);
-        UpsightService.Instance.ReportEvent(levelWinEvent, 1, "user_actions", "game_progress", "level_progress");
+        string levelStartedEvent = string.Format("level_{0}_started", waveManager.gameplayData.levelData.levelNumber);
+        UpsightService.Instance.ReportEvent(levelStartedEvent, 1, "user_actions", "game_progress", "level_progress");
 	}
 
     /// <summary>
@@ -312,8 +312,8 @@ public class GameManager : MonoSingleton<GameManager> {
         // level could record.
         int betToRecord = int.MinValue;
 
-        string levelWinEvent = string.Format("level_{0}_lost", waveManager.gameplayData.levelData.levelNumber);
-        UpsightService.Instance.ReportEvent(levelWinEvent, 1, "user_actions", "game_progress", "level_progress");
+        string levelLostEvent = string.Format("level_{0}_lost", waveManager.gameplayData.levelData.levelNumber);
+        UpsightService.Instance.ReportEvent(levelLostEvent, 1, "user_actions", "game_progress", "level_progress");
 
         UserDataManager.Instance.SetLevelProgress(waveManager.gameplayData.levelData.levelNumber, waveManager.gameplayData.levelData.levelArea, 
             GetStarsWon(), GetTotalScore() + BetManager.Instance.GetCurrentPrizeScore(extraBetPals), collectedTreasures, collectedButterflies, betToRecord);

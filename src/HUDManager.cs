@@ -297,17 +297,17 @@ public class HUDManager : MonoSingleton<HUDManager>
     public static HealthBar CreateHealthBarForCharacter(CharacterBase character)
     {
         GameObject go = Instantiate(Resources.Load("Prefabs/GUI/HealthBar")) as GameObject;
-        HealthBar gbh = go.GetComponent<HealthBar>();
+        HealthBar healthBar = go.GetComponent<HealthBar>();
         // Moved to the UI layer so the UI camera draws the bar; the new bar is parented under
         // healthBarsPanel.
         NGUITools.SetLayer(go, LayerMask.NameToLayer("UI"));
-        gbh.cachedTransform.parent = MonoSingleton<HUDManager>.Instance.healthBarsPanel.cachedTransform;
+        healthBar.cachedTransform.parent = MonoSingleton<HUDManager>.Instance.healthBarsPanel.cachedTransform;
         // Scale is reset to 1 after reparenting, since the parent's scale would otherwise change
         // the size.
-        gbh.cachedTransform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
-        gbh.SetCharacter(character);
+        healthBar.cachedTransform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+        healthBar.SetCharacter(character);
 
-        return gbh;
+        return healthBar;
     }
     
     /// <summary>
