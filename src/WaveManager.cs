@@ -757,7 +757,7 @@ public class WaveManager : MonoSingleton<WaveManager>
         #region Class Heroes Stuff
 
         /// <summary>
-        /// Cycles Defender, Attacker, Scorer, Collector by enum value, one class per call, and
+        /// Cycles Defender, Attacker, Collector, Scorer by enum value, one class per call, and
         /// ignores the list built by SetHeroClassValues.
         /// </summary>
         public Hero.ClassHeroStats.EHeroClass GetNextHeroClass()
