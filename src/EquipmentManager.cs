@@ -43,7 +43,7 @@ public class EquipmentManager : OptimizedGameObject
 		{
 			if(_hero == null)
 			{
-				_hero = GetComponentInChildren<Hero>() as Hero;
+				_hero = GetComponentInChildren<Hero>();
 			}
 
 			return _hero;

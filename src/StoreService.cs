@@ -785,21 +785,21 @@ public class StoreService : MonoSingleton<StoreService>
 		foreach(StoreBundle bundle in storeInventory.bundList)
 		{
 			StartCoroutine(UpdateProductData(bundle));
-			productIdDictionary.Add(bundle.id, (StoreProduct) bundle);
+			productIdDictionary.Add(bundle.id, bundle);
 			
 			if(!productDictionary.ContainsKey("Bundle"))
 			{
 				productDictionary.Add(bundle.category, new List<StoreProduct>());	
 			}
 			
-			if(!productDictionary["Bundle"].Contains((StoreProduct) bundle))
+			if(!productDictionary["Bundle"].Contains(bundle))
 			{
-				productDictionary["Bundle"].Add((StoreProduct) bundle);
+				productDictionary["Bundle"].Add(bundle);
 			}
 			
-			if(bundle.isSale && !productDictionary["Sales"].Contains((StoreProduct) bundle))
+			if(bundle.isSale && !productDictionary["Sales"].Contains(bundle))
 			{
-				productDictionary["Sales"].Add((StoreProduct) bundle);
+				productDictionary["Sales"].Add(bundle);
 			}
 			
 			bundle.CheckPurchasedStatus();

@@ -60,7 +60,7 @@ public class UnlockComponent : MonoBehaviour
 	{
 		string palID = MonoSingleton<GameManager>.Instance.GetUnlockablePalIdString();
 
-		baseSprite.GetComponent<UITexture>().mainTexture =  (Texture) MonoSingleton<StoreService>.Instance.GetPalPortraitTexture(palID);
+		baseSprite.GetComponent<UITexture>().mainTexture = MonoSingleton<StoreService>.Instance.GetPalPortraitTexture(palID);
 	}
 
 	void AnimateLock()
