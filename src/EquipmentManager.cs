@@ -88,19 +88,19 @@ public class EquipmentManager : OptimizedGameObject
 
 		if(product.argsDict.Count > 0)
 		{
-			foreach(string section in product.argsDict.Keys)
+			foreach(string statName in product.argsDict.Keys)
 			{
-				if(!totalEquipmentStatValueDict.ContainsKey(section))
+				if(!totalEquipmentStatValueDict.ContainsKey(statName))
 				{
 					// The total is recomputed from every equipped slot rather than added to, so
 					// re-equipping the same item does not count its stats twice; this runs after
 					// the slot field is replaced, so the new item is included and the old one is
 					// not.
-					totalEquipmentStatValueDict.Add (section, GetEquipmentStatValue(section));
+					totalEquipmentStatValueDict.Add (statName, GetEquipmentStatValue(statName));
 				}
 				else
 				{
-					totalEquipmentStatValueDict[section] = GetEquipmentStatValue(section);
+					totalEquipmentStatValueDict[statName] = GetEquipmentStatValue(statName);
 				}
 			}
 		}
@@ -329,11 +329,11 @@ public class EquipmentManager : OptimizedGameObject
 	}
 	#endregion
 
-	public int GetTotalEquipmentValue(string statValue)
+	public int GetTotalEquipmentValue(string statName)
 	{
-		if(totalEquipmentStatValueDict.ContainsKey(statValue))
+		if(totalEquipmentStatValueDict.ContainsKey(statName))
 		{
-			return totalEquipmentStatValueDict[statValue];
+			return totalEquipmentStatValueDict[statName];
 		}
 
 		return 0;
