@@ -93,11 +93,11 @@ public class UnlockComponent : MonoBehaviour
 		// The shake stops first so Update no longer overrides the lock's position while the halves
 		// move apart.
 		shakeLock = false;
-		float speed = 2.0f;
+		float duration = 2.0f;
 
 		animationOptions.Clear();
 		animationOptions.Add("y", 0.25f);
-		animationOptions.Add("time", speed);
+		animationOptions.Add("time", duration);
 		animationOptions.Add("islocal", true);
 		animationOptions.Add("easetype", iTween.EaseType.easeOutExpo);
 		animationOptions.Add("ignoretimescale", true);
@@ -105,7 +105,7 @@ public class UnlockComponent : MonoBehaviour
 
 		animationOptions.Clear();
 		animationOptions.Add("y", -0.25f);
-		animationOptions.Add("time", speed);
+		animationOptions.Add("time", duration);
 		animationOptions.Add("islocal", true);
 		animationOptions.Add("easetype", iTween.EaseType.easeOutExpo);
 		animationOptions.Add("ignoretimescale", true);
@@ -114,8 +114,8 @@ public class UnlockComponent : MonoBehaviour
 		animationOptions.Clear();
 		animationOptions.Add("from", 1.0f);
 		animationOptions.Add("to", 0);
-		// The fade takes 1.5 s (0.75 of speed), so it ends before the 2 s split is over.
-		animationOptions.Add("time", speed * 0.75f);
+		// The fade takes 1.5 s (0.75 of duration), so it ends before the 2 s split is over.
+		animationOptions.Add("time", duration * 0.75f);
 		animationOptions.Add("easetype", iTween.EaseType.linear);
 		animationOptions.Add("onupdate", "UpdateLockAlpha");
 		animationOptions.Add("onupdatetarget", gameObject);
