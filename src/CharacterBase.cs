@@ -138,7 +138,7 @@ public class CharacterBase : OptimizedGameObject
 		return true;
 	}
 	
-	public void SetrRenderersEnabled (bool state)
+	public void SetRenderersEnabled (bool state)
 	{
 		for(int i = 0; i < renderers.Length; i++)
 		{
@@ -340,7 +340,7 @@ public class CharacterBase : OptimizedGameObject
 		}
 	}
 
-	public bool IsEnemyWithinnRange (CharacterBase enemy)
+	public bool IsEnemyWithinRange (CharacterBase enemy)
 	{
 		// Subtracting the enemy radius measures to its edge; the weapon must be set.
 		float distance = Vector3.Distance(enemy.cachedCollider.bounds.center, cachedCollider.bounds.center) - enemy.radius;

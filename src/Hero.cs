@@ -708,7 +708,7 @@ public class Hero : CharacterBase, ISpawned
 		while(true)
 		{
 			yield return new WaitForSeconds(0.125f);
-			SetrRenderersEnabled(enabledState);
+			SetRenderersEnabled(enabledState);
 			cachedBlobShadow.enabled = enabledState;
 			enabledState = !enabledState;
 		}

@@ -8,7 +8,7 @@ public class HeroStateSnakePart : HeroStateBase
 {
     public new const string name = "SnakePart";
     private const float TARGET_LOOKUP_UPDATE_FREQUENCY = 0.125f;
-    private float taregtLookupElapsedTime;
+    private float targetLookupElapsedTime;
 
     public HeroStateSnakePart(Hero hero)
     {
@@ -25,18 +25,18 @@ public class HeroStateSnakePart : HeroStateBase
         }
 
         hero.cachedAnimation[animation].speed = hero.statesAnimInfo.movementAnimationSpeed;
-        taregtLookupElapsedTime = 0f;
+        targetLookupElapsedTime = 0f;
     }
 
     public override void OnUpdate()
     {
         // The timer is never reset here, so after the first 0.125 seconds the search runs every
         // frame; it restarts only on re-entry.
-        if (taregtLookupElapsedTime > TARGET_LOOKUP_UPDATE_FREQUENCY) {
+        if (targetLookupElapsedTime > TARGET_LOOKUP_UPDATE_FREQUENCY) {
             Enemy[] enemies = GameManager.waveManager.GetAliveEnemies ();
 
             for (int i = 0; i < enemies.Length; i++) {
-                if (hero.IsEnemyWithinnRange(enemies [i]) && Time.time - hero.lastAttackTime > hero.GetAttackRate()) {
+                if (hero.IsEnemyWithinRange(enemies [i]) && Time.time - hero.lastAttackTime > hero.GetAttackRate()) {
                     hero.SetTarget (enemies [i]);
                     hero.Attack ();
                     return;
@@ -44,7 +44,7 @@ public class HeroStateSnakePart : HeroStateBase
             }
         }
 
-        taregtLookupElapsedTime += Time.deltaTime;
+        targetLookupElapsedTime += Time.deltaTime;
     }
 
     public override void OnExit()

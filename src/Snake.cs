@@ -163,7 +163,7 @@ public class Snake : OptimizedGameObject {
 		
 	private Transform FindHeroTarget(Vector3 forward)
 	{
-		Transform heroTarger = null;
+		Transform heroTarget = null;
 		List<Hero> targetHeroes = GetTargetHeroes();
 		// Only heroes within about 18 degrees of forward qualify (dot above 0.95); the most
 		// aligned one wins.
@@ -175,10 +175,10 @@ public class Snake : OptimizedGameObject {
 			if(amount > maxAmount)
 			{
 				maxAmount = amount;
-				heroTarger = targetHeroes[i].cachedTransform;
+				heroTarget = targetHeroes[i].cachedTransform;
 			}
 		}
-		return heroTarger;
+		return heroTarget;
 	}
 	public void SetDirection(Vector3 newDirection)
 	{

@@ -9,7 +9,7 @@ public class UserInput : MonoBehaviour
 	public static bool inputEnabled = true;
 
     private const float SWIPE_DPI_MAGNITUDE_THRESHOLD = 0.15f;
-    private const float SNAP_DISNATNCE_THRESHOLD = 1f;
+    private const float SNAP_DISTANCE_THRESHOLD = 1f;
     private Vector2 startScreenPos;
     private Vector3 startWorldPos;
 
