@@ -38,18 +38,18 @@ public class BuffTable : MonoBehaviour
 		}
 	}
 	
-	public void RemoveBuffFromDisplay(BuffBase buffToAdd)
+	public void RemoveBuffFromDisplay(BuffBase buffToRemove)
 	{
-		if(buffsInDisplayDict.ContainsKey(buffToAdd.GetBuffID()))
+		if(buffsInDisplayDict.ContainsKey(buffToRemove.GetBuffID()))
 		{
-			BuffIndicator buffInstance = buffsInDisplayDict[buffToAdd.GetBuffID()];
+			BuffIndicator buffInstance = buffsInDisplayDict[buffToRemove.GetBuffID()];
 			buffInstance.Unstack();
 			
 			// When the last stack goes, the icon is destroyed and the table is repacked.
 			if(buffInstance.HasNoStacks())
 			{
 				Destroy(buffInstance.gameObject);
-				buffsInDisplayDict.Remove(buffToAdd.GetBuffID());
+				buffsInDisplayDict.Remove(buffToRemove.GetBuffID());
 				GetComponent<UITable>().repositionNow = true;
 			}
 		}

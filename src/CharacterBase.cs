@@ -199,10 +199,10 @@ public class CharacterBase : OptimizedGameObject
 	/// </summary>
 	public PoolManaged DropCollectable (PoolManaged poolManagedPrefab, float maxRadius)
 	{
-		PoolManaged _poolManaged = PrefabManager.GetInstance(poolManagedPrefab);
-		_poolManaged.transform.position = GetComponentInChildren<Collider>().bounds.center;
-		_poolManaged.gameObject.GetComponent<Bounce>().BeginBounce();
-		return _poolManaged;
+		PoolManaged collectable = PrefabManager.GetInstance(poolManagedPrefab);
+		collectable.transform.position = GetComponentInChildren<Collider>().bounds.center;
+		collectable.gameObject.GetComponent<Bounce>().BeginBounce();
+		return collectable;
 	}
 
 	public float GetSpeed ()
@@ -377,16 +377,16 @@ public class CharacterBase : OptimizedGameObject
 	{
 		// Recorded as contender so the hit state can push this character away from the attacker.
 		contender = meleeWeapon.owner.GetComponent<CharacterBase>();
-		PoolManaged _poolManaged = PrefabManager.GetInstance(PrefabManager.hitEffectPrefab, meleeWeapon.lastHitWorldPos, Quaternion.identity);
-		_poolManaged.transform.parent = cachedTransform;
+		PoolManaged hitEffect = PrefabManager.GetInstance(PrefabManager.hitEffectPrefab, meleeWeapon.lastHitWorldPos, Quaternion.identity);
+		hitEffect.transform.parent = cachedTransform;
 		TakeDamage(damage);
 	}
 
 	public void GetBulletHit (Bullet bullet, int damage)
 	{
 		this.bullet = bullet;
-		PoolManaged _poolManaged = PrefabManager.GetInstance(PrefabManager.hitEffectPrefab, bullet.collisionPoint, Quaternion.identity);
-		_poolManaged.transform.parent = cachedTransform;
+		PoolManaged hitEffect = PrefabManager.GetInstance(PrefabManager.hitEffectPrefab, bullet.collisionPoint, Quaternion.identity);
+		hitEffect.transform.parent = cachedTransform;
 		// Consumed before damage so the bullet stops travelling even if this character dies.
 		bullet.Consume();
 		TakeDamage(damage);

@@ -130,8 +130,8 @@ public class Enemy : CharacterBase, ISpawned
 		{
 			// Each spawn instantiates its own copy of the weapon so pooled enemies don't share one
 			// instance.
-			GameObject weaponPrefab = GameObject.Instantiate(weapon.gameObject) as GameObject;
-			SetWeapon(weaponPrefab.GetComponent<WeaponBase>());
+			GameObject weaponInstance = GameObject.Instantiate(weapon.gameObject) as GameObject;
+			SetWeapon(weaponInstance.GetComponent<WeaponBase>());
 		}
 
 		// Delayed one second so the tutorial event fires after the enemy has started appearing.

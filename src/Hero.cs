@@ -373,9 +373,9 @@ public class Hero : CharacterBase, ISpawned
 		// state, so a single hit cannot be applied twice.
 		if(bullet.owner.GetComponent<Enemy>() != null && cachedFSM.currentState != null && cachedFSM.currentState.name != HeroStateHit.name && cachedFSM.currentState.name != HeroStateDie.name)
 		{
-			var temp = PrefabManager.GetInstance(PrefabManager.hitEffectPrefab);
-            temp.transform.position = bullet.collisionPoint;
-            temp.transform.parent = cachedTransform;
+			var hitEffect = PrefabManager.GetInstance(PrefabManager.hitEffectPrefab);
+            hitEffect.transform.position = bullet.collisionPoint;
+            hitEffect.transform.parent = cachedTransform;
 			bullet.Consume();
 			// Damage is the bullet's own damage plus the shooter's current attack power.
 			GetBulletHit(bullet, bullet.damage + bullet.owner.GetComponent<CharacterBase>().GetAttackPower());

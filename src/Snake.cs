@@ -33,8 +33,8 @@ public class Snake : OptimizedGameObject {
 				if(!StoreService.Instance.storeInitialized)
 				{
 					PoolManager.InitializePoolAndIntancesForPrefab(pm);
-					PoolManaged spawnedPowerUp = PoolManager.Pools[pm.poolName].SpawnAt(pm.gameObject, Vector3.zero, Quaternion.identity);
-					GrabHero(spawnedPowerUp.GetComponent<Hero>());
+					PoolManaged spawnedHero = PoolManager.Pools[pm.poolName].SpawnAt(pm.gameObject, Vector3.zero, Quaternion.identity);
+					GrabHero(spawnedHero.GetComponent<Hero>());
 					heroes[0].cachedTransform.position = Vector3.zero;
 					head.cachedFSM.SetState("Idle", true);
 					head.cachedFSM.SetStateWithDelay("SnakeHead",4);

@@ -82,8 +82,8 @@ public class UserInput : MonoBehaviour
                     Vector2 headScreenPosition = GameManager.gameCamera.cachedCamera.WorldToScreenPoint(GameManager.snake.head.cachedTransform.position);
                     // Tap mode steers toward where the screen was touched, relative to the head's
                     // screen position.
-                    Vector2 magnitude = GetConstrainedSwipeDirection(startScreenPos - headScreenPosition);
-                    GameManager.snake.SetDirection(new Vector3(magnitude.x, 0, magnitude.y));
+                    Vector2 tapDirection = GetConstrainedSwipeDirection(startScreenPos - headScreenPosition);
+                    GameManager.snake.SetDirection(new Vector3(tapDirection.x, 0, tapDirection.y));
                     ongoingPress = false;
                 }
                 else if (MonoSingleton<UserDataManager>.Instance.GetControlScheme() == EControlScheme.SWIPE)
@@ -107,8 +107,8 @@ public class UserInput : MonoBehaviour
                 else
                 {
                     Vector2 headScreenPosition = GameManager.gameCamera.cachedCamera.WorldToScreenPoint(GameManager.snake.head.cachedTransform.position);
-                    Vector2 magnitude = GetConstrainedSwipeDirection(startScreenPos - headScreenPosition);
-                    GameManager.snake.SetDirection(new Vector3(magnitude.x, 0, magnitude.y));
+                    Vector2 tapDirection = GetConstrainedSwipeDirection(startScreenPos - headScreenPosition);
+                    GameManager.snake.SetDirection(new Vector3(tapDirection.x, 0, tapDirection.y));
                     
                 }
             }
