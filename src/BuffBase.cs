@@ -14,8 +14,7 @@ public class BuffBase : MonoBehaviour
     {
         // Strips the clone suffix so ids and texture names come from the prefab name.
         gameObject.name = gameObject.name.Replace("(Clone)", string.Empty);
-        string replaceObject = name.Replace("Object", "Texture");
-        textureName = replaceObject.Replace("Buff", "Texture");
+        textureName = name.Replace("Object", "Texture").Replace("Buff", "Texture");
         buffId = name;
         Init();
     }

@@ -127,8 +127,7 @@ public class BuffManager : MonoSingleton<BuffManager> {
   public Texture2D GetBuffTexture(BuffBase buffBase)
   {
     SnakeStore.StoreProduct storeProduct = MonoSingleton<StoreService>.Instance.GetStoreProductById(buffBase.GetBuffID());
-		Texture2D texture = storeProduct.productTexture;
-    return texture;
+    return storeProduct.productTexture;
   }
 
   public bool IsBuffActive(string buffId)

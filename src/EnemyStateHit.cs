@@ -43,8 +43,7 @@ public class EnemyStateHit : EnemyStateBase
 	public override void OnUpdate ()
 	{
 		// The knockback finishes after 0.4 seconds, since the curve is flat past 1.
-		float _progress = time * 2.5f;
-		enemy.cachedTransform.position = Vector3.Lerp(startPos, endPos, bounceCurve.Evaluate(_progress));
+		enemy.cachedTransform.position = Vector3.Lerp(startPos, endPos, bounceCurve.Evaluate(time * 2.5f));
 		if(enemy.direction != Vector3.zero)
 		{
 			enemy.cachedTransform.rotation = Quaternion.Lerp(enemy.cachedTransform.rotation, Quaternion.LookRotation(enemy.direction, Vector3.up), Time.deltaTime * 10);

@@ -27,7 +27,7 @@ public class Snake : OptimizedGameObject {
 			// Lazily builds a head when the line is empty, so every read of head gets a hero.
 			if(heroes.Count==0)
 			{
-				PoolManaged pm = (PoolManaged)((GameObject)Resources.Load("Store/Pal/Pal1/Pal1Object")).GetComponent<PoolManaged>();
+				PoolManaged pm = ((GameObject)Resources.Load("Store/Pal/Pal1/Pal1Object")).GetComponent<PoolManaged>();
 				// Without an initialized store, a default pal is spawned from its pool and held
 				// Idle for 4 seconds before leading.
 				if(!StoreService.Instance.storeInitialized)
