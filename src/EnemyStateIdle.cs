@@ -17,7 +17,7 @@ public class EnemyStateIdle : EnemyStateBase
 	{
 		// No attacks in the first 3 seconds after spawning, and scans are throttled to one every
 		// 0.125 seconds.
-		if(enemy.isAggressive && Time.time - enemy.cachedPoolManaged.spawnTime > 3f && Time.time - enemy.lastAttackTime > enemy.GetAttackRate() && Time.time - enemy.previousHeroScanTime > 0.125f)
+		if(enemy.isAggressive && Time.time - enemy.cachedPoolManaged.spawnTime > 3f && Time.time - enemy.lastAttackTime > enemy.GetAttackRate() && Time.time - enemy.previousHeroScanTime > Enemy.HERO_SCAN_FREQUENCY)
 		{
 			enemy.previousHeroScanTime = Time.time;
 			enemy.TryAttack();

@@ -57,7 +57,7 @@ public class EnemyStatePatrol : EnemyStateBase
 			}
 		}
 		
-		if(enemy.isAggressive && Time.time - enemy.cachedPoolManaged.spawnTime > 3f && Time.time - enemy.lastAttackTime > enemy.GetAttackRate() && Time.time - enemy.previousHeroScanTime > 0.125f)
+		if(enemy.isAggressive && Time.time - enemy.cachedPoolManaged.spawnTime > 3f && Time.time - enemy.lastAttackTime > enemy.GetAttackRate() && Time.time - enemy.previousHeroScanTime > Enemy.HERO_SCAN_FREQUENCY)
 		{
 			enemy.previousHeroScanTime = Time.time;
 			enemy.TryAttack();

@@ -21,7 +21,7 @@ public class EnemyStatePursue : EnemyStateBase
 		enemy.cachedTransform.rotation = Quaternion.Lerp(enemy.cachedTransform.rotation, Quaternion.LookRotation(direction, Vector3.up), Time.deltaTime * enemy.statesAnimInfo.turnSpeed);
 		enemy.cachedTransform.Translate(Vector3.forward * Time.deltaTime * enemy.statesAnimInfo.movementSpeed * enemy.GetSpeed());
 		// Unlike idle and patrol, there is no 3-second delay after spawning.
-		if(enemy.isAggressive && Time.time - enemy.lastAttackTime > enemy.GetAttackRate() && Time.time - enemy.previousHeroScanTime > 0.125f)
+		if(enemy.isAggressive && Time.time - enemy.lastAttackTime > enemy.GetAttackRate() && Time.time - enemy.previousHeroScanTime > Enemy.HERO_SCAN_FREQUENCY)
 		{
 			enemy.previousHeroScanTime = Time.time;
 			enemy.TryAttack();
