@@ -11,9 +11,4 @@ public class GearBase : MonoBehaviour
         MAGIC
     }
 
-
-    public GearBase()
-    {
-    }
-
 }
