@@ -100,14 +100,14 @@ public class BetManager : MonoSingleton<BetManager>
   {
     // Target and prize are recomputed from the clamped bet, so they always match the stored value.
     currentBet = Mathf.Clamp(newBet, GetMinBet(), GetMaxBet());
-    currentCompanionTarget = CaluclateCompanionsForBet(currentBet);
+    currentCompanionTarget = CalculateCompanionsForBet(currentBet);
     currentPrize = CalculatePrizeForBet(currentBet);
   }
 
   public void SetMinimumBet()
   {
     currentBet = GetMinBet();
-    currentCompanionTarget = CaluclateCompanionsForBet(currentBet);
+    currentCompanionTarget = CalculateCompanionsForBet(currentBet);
     currentPrize = CalculatePrizeForBet(currentBet);
   }
 
@@ -115,7 +115,7 @@ public class BetManager : MonoSingleton<BetManager>
 
   #region Calculation 
 
-  int CaluclateCompanionsForBet(int bet)
+  int CalculateCompanionsForBet(int bet)
   {
     // A bet at or below the minimum always maps to 10 companions; each bet range crossed adds one
     // more.

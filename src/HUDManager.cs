@@ -314,7 +314,7 @@ public class HUDManager : MonoSingleton<HUDManager>
     /// Pooled through PrefabManager, and uses the health bar panel's layer and parent so the label
     /// draws with the health bars.
     /// </summary>
-    public static PointsLabel CratePointsLabel(Vector3 worldPosition, int value, Color labelColor)
+    public static PointsLabel CreatePointsLabel(Vector3 worldPosition, int value, Color labelColor)
     {
         PointsLabel pointsLabel = PrefabManager.GetInstance(PrefabManager.pointsLabelPrefab).GetComponent<PointsLabel>();
         pointsLabel.GetComponent<UILabel>().color = labelColor;

@@ -482,7 +482,7 @@ public class Hero : CharacterBase, ISpawned
 				var grabEffect = PrefabManager.GetInstance(PrefabManager.butterflyGrabPrefab);
 				grabEffect.cachedTransform.position = collision.collider.bounds.center;
                 butterfly.cachedPoolManaged.Despawn();
-                HUDManager.CratePointsLabel(collision.collider.bounds.center, MonoSingleton<GameManager>.Instance.GetScoreWithMultipliers(butterfly.scoreValue), Color.green);
+                HUDManager.CreatePointsLabel(collision.collider.bounds.center, MonoSingleton<GameManager>.Instance.GetScoreWithMultipliers(butterfly.scoreValue), Color.green);
                 AudioManager.PlaySFXAtPoint("G-3_HeroCollectedAb", GameManager.snake.head.cachedTransform.position, 1f, Random.Range(0.9f, 1.1f));
             }
 		}

@@ -22,7 +22,7 @@ public class PointsLabel : OptimizedGameObject
 		label = GetComponent<UILabel>();
 		
 		cachedPoolManaged.spawnDelegate += SpawnDelegate;
-		cachedPoolManaged.despawnDelegate += DespanwDelegate;
+		cachedPoolManaged.despawnDelegate += DespawnDelegate;
 	}
 	
 	void SpawnDelegate()
@@ -32,7 +32,7 @@ public class PointsLabel : OptimizedGameObject
 		GetComponent<PoolManaged>().Invoke("Despawn", 2.0f);
 	}
 	
-	void DespanwDelegate()
+	void DespawnDelegate()
 	{
 		label.panel = null;
 	}

@@ -25,7 +25,7 @@ public class Vector3SDInterpolator : SDInterpolatorBase
 
 	// dampening
 	Vector3 velocity;
-	public void SetTargetVale( Vector3 targetValue, float smoothTime )
+	public void SetTargetValue( Vector3 targetValue, float smoothTime )
 	{
         this.targetValue = targetValue;
 		this.smoothTime = smoothTime;

@@ -90,7 +90,7 @@ public class WaveManager : MonoSingleton<WaveManager>
         IEnumerator Start()
         {
         
-            InitializePreabPoolsAndInstances();
+            InitializePrefabPoolsAndInstances();
 
             heroClassList = new List<Hero.ClassHeroStats.EHeroClass>();
 
@@ -138,7 +138,7 @@ public class WaveManager : MonoSingleton<WaveManager>
         /// Creates a pool for every prefab used in any wave up front, so later SpawnAt calls find
         /// an existing pool by poolName.
         /// </summary>
-        void InitializePreabPoolsAndInstances()
+        void InitializePrefabPoolsAndInstances()
         {
             for (int i = 0; i < gameplayData.waves.Count; i++)
             {
@@ -209,7 +209,7 @@ public class WaveManager : MonoSingleton<WaveManager>
         /// bounds, giving up after 1000 tries and returning the last position even if it still
         /// collides. Needs a collider on the object or a child, otherwise collider is null here.
         /// </summary>
-        public Vector3 GetColiisionFreePosition(GameplayData.Spawner spawner, int waypointIndex, PoolManaged poolManaged)
+        public Vector3 GetCollisionFreePosition(GameplayData.Spawner spawner, int waypointIndex, PoolManaged poolManaged)
         {
             Vector3 position;
             int collisionAttempts = 0;
@@ -290,7 +290,7 @@ public class WaveManager : MonoSingleton<WaveManager>
                     for (int i = 0; i < spawnPositionInfos.Length; i++)
                     {
                         spawnPositionInfos[i] = new SpawnPositionInfo();
-                        spawnPositionInfos[i].position = GetColiisionFreePosition(waveElement.spawner, 0, pm);
+                        spawnPositionInfos[i].position = GetCollisionFreePosition(waveElement.spawner, 0, pm);
                         spawnPositionInfos[i].spawner = waveElement.spawner;
                         spawnPositionInfos[i].waypointIndex = 0;
                     }
@@ -300,7 +300,7 @@ public class WaveManager : MonoSingleton<WaveManager>
                     {
                         spawnPositionInfos[i] = new SpawnPositionInfo();
                         spawnPositionInfos[i].waypointIndex = waveElement.spawner.randomWaypointIndex;
-                        spawnPositionInfos[i].position = GetColiisionFreePosition(waveElement.spawner, spawnPositionInfos[i].waypointIndex, pm);
+                        spawnPositionInfos[i].position = GetCollisionFreePosition(waveElement.spawner, spawnPositionInfos[i].waypointIndex, pm);
                         spawnPositionInfos[i].spawner = waveElement.spawner;
                     }
                     break;
