@@ -17,7 +17,7 @@ public class FTUEPanel : GUIPanelBase {
 
     
     private float imageScale;
-    private int additionalMessageindex;
+    private int additionalMessageIndex;
     private FTUEMessage mainFTUEMessage;
     private FTUEMessage currentFTUEMessage;
     public static FTUEPanel _instance;
@@ -55,7 +55,7 @@ public class FTUEPanel : GUIPanelBase {
         PauseManager.Instance.Pause();
         
         // Starts at -1 so the first Next call moves to additionalMessages[0].
-        additionalMessageindex = -1;
+        additionalMessageIndex = -1;
         // Cleared so Update searches again for the GUI object this message points at.
         UIEventTrigger.pointed = null;
 
@@ -356,13 +356,13 @@ public class FTUEPanel : GUIPanelBase {
             Instantiate(currentFTUEMessage.prefabToInstantiateWhenDone);
         }
 
-        additionalMessageindex++;
+        additionalMessageIndex++;
 
-        if (additionalMessageindex >= mainFTUEMessage.additionalMessages.Length) {
+        if (additionalMessageIndex >= mainFTUEMessage.additionalMessages.Length) {
             Close();
         } else {
             UIEventTrigger.next = nextButton.GetComponentInChildren<UIEventTrigger>();
-            Populate(mainFTUEMessage.additionalMessages[additionalMessageindex]);
+            Populate(mainFTUEMessage.additionalMessages[additionalMessageIndex]);
         }
     }
 }

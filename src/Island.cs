@@ -51,12 +51,12 @@ public class Island : OptimizedGameObject, System.IComparable {
 			if( Time.time - lastCLickTime > 0.25f )
 			{
 				// consider it a drag
-				MonoSingleton<LevelSelectJukebox>.Instance.CenterOnClosestIslad();
+				MonoSingleton<LevelSelectJukebox>.Instance.CenterOnClosestIsland();
 			}
 			else
 			{
 				// consider it a click
-				MonoSingleton<LevelSelectJukebox>.Instance.CenteronIsland( index );
+				MonoSingleton<LevelSelectJukebox>.Instance.CenterOnIsland( index );
 			}	
 		}
    	}

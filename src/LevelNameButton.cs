@@ -47,7 +47,7 @@ public class LevelNameButton : MonoBehaviour {
 		
 		current.highlight.gameObject.SetActive(true);
 		
-		MonoSingleton<LevelSelectJukebox>.Instance.CenteronIsland( islandIndex );
+		MonoSingleton<LevelSelectJukebox>.Instance.CenterOnIsland( islandIndex );
 		
 		levelButton.SetSelected( true );
 	}
@@ -65,6 +65,6 @@ public class LevelNameButton : MonoBehaviour {
 		
 		current.highlight.gameObject.SetActive( true );
 		
-		MonoSingleton<LevelSelectJukebox>.Instance.CenteronIsland( islandIndex );
+		MonoSingleton<LevelSelectJukebox>.Instance.CenterOnIsland( islandIndex );
 	}
 }

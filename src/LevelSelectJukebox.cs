@@ -24,7 +24,7 @@ public class LevelSelectJukebox : MonoSingleton<LevelSelectJukebox> {
 	
 	private Island[] islands;
 	private bool dragStarted = false;
-	private bool touchBeingHandledByLevelButons;
+	private bool touchBeingHandledByLevelButtons;
 	private Collider currentCollider;
 	private float grid;
 	public float radius = 1.5f;
@@ -139,7 +139,7 @@ public class LevelSelectJukebox : MonoSingleton<LevelSelectJukebox> {
 				// The hit button gets the press and click forwarded manually because the
 				// fall-through object received the touch instead.
 				currentCollider.SendMessage( "OnPress", true, SendMessageOptions.DontRequireReceiver );	
-				touchBeingHandledByLevelButons = true;
+				touchBeingHandledByLevelButtons = true;
 			}
 			else
 			{
@@ -158,14 +158,14 @@ public class LevelSelectJukebox : MonoSingleton<LevelSelectJukebox> {
 			else
 			{
 				// A release that did not start on a button snaps the carousel to an island.
-				CenterOnClosestIslad();
+				CenterOnClosestIsland();
 			}
 			
-			touchBeingHandledByLevelButons = false;
+			touchBeingHandledByLevelButtons = false;
 		}
 	}
 	
-	public void CenterOnClosestIslad()
+	public void CenterOnClosestIsland()
 	{
 		// Beyond 1 degree from the nearest snap, it moves a whole grid step in the direction of
 		// offset from that snap point; within 1 degree it settles on the snap.
@@ -187,7 +187,7 @@ public class LevelSelectJukebox : MonoSingleton<LevelSelectJukebox> {
 		if( FTUEPanel.Instance.gameObject.activeSelf )
 			return;
 		
-		if( touchBeingHandledByLevelButons == false )
+		if( touchBeingHandledByLevelButtons == false )
 		{
 			// On the first drag frame, the touch's accumulated delta is applied, so movement made
 			// before dragging began is not lost; 1 pixel turns the carousel by 0.125 degrees.
@@ -237,7 +237,7 @@ public class LevelSelectJukebox : MonoSingleton<LevelSelectJukebox> {
 		levelNamesRoot.GetComponent<UIGrid>().Reposition();
 	}
 	
-	public void CenteronIsland(int index){
+	public void CenterOnIsland(int index){
 		float grid = 360.0f / islands.Length; 
 		// Equals index * grid, matching the negative placement angle used in Start.
 		angleInterpolator.targetValue = -index * -grid;

@@ -53,7 +53,7 @@ public class LevelStatsSection : MonoBehaviour
     float lastCandyValue;
     float lastEnergyValue;
     int currentGhostNumber;
-    int lastGhostScorValue;
+    int lastGhostScoreValue;
     int currentCompanionNumber;
     int targetCompanionNumber;
     int lastBetRewardValue;
@@ -258,15 +258,14 @@ public class LevelStatsSection : MonoBehaviour
         animationOptions.Add("time", 1f);
         animationOptions.Add("easetype", iTween.EaseType.easeOutCirc);
         animationOptions.Add("islocal", true);
-        // This string must match the method name spelled "AniamteGhostScore2"; iTween calls it by
-        // name.
-        animationOptions.Add("oncomplete", "AniamteGhostScore2");
+        // iTween calls the method by this name.
+        animationOptions.Add("oncomplete", "AnimateGhostScore2");
         animationOptions.Add("oncompletetarget", this.gameObject);
         animationOptions.Add("ignoretimescale", true);
         iTween.MoveTo(ghostScoreComponent.gameObject, animationOptions);
     }
 
-    void AniamteGhostScore2()
+    void AnimateGhostScore2()
     {
         animationOptions.Clear();
         animationOptions.Add("from", 0);
@@ -325,10 +324,10 @@ public class LevelStatsSection : MonoBehaviour
         // Points are added only in whole steps; fractional progress waits until it crosses the
         // next integer.
         int newValueInt = (int)newValue;
-        if (newValueInt > lastGhostScorValue)
+        if (newValueInt > lastGhostScoreValue)
         {
-            int difference = newValueInt - lastGhostScorValue;
-            lastGhostScorValue = newValueInt;
+            int difference = newValueInt - lastGhostScoreValue;
+            lastGhostScoreValue = newValueInt;
             levelCompletePanel.AddLevelScore(difference);
         }
     }
@@ -535,13 +534,13 @@ public class LevelStatsSection : MonoBehaviour
         animationOptions.Add("time", 1f);
         animationOptions.Add("easetype", iTween.EaseType.easeOutCirc);
         animationOptions.Add("islocal", true);
-        animationOptions.Add("oncomplete", "AniamteTreasureScore2");
+        animationOptions.Add("oncomplete", "AnimateTreasureScore2");
         animationOptions.Add("oncompletetarget", this.gameObject);
         animationOptions.Add("ignoretimescale", true);
         iTween.MoveTo(treasureStatComponent.gameObject, animationOptions);
     }
 
-    void AniamteTreasureScore2()
+    void AnimateTreasureScore2()
     {
         // Rounded down to a whole percent before the rewards are derived. For example, 0.678 gives
         // 67, and 200 max candy then gives a reward of 134.
