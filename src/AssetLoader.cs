@@ -15,9 +15,9 @@ public static class AssetLoader
 	 * iosUrl : Url address of the iOS asset bundle (not used)
 	 * versionID : VersionDocumentID to identify version of the asset bundles
 	 * assetName : Name of the asset to load from the bundle
-	 * delgateAction : Action for code to execute after the assets are loaded
+	 * delegateAction : Action for code to execute after the assets are loaded
 	 */
-	public static IEnumerator GetAsset<T>(string androidUrl, string iosUrl, VersioningService.EVersionDocumentID versionID, string assetName, Action<T> delgateAction) where T:class
+	public static IEnumerator GetAsset<T>(string androidUrl, string iosUrl, VersioningService.EVersionDocumentID versionID, string assetName, Action<T> delegateAction) where T:class
 	{
 		// The version number is needed for the cache key, and the Unity cache must be ready before
 		// LoadFromCacheOrDownload.
@@ -48,7 +48,7 @@ public static class AssetLoader
 		// The asset is null if it is missing or of another type, and the callback still gets it.
 		T requestedAsset = request.asset as T;
 		//Hand the loaded asset to the callback
-		delgateAction(requestedAsset);
+		delegateAction(requestedAsset);
 		// false keeps the already loaded asset alive while freeing the bundle.
 		bundle.Unload(false);
 		www.Dispose();

@@ -723,12 +723,12 @@ public class GameplayData
 		return false;
 	}
 
-	static object GetValue(SerializationInfo info, string key, Type t, object defalutValue)
+	static object GetValue(SerializationInfo info, string key, Type t, object defaultValue)
 	{
 		if (SIEHasKey(info.GetEnumerator(), key))
 			return info.GetValue(key, t);
 		else
-			return defalutValue;
+			return defaultValue;
 	}
 
 }

@@ -13,7 +13,7 @@ public class Island : OptimizedGameObject, System.IComparable {
 	[System.NonSerialized]
 	public int index;
 	
-	private float lastCLickTime;
+	private float lastClickTime;
 	
 	public int CompareTo(object obj) {
     	return this.name.CompareTo((obj as Island).name);
@@ -42,13 +42,13 @@ public class Island : OptimizedGameObject, System.IComparable {
 	void OnPress(bool isDown){		
 		if( isDown == true )
 		{
-			lastCLickTime = Time.time;
+			lastClickTime = Time.time;
 		}
 		else
 		{
 			// A press held longer than 0.25 seconds counts as a drag and snaps to the nearest
 			// island; a shorter press centers on this island.
-			if( Time.time - lastCLickTime > 0.25f )
+			if( Time.time - lastClickTime > 0.25f )
 			{
 				// consider it a drag
 				MonoSingleton<LevelSelectJukebox>.Instance.CenterOnClosestIsland();
